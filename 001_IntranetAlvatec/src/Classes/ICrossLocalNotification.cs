@@ -1,0 +1,7 @@
+namespace IntranetAlvatec.Classes
+{
+    public interface ICrossLocalNotification
+    {
+        void ShowiOSNotification();
+    }
+}

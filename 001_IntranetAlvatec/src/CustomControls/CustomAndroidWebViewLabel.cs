@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace IntranetAlvatec.CustomControls
+{
+    /// <summary>
+    /// Adds nothing to Label; its own type lets code single it out.
+    /// </summary>
+    public class CustomAndroidWebViewLabel : Label
+    {
+        public CustomAndroidWebViewLabel()
+        {
+        }
+    }
+}

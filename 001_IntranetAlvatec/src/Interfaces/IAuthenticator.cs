@@ -1,0 +1,10 @@
+using Microsoft.Identity.Client;
+using System.Threading.Tasks;
+
+namespace IntranetAlvatec.Interfaces
+{
+    public interface IAuthenticator
+    {
+        Task<AuthenticationResult> Authenticate(string tenantUrl, string graphResourceUri, string ApplicationID, string returnUri);
+    }
+}

@@ -1,0 +1,9 @@
+using System.Net.Http;
+
+namespace IntranetAlvatec.Interfaces
+{
+    public interface IHTTPClientHandlerService
+    {
+        HttpClientHandler GetInsecureHandler();
+    }
+}

@@ -1,0 +1,7 @@
+namespace IntranetAlvatec.Interfaces
+{
+    public interface IStartService
+    {
+        void StartForegroundServiceCompat();
+    }
+}

@@ -1,0 +1,8 @@
+namespace IntranetAlvatec.Models.Api
+{
+    public enum NotificationStatus
+    {
+        Pendiente,
+        Leida
+    }
+}

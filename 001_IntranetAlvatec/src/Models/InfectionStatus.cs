@@ -1,0 +1,9 @@
+namespace IntranetAlvatec.Models
+{
+    public enum InfectionStatus
+    {
+        Healthy,
+        Exposed,
+        Infected
+    }
+}

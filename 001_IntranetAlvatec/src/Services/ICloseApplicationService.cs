@@ -1,0 +1,7 @@
+namespace IntranetAlvatec.Services
+{
+    public interface ICloseApplicationService
+    {
+        void CloseApplication();
+    }
+}

@@ -1,0 +1,47 @@
+using IntranetAlvatec.Classes;
+using IntranetAlvatec.Classes.Api;
+using IntranetAlvatec.Models.Api;
+using IntranetAlvatec.Resx;
+using IntranetAlvatec.ViewModels.Base;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using System;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+
+namespace IntranetAlvatec.Services
+{
+    /// <summary>
+    /// Fetches the single-sign-on token. Returns null both offline and on an exception.
+    /// </summary>
+    public class TokenService : BaseHttpDataService, ITokenService
+    {
+        public TokenService()
+        {
+        }
+
+        public async Task<SSOTokenResponse> GetSSOToken()
+        {
+            try
+            {
+                // Verificar que tengamos conexión a internet
+                if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
+                {
+                    var response = await SendRequestAsync<SSOTokenResponse>(new Uri(Token.SSOToken), HttpMethod.Get, null);
+                    return response;
+                }
+                else
+                {
+                    await App.Current.MainPage.DisplayAlert(AppResources.error, AppResources.connection_error, AppResources.ok);
+                    return null;
+                }
+            }
+            catch (Exception ex)
+            {
+                CrossBase<Classes.Logger>.Current.WriteException(ex);
+                return null;
+            }
+        }
+    }
+}
