@@ -14,14 +14,21 @@ namespace IntranetAlvatec.Classes
     {
         public const string __DUMMY_IMAGE_TAG_SRC__ = "playDummyImage";
 
+        static readonly string ServerUrl = Environment.GetEnvironmentVariable("INTRANET_SERVER_URL");
+
+        /// <summary>
+        /// With INTRANET_SERVER_URL set, the same path on that server.
+        /// </summary>
+        public static string Reroot(string url) => string.IsNullOrEmpty(ServerUrl) ? url : ServerUrl.TrimEnd('/') + new Uri(url).AbsolutePath;
+
         public string MAGNOLIA_ICONS_URL
         {
             get
             {
                 if (DEBUG_MODE)
-                    return "https://preprod-extranet.example/dam/pro-kit/APPINTRANET/MenuIcons/";
+                    return Reroot("https://preprod-extranet.example/dam/pro-kit/APPINTRANET/MenuIcons/");
                 else
-                    return "https://extranet.example/dam/pro-kit/APPINTRANET/MenuIcons/";
+                    return Reroot("https://extranet.example/dam/pro-kit/APPINTRANET/MenuIcons/");
             }
         }
 
@@ -30,9 +37,9 @@ namespace IntranetAlvatec.Classes
             get
             {
                 if (DEBUG_MODE)
-                    return "https://preprod-extranet.example/";
+                    return Reroot("https://preprod-extranet.example/");
                 else
-                    return "https://extranet.example/";
+                    return Reroot("https://extranet.example/");
             }
         }
 
@@ -42,14 +49,14 @@ namespace IntranetAlvatec.Classes
             {
                 if (DEBUG_MODE)
                 {
-                    UPDATE_APP_BASE_URL = "https://extranet.example/dam";
+                    UPDATE_APP_BASE_URL = Reroot("https://extranet.example/dam");
                     if (Xamarin.Forms.Device.RuntimePlatform == Device.iOS)
                         return UPDATE_APP_BASE_URL + "/GLOBAL/public/Guia-App-Intranet/app-ios-debug/status_app.json";
                     else return UPDATE_APP_BASE_URL + "/GLOBAL/public/Guia-App-Intranet/app-android-debug/status_app.json";
                 }
                 else
                 {
-                    UPDATE_APP_BASE_URL = "https://extranet.example/dam";
+                    UPDATE_APP_BASE_URL = Reroot("https://extranet.example/dam");
                     if (Xamarin.Forms.Device.RuntimePlatform == Device.iOS)
                         return UPDATE_APP_BASE_URL + "/GLOBAL/public/Guia-App-Intranet/app-ios/status_app.json";
                     else return UPDATE_APP_BASE_URL + "/GLOBAL/public/Guia-App-Intranet/app-android/status_app.json";
@@ -72,9 +79,9 @@ namespace IntranetAlvatec.Classes
             get
             {
                 if (DEBUG_MODE)
-                    return "https://adfs-test.example/";
+                    return Reroot("https://adfs-test.example/");
                 else
-                    return "https://adfs.example/";
+                    return Reroot("https://adfs.example/");
             }
         }
 
@@ -83,9 +90,9 @@ namespace IntranetAlvatec.Classes
             get
             {
                 if (DEBUG_MODE)
-                    return "https://rpc-uat.example/rpc/";
+                    return Reroot("https://rpc-uat.example/rpc/");
                 else
-                    return "https://rpc.example/rpc/";
+                    return Reroot("https://rpc.example/rpc/");
             }
         }
 

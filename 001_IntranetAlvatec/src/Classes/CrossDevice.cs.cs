@@ -1,7 +1,6 @@
 using IntranetAlvatec.Enums;
 using IntranetAlvatec.Interfaces;
 using System;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace IntranetAlvatec.Classes

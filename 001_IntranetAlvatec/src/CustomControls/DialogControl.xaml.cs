@@ -1,4 +1,3 @@
-using FFImageLoading.Svg.Forms;
 using IntranetAlvatec.Services;
 using Rg.Plugins.Popup.Pages;
 using System.Threading.Tasks;

@@ -33,4 +33,34 @@ namespace IntranetAlvatec.CustomControls
             LoadingPlaceholder = "no_image";
         }
     }
+
+    /// <summary>
+    /// Shared 24 by 24, aspect-fit sizing for both the bitmap and the SVG small icons.
+    /// </summary>
+    public static class SmallIconInfo
+    {
+        public static int Height { get; } = 24;
+        public static int Width { get; } = 24;
+        public static Aspect ImageAspect { get; } = Aspect.AspectFit;
+    }
+    public class SmallIcon : Image
+    {
+        public SmallIcon()
+        {
+            HeightRequest = SmallIconInfo.Height;
+            WidthRequest = SmallIconInfo.Width;
+            Aspect = SmallIconInfo.ImageAspect;
+        }
+    }
+
+    public class SvgSmallIcon : SvgCachedImage
+    {
+        public SvgSmallIcon()
+        {
+            HeightRequest = SmallIconInfo.Height;
+            WidthRequest = SmallIconInfo.Width;
+            Aspect = SmallIconInfo.ImageAspect;
+            LoadingPlaceholder = "no_image";
+        }
+    }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using IntranetAlvatec.Classes;
 using IntranetAlvatec.Models.Api;
+using Element = Xamarin.Forms.Element;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,3 @@
-using IntranetAlvatec.Resx;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

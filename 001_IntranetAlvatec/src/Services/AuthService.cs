@@ -47,7 +47,7 @@ namespace IntranetAlvatec.Services
             try
             {
                 var client = new HttpClient();
-                var message = new HttpRequestMessage(HttpMethod.Get, "https://graph.microsoft.com/v1.0/me");
+                var message = new HttpRequestMessage(HttpMethod.Get, AppCfg.Reroot("https://graph.microsoft.com/v1.0/me"));
                 message.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
                 var response = await client.SendAsync(message);
                 return await response.Content.ReadAsStringAsync();
@@ -72,7 +72,7 @@ namespace IntranetAlvatec.Services
                 {
                     client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", CrossBase<AppCfg>.Current.AccessToken);
 
-                    string url = $"https://graph.microsoft.com/v1.0/me/photo/$value";
+                    string url = AppCfg.Reroot($"https://graph.microsoft.com/v1.0/me/photo/$value");
 
                     HttpResponseMessage response = await client.GetAsync(url);
                     response.EnsureSuccessStatusCode();
@@ -158,7 +158,7 @@ namespace IntranetAlvatec.Services
                                 // send; Graph needs an image media type for the photo body.
                                 content.Headers.ContentType = new MediaTypeHeaderValue("image/jpeg");
 
-                                var request = $"https://graph.microsoft.com/v1.0/me/photo/$value";
+                                var request = AppCfg.Reroot($"https://graph.microsoft.com/v1.0/me/photo/$value");
                                 HttpResponseMessage response;
                                 // The progress-reporting wrapper is sent only on Android; other
                                 // platforms send the bare content, so the progress bar stays at

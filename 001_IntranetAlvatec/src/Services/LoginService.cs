@@ -2,7 +2,7 @@ using IntranetAlvatec.Models.Api;
 using System.Threading.Tasks;
 using System;
 using IntranetAlvatec.Classes;
-using IntranetAlvatec.Classes.Api;
+using static IntranetAlvatec.Classes.Api;
 using System.IO;
 using HtmlAgilityPack;
 using Xamarin.Forms;

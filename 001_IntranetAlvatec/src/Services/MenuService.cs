@@ -1,8 +1,6 @@
 using IntranetAlvatec.Classes;
-using IntranetAlvatec.Classes.Api;
 using IntranetAlvatec.i18N;
 using IntranetAlvatec.Models.Api;
-using IntranetAlvatec.Models.ProfileModel;
 using IntranetAlvatec.Resx;
 using System;
 using System.Collections.Generic;

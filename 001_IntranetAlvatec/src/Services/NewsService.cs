@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using IntranetAlvatec.Classes;
-using IntranetAlvatec.Classes.Api;
+using static IntranetAlvatec.Classes.Api;
 using IntranetAlvatec.Helpers;
 using IntranetAlvatec.Models.Api;
 using IntranetAlvatec.Resx;
@@ -155,7 +155,7 @@ namespace IntranetAlvatec.Services
 		}
 
 		/// <summary>
-		/// Returns only the Results list. Offline gives an empty list and a failure gives null.
+		/// Returns the thread as a one-item list. Offline gives an empty list and a failure gives null.
 		/// </summary>
 		public async Task<IEnumerable<NewCommentsItemApiModel>> GetNewComments(GetCommentsItemApiModel model)
 		{
@@ -166,7 +166,7 @@ namespace IntranetAlvatec.Services
 			{
 				if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
 				{
-					return (await SendRequestAsync<NewCommentsItemApiModel>(new Uri(News.GetNewComments), System.Net.Http.HttpMethod.Get, null, model, "application/x-www-form-urlencoded")).Results;
+					return new[] { await SendRequestAsync<NewCommentsItemApiModel>(new Uri(News.GetNewComments), System.Net.Http.HttpMethod.Get, null, model, "application/x-www-form-urlencoded") };
 				}
 				else
 				{

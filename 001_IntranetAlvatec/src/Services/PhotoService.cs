@@ -1,9 +1,6 @@
 using IntranetAlvatec.Classes;
-using IntranetAlvatec.Classes.Api;
 using IntranetAlvatec.Resx;
 using IntranetAlvatec.ViewModels.Base;
-using Plugin.Media;
-using Plugin.Media.Abstractions;
 using System;
 using System.Net.Http;
 using System.Net.Http.Headers;

@@ -1,5 +1,5 @@
 using IntranetAlvatec.Classes;
-using IntranetAlvatec.Classes.Api;
+using static IntranetAlvatec.Classes.Api;
 using IntranetAlvatec.Models.Api;
 using IntranetAlvatec.Resx;
 using IntranetAlvatec.ViewModels.Base;

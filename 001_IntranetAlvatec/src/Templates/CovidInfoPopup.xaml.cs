@@ -1,5 +1,3 @@
-using FFImageLoading.Svg.Forms;
-using IntranetAlvatec.Helpers;
 using IntranetAlvatec.Resx;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;

@@ -1,4 +1,3 @@
-using FFImageLoading.Forms;
 using IntranetAlvatec.Classes;
 using IntranetAlvatec.Extensions;
 using IntranetAlvatec.Models;
@@ -11,6 +10,7 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
+using Image = Xamarin.Forms.Image;
 using MenuItem = IntranetAlvatec.Models.MenuItem;
 
 namespace IntranetAlvatec.Templates
@@ -332,6 +332,15 @@ namespace IntranetAlvatec.Templates
             {
                 CrossBase<Logger>.Current.WriteException(ex);
             }
+        }
+
+        /// <summary>
+        /// Evento llamado cuando cambia el valor de la propiedad CustomIconVisible.
+        /// </summary>
+        private static void HandleCustomIconChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            if (bindable is GoBackHeader control)
+                control.customIcon.IsVisible = (bool)newValue;
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using IntranetAlvatec.StartUp.SeedWork;
 
 namespace IntranetAlvatec.Templates
 {

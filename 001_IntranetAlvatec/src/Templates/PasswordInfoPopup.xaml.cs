@@ -1,5 +1,4 @@
 using System;
-using FFImageLoading.Svg.Forms;
 using IntranetAlvatec.Resx;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;

@@ -9,7 +9,6 @@ using IntranetAlvatec.Helpers;
 using IntranetAlvatec.i18N;
 using IntranetAlvatec.Models;
 using IntranetAlvatec.Models.Api;
-using IntranetAlvatec.Resources;
 using IntranetAlvatec.Services;
 using IntranetAlvatec.Services.Navigation;
 using IntranetAlvatec.ViewModels.Base;

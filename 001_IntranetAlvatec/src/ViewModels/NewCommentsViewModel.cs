@@ -1,12 +1,10 @@
 using IntranetAlvatec.Classes;
-using IntranetAlvatec.Constants;
 using IntranetAlvatec.Extensions;
 using IntranetAlvatec.Models.Api;
 using IntranetAlvatec.Resx;
 using IntranetAlvatec.Services;
 using IntranetAlvatec.Services.Navigation;
 using IntranetAlvatec.ViewModels.Base;
-using Microsoft.AppCenter.Crashes;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -1,12 +1,10 @@
 using IntranetAlvatec.Classes;
-using IntranetAlvatec.Laboral;
 using IntranetAlvatec.Models.Api;
 using IntranetAlvatec.Resx;
 using IntranetAlvatec.Services;
 using IntranetAlvatec.Services.Navigation;
 using IntranetAlvatec.ViewModels.Base;
 using IntranetAlvatec.Views.Noticias;
-using Microsoft.AppCenter.Crashes;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;

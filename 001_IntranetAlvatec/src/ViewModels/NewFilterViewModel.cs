@@ -1,13 +1,10 @@
 using IntranetAlvatec.Classes;
-using IntranetAlvatec.Constants;
 using IntranetAlvatec.Extensions;
-using IntranetAlvatec.Laboral;
 using IntranetAlvatec.Models.Api;
 using IntranetAlvatec.Services;
 using IntranetAlvatec.Services.Navigation;
 using IntranetAlvatec.ViewModels.Base;
 using IntranetAlvatec.Views.Noticias.Popups;
-using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.ObjectModel;

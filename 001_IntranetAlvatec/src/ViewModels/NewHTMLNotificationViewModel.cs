@@ -1,7 +1,6 @@
 using IntranetAlvatec.Classes;
 using IntranetAlvatec.Services.Navigation;
 using IntranetAlvatec.ViewModels.Base;
-using Microsoft.AppCenter.Crashes;
 using System;
 using System.Text.RegularExpressions;
 

@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using IntranetAlvatec.Classes.Api;
 using IntranetAlvatec.Services;
 using IntranetAlvatec.Resx;
 

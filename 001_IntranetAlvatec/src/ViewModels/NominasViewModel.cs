@@ -1,5 +1,4 @@
 using IntranetAlvatec.Classes;
-using IntranetAlvatec.Classes.Api;
 using IntranetAlvatec.Models.Api;
 using IntranetAlvatec.Resx;
 using IntranetAlvatec.Services;

@@ -5,7 +5,6 @@ using IntranetAlvatec.Models.Api;
 using IntranetAlvatec.Resx;
 using IntranetAlvatec.Services;
 using IntranetAlvatec.Services.Navigation;
-using IntranetAlvatec.i18N;
 using IntranetAlvatec.Templates;
 using IntranetAlvatec.ViewModels.Base;
 using IntranetAlvatec.Views;
@@ -165,7 +164,7 @@ namespace IntranetAlvatec.ViewModels
             param.Origin = "Buscador";
             this.navigationService.NavigateTo<NewDetailViewModel>(param, false);
         }
-        public ICommand ItemTresholdReachedCommand => new Command(async delegate
+        public ICommand ItemTresholdReachedCommand => new Command(async delegate ()
         {
             await LoadMoreNews();
         });

@@ -21,6 +21,7 @@ namespace IntranetAlvatec.ViewModels
     {
         private bool _option1;
         private bool _option2;
+        private Color _colorFondo, _colorFondo2;
         private string _password;
         private string _confirmPassword;
         private ICommand _setNewPwdCommand;

@@ -6,7 +6,6 @@ using IntranetAlvatec.Resx;
 using IntranetAlvatec.Templates;
 using IntranetAlvatec.ViewModels;
 using IntranetAlvatec.ViewModels.Base;
-using Plugin.FirebasePushNotification;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -30,6 +29,10 @@ namespace IntranetAlvatec.Views
             BindingContext = ViewModel;
 
             ViewModelLocator.Resolve<DashboardViewModel>().IsHideButtons = false;
+        }
+
+        public DashboardPage(object parameter) : this()
+        {
         }
 
         protected override async void OnAppearing()

@@ -4,40 +4,20 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms.StyleSheets;
 using Xamarin.Forms.DebugRainbows;
 using IntranetAlvatec.ViewModels;
-using IntranetAlvatec.Utils;
 using IntranetAlvatec.Converters;
 using IntranetAlvatec.Services;
 using Autofac;
-using IntranetAlvatec.Constants;
-using IntranetAlvatec.Utils.Network;
-using IntranetAlvatec.Utils.Device;
-using IntranetAlvatec.Utils.Configuration;
 using IntranetAlvatec.Models;
-using IntranetAlvatec.Exceptions;
 using IntranetAlvatec.i18N;
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
-using FFImageLoading.Transformations;
 using LabelHtml.Forms.Plugin.Abstractions;
-using IntranetAlvatec.Services.Logger;
-using IntranetAlvatec.Helpers.Constants;
 
 namespace IntranetAlvatec.Views
 {
     public partial class LoginPage : ContentPage
     {
         #region ---------- Atributos ----------
-        #endregion
-
-        #region ---------- Constructors ----------
-
-        public LoginPage()
-        {
-            Log.Info(LogConstants.LOGIN_INIT, "LoginPage:LoginPage");
-            InitializeComponent();
-            // All bindings declared above resolve against this view model.
-            BindingContext = new LoginPageViewModel();
-        }
         #endregion
 
         #region ---------- Metodos Publicos ----------
@@ -162,7 +142,7 @@ namespace IntranetAlvatec.Views
                     new Setter { Property = VisualElement.BackgroundColorProperty, Value = StaticResource("corporate") },
                     new Setter { Property = Frame.CornerRadiusProperty, Value = 21.5f },
                     new Setter { Property = View.MarginProperty, Value = new Thickness(64, 0) },
-                    new Setter { Property = Layout.PaddingProperty, Value = new Thickness(10, 0) },
+                    new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(10, 0) },
                     new Setter { Property = Frame.HasShadowProperty, Value = false }
                 }
             };
@@ -276,7 +256,7 @@ namespace IntranetAlvatec.Views
                 Text = "Prueba servicio gps",
                 AutomationId = "GPSButton"
             };
-            btnGps.Clicked += GPSButton_Clicked;
+            btnGps.Clicked += btnGps_Clicked;
             statusLayout.Children.Add(btnGps);
             var busyLayout = new StackLayout
             {

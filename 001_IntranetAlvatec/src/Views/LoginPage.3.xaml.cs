@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using IntranetAlvatec.Classes;
 using IntranetAlvatec.Resx;
 using IntranetAlvatec.Services;
-using IntranetAlvatec.Services.DialogService;
 using IntranetAlvatec.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -99,7 +98,7 @@ namespace IntranetAlvatec.Views
                     }
                 }
 
-                CrossBase<CrossLocation>.Current.StartLocationUpdates();
+                CrossBase<CrossLocation>.Current.StartLocationUpdates(null, null);
             }
         }
     }

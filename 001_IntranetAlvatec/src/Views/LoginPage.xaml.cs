@@ -1,8 +1,6 @@
 using IntranetAlvatec.Models;
 using IntranetAlvatec.ViewModels;
-using Plugin.Media.Abstractions;
 using System;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace IntranetAlvatec.Views
@@ -10,6 +8,7 @@ namespace IntranetAlvatec.Views
     public partial class LoginPage : ContentPage
     {
         int state;
+        private Button btnGps;
 
         /// <summary>
         /// Code-behind for the sign-in screen; it attaches the shared sign-in view model and
@@ -20,6 +19,10 @@ namespace IntranetAlvatec.Views
             InitializeComponent();
 
             BindingContext = App.Locator.LoginViewModel;
+        }
+
+        public LoginPage(object parameter) : this()
+        {
         }
 
         protected override void OnAppearing()
@@ -42,11 +45,6 @@ namespace IntranetAlvatec.Views
         }
 
         private void Button_Clicked(object sender, EventArgs e)
-        {
-
-        }
-
-        async void GPSButton_Clicked(object sender, EventArgs e)
         {
 
         }

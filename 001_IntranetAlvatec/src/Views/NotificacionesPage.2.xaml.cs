@@ -5,10 +5,6 @@ namespace IntranetAlvatec.Views
 {
     public partial class NotificacionesPage : ContentPage
     {
-        public NotificacionesPage()
-        {
-        }
-
         /// <summary>
         /// Buttons for read notifications stay disabled and have no command, so they show the
         /// option without acting on it.

@@ -4,7 +4,6 @@ using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
 using IntranetAlvatec.CustomControls;
 using IntranetAlvatec.i18N;
-using IntranetAlvatec.Services.Interfaces;
 using IntranetAlvatec.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -12,15 +11,9 @@ using Microsoft.AppCenter.Analytics;
 
 namespace IntranetAlvatec.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NotificacionesPage : ContentPage
     {
-        NotificacionesViewModel vm;
-
-        public NotificacionesPage()
-        {
-            InitializeComponent();
-        }
+        NotificacionesPageViewModel vm;
 
         /// <summary>
         /// Each read builds a new DataTemplate; the factory runs once per realized card, so every
@@ -30,13 +23,13 @@ namespace IntranetAlvatec.Views
 
         /// <summary>
         /// vm is cached here because OnAppearing dereferences it; the page must receive a
-        /// NotificacionesViewModel before it appears. Any other binding context type makes the cast
+        /// NotificacionesPageViewModel before it appears. Any other binding context type makes the cast
         /// throw.
         /// </summary>
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
-            vm = (NotificacionesViewModel)BindingContext;
+            vm = (NotificacionesPageViewModel)BindingContext;
         }
 
         protected override void OnAppearing()

@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using IntranetAlvatec.ViewModels;
-using IntranetAlvatec.Helpers;
+using IntranetAlvatec.ViewModels.Base;
 using IntranetAlvatec.Services;
-using IntranetAlvatec.Views.Popups;
-using Rg.Plugins.Popup.Services;
 using IntranetAlvatec.CustomControls;
 using System.Net.Http;
-using IntranetAlvatec.Dtos;
-using IntranetAlvatec.Controllers;
 using IntranetAlvatec.Templates;
 using IntranetAlvatec.Converters;
 using IntranetAlvatec.i18N;
@@ -35,9 +31,16 @@ namespace IntranetAlvatec.Views
         /// </summary>
         public static CollectionView misNotificaciones;
         public static AppMenuInferior menuInferior;
-        public NotificacionesPage()
+        public NotificacionesPage(string pageTitle)
         {
             InitializeComponent();
+            BindingContext = ViewModelLocator.Resolve<NotificacionesPageViewModel>();
+            ((NotificacionesPageViewModel)BindingContext).PageTitle = pageTitle;
+        }
+
+        private async void OptionsSubMenu_OptionSelectionChanged(object sender, TappedEventArgs e)
+        {
+            await vm.OpcionesSelectionChanged((OptionItem)e.Parameter);
         }
 
         /// <summary>
@@ -189,16 +192,10 @@ namespace IntranetAlvatec.Views
             opcionesNotificaciones.Setters.Add(new Setter { Property = ItemsView.VerticalScrollBarVisibilityProperty, Value = ScrollBarVisibility.Never });
             resources.Add("OpcionesNotificaciones", opcionesNotificaciones);
 
-            BotonesLeida = new DataTemplate();
-            var botonesLeidaLoader = new aa { root = this };
-            botonesLeidaLoader.parentValues = new object[] { BotonesLeida, resources, this };
-            ((Xamarin.Forms.Internals.IDataTemplate)BotonesLeida).LoadTemplate = botonesLeidaLoader.LoadDataTemplate;
+            BotonesLeida = CrearPlantillaBotonesLeida();
             resources.Add("botonesLeida", BotonesLeida);
 
-            BotonesPendiente = new DataTemplate();
-            var botonesPendienteLoader = new ab { root = this };
-            botonesPendienteLoader.parentValues = new object[] { BotonesPendiente, resources, this };
-            ((Xamarin.Forms.Internals.IDataTemplate)BotonesPendiente).LoadTemplate = botonesPendienteLoader.LoadDataTemplate;
+            BotonesPendiente = CrearPlantillaBotonesPendiente();
             resources.Add("botonesPendiente", BotonesPendiente);
 
             resources.Add("nullToHideConverter", new NullToHideConverter());
@@ -272,11 +269,7 @@ namespace IntranetAlvatec.Views
             misNotificaciones.SetBinding(ItemsView.ItemsSourceProperty, new Binding("Notificaciones"));
             misNotificaciones.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsBusy", converter: (IValueConverter)Application.Current.Resources["inverseBooleanConverter"]));
 
-            var itemTemplate = new DataTemplate();
-            var itemTemplateLoader = new ac { root = this };
-            itemTemplateLoader.parentValues = new object[] { itemTemplate, misNotificaciones, content, frame, grid, this };
-            ((Xamarin.Forms.Internals.IDataTemplate)itemTemplate).LoadTemplate = itemTemplateLoader.LoadDataTemplate;
-            misNotificaciones.ItemTemplate = itemTemplate;
+            misNotificaciones.ItemTemplate = NotificationTemplate;
 
             var emptyView = new StackLayout();
             emptyView.Children.Add(new Label

@@ -25,6 +25,10 @@ namespace IntranetAlvatec.Views
             ViewModel.TAG = ViewModel.Titulo != null ? ViewModel.Titulo : "";
         }
 
+        public WebViewNavigationPage(object parameter) : this()
+        {
+        }
+
         protected async override void OnAppearing()
         {
             CrossBase<Helpers.NavigationHelper>.Current.ShouldGoBack();

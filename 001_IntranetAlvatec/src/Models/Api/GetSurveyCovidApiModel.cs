@@ -34,6 +34,9 @@ namespace IntranetAlvatec.Models.Api
 
     public partial class Answer : NotificableObject
     {
+        private Color _bgColor;
+        private Color _fontColor;
+
         [JsonProperty("answer_id")]
         public int AnswerId { get; set; }
 

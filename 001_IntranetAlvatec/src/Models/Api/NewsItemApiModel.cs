@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using IntranetAlvatec.Classes;
-using IntranetAlvatec.ViewModels.Templates;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 

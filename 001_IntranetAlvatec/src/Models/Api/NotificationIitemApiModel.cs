@@ -1,7 +1,7 @@
-using IntranetAlvatec.ViewModels.Templates;
 using Newtonsoft.Json;
 using System;
 using System.Collections.ObjectModel;
+using Xamarin.Forms;
 
 namespace IntranetAlvatec.Models.Api
 {
@@ -58,5 +58,7 @@ namespace IntranetAlvatec.Models.Api
     {
         public string Option { get; set; }
         public string NotificationId { get; set; }
+        public Color Background { get; set; }
+        public Color FontColor { get; set; }
     }
 }

@@ -40,7 +40,7 @@ namespace IntranetAlvatec.Services.Navigation
             { typeof(NewHTMLNotificationViewModel), typeof(NewHTMLNotificationPage) },
             { typeof(MyProfileViewModel), typeof(MyProfilePage) },
             { typeof(WebViewNavigationViewModel), typeof(WebViewNavigationPage) },
-            { typeof(NotificationsViewModel), typeof(NotificacionesPage) },
+            { typeof(NotificacionesPageViewModel), typeof(NotificacionesPage) },
             { typeof(NominasViewModel), typeof(NominasPage) },
             { typeof(ViewModels.Nominas.NominaFilterViewModel), typeof(NominaFilterPage) },
             { typeof(NominaViewModel), typeof(NominaPage) },

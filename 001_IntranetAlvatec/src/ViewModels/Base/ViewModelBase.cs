@@ -57,7 +57,7 @@ namespace IntranetAlvatec.ViewModels.Base
         {
             IsBusy = true;
             if(Application.Current.MainPage.Navigation.ModalStack.Count > 1
-                || Application.Current.MainPage.Navigation.ModalStack[0].GetType() == typeof(KeyRecovery.KeyRecoveryPage)
+                || Application.Current.MainPage.Navigation.ModalStack[0].GetType() == typeof(Views.KeyRecovery.KeyRecoveryPage)
                 || Application.Current.MainPage.Navigation.ModalStack[0].GetType() == typeof(RGPDPage))
             {
                 navigationService.NavigateBack();

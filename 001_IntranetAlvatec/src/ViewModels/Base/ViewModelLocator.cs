@@ -6,6 +6,7 @@ using Autofac.Core;
 using IntranetAlvatec.ViewModels.Cuadrante;
 using IntranetAlvatec.Services;
 using IntranetAlvatec.Services.Navigation;
+using Parameter = Autofac.Core.Parameter;
 
 namespace IntranetAlvatec.ViewModels.Base
 {
@@ -160,11 +161,11 @@ namespace IntranetAlvatec.ViewModels.Base
             }
         }
 
-        public NotificationsViewModel NotificationsViewModel
+        public NotificacionesPageViewModel NotificationsViewModel
         {
             get
             {
-                return _container.Resolve<NotificationsViewModel>();
+                return _container.Resolve<NotificacionesPageViewModel>();
             }
         }
 

@@ -1,6 +1,5 @@
 using IntranetAlvatec.Classes;
 using IntranetAlvatec.CustomControls;
-using IntranetAlvatec.CustomControls.Calendar;
 using IntranetAlvatec.Extensions;
 using IntranetAlvatec.Models.Api;
 using IntranetAlvatec.Services.Navigation;

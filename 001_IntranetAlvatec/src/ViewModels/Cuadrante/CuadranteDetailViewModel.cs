@@ -1,6 +1,5 @@
 using IntranetAlvatec.Classes;
 using IntranetAlvatec.Extensions;
-using IntranetAlvatec.Helpers;
 using IntranetAlvatec.Models.Api;
 using IntranetAlvatec.Resx;
 using IntranetAlvatec.Services;

@@ -1,6 +1,7 @@
 #pragma warning disable 1591
 
 using IntranetAlvatec.Converters;
+using IntranetAlvatec.CustomControls;
 using IntranetAlvatec.i18N;
 using IntranetAlvatec.Templates;
 using Xamarin.Forms;
@@ -10,6 +11,11 @@ namespace IntranetAlvatec.Views.Cuadrante {
 	
 	
 	public partial class CuadranteDetailPage : ContentPage {
+
+		private CuadranteDetailPage cuadranteDetailPage;
+		private CollectionView lstCuadrante;
+		private StackLayout stackDisponibilidad;
+		private CollectionView lstDisponibilidad;
 		
 		private void InitializeComponent() {
 			cuadranteDetailPage = this;
@@ -188,6 +194,89 @@ namespace IntranetAlvatec.Views.Cuadrante {
 			mainGrid.Children.Add(busyStack);
 
 			Content = mainGrid;
+		}
+
+		/// <summary>
+		/// Card of one shift: the day, the hours (and the second part of a split shift), where and
+		/// for whom, the centre's address (a tap opens the map) and the contacts.
+		/// </summary>
+		private View LoadTrabajoTemplate() {
+			IValueConverter dateConverter = (IValueConverter)FindResource("stringToDatetimeConverter");
+
+			Frame frame = new Frame();
+			frame.HasShadow = true;
+			frame.Margin = new Thickness(10);
+			frame.Padding = new Thickness(0);
+			frame.CornerRadius = 0f;
+
+			StackLayout card = new StackLayout();
+			card.Spacing = 0d;
+
+			Label dayLabel = new Label();
+			dayLabel.Padding = new Thickness(22, 15);
+			dayLabel.Style = (Style)FindResource("labelItemTitle");
+			dayLabel.TextColor = (Color)FindResource("white");
+			dayLabel.BackgroundColor = (Color)FindResource("cuadranteTrabajo");
+			dayLabel.SetBinding(Label.TextProperty, new Binding("StartDateTime", converter: dateConverter, stringFormat: "{0:dddd d MMMM}"));
+			card.Children.Add(dayLabel);
+
+			StackLayout body = new StackLayout();
+			body.Padding = new Thickness(22, 10);
+			body.BackgroundColor = Color.White;
+
+			Label hoursLabel = new Label();
+			hoursLabel.Style = (Style)FindResource("labelBoldTitle");
+			MultiBinding hours = new MultiBinding { StringFormat = "{0:HH:mm}h - {1:HH:mm}h" };
+			hours.Bindings.Add(new Binding("StartDateTime", converter: dateConverter));
+			hours.Bindings.Add(new Binding("EndDateTime", converter: dateConverter));
+			hoursLabel.SetBinding(Label.TextProperty, hours);
+			body.Children.Add(hoursLabel);
+
+			Label secondHoursLabel = new Label();
+			secondHoursLabel.Style = (Style)FindResource("labelBoldTitle");
+			MultiBinding secondHours = new MultiBinding { StringFormat = "{0:HH:mm}h - {1:HH:mm}h" };
+			secondHours.Bindings.Add(new Binding("SecondStartDateTime", converter: dateConverter));
+			secondHours.Bindings.Add(new Binding("SecondEndDateTime", converter: dateConverter));
+			secondHoursLabel.SetBinding(Label.TextProperty, secondHours);
+			secondHoursLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("SecondStartDateTime", converter: new NullStringHideConverter()));
+			body.Children.Add(secondHoursLabel);
+
+			foreach (string field in new[] { "ShiftType", "ClientName", "CenterName", "PointServiceName", "PositionType", "ServiceType", "Company" }) {
+				Label label = new Label();
+				label.Style = (Style)FindResource("labelDescription");
+				label.SetBinding(Label.TextProperty, field);
+				body.Children.Add(label);
+			}
+
+			Label addressLabel = new Label();
+			addressLabel.Style = (Style)FindResource("labelDescription");
+			addressLabel.TextDecorations = TextDecorations.Underline;
+			addressLabel.AutomationId = "CenterAddress";
+			addressLabel.SetBinding(Label.TextProperty, "AddressCenter");
+			TapGestureRecognizer addressTap = new TapGestureRecognizer();
+			addressTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.LocationTappedCommand", source: this));
+			addressTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+			addressLabel.GestureRecognizers.Add(addressTap);
+			body.Children.Add(addressLabel);
+
+			StackLayout contacts = new StackLayout();
+			contacts.Margin = new Thickness(0, 10, 0, 0);
+			contacts.SetBinding(BindableLayout.ItemsSourceProperty, "ContactList");
+			BindableLayout.SetItemTemplate(contacts, new DataTemplate(() => {
+				StackLayout contact = new StackLayout { Orientation = StackOrientation.Horizontal };
+				Label name = new Label { Style = (Style)FindResource("labelBoldTitle") };
+				name.SetBinding(Label.TextProperty, "Name");
+				contact.Children.Add(name);
+				PhoneLabel phone = new PhoneLabel { Style = (Style)FindResource("labelDescription") };
+				phone.SetBinding(Label.TextProperty, "Phone");
+				contact.Children.Add(phone);
+				return contact;
+			}));
+			body.Children.Add(contacts);
+
+			card.Children.Add(body);
+			frame.Content = card;
+			return frame;
 		}
 
 		/// <summary>

@@ -29,6 +29,10 @@ namespace IntranetAlvatec.Views.Cuadrante
             BindingContext = ViewModel;
         }
 
+        public CuadranteDetailPage(object parameter) : this(new List<Turno>(), DateTime.Now, null)
+        {
+        }
+
         protected override void OnAppearing()
         {
             ViewModel.IsBusy = true;

@@ -1,7 +1,6 @@
 using System;
 using IntranetAlvatec.Interfaces;
 using IntranetAlvatec.Models.Api;
-using IntranetAlvatec.Utils;
 using IntranetAlvatec.ViewModels.Base;
 using IntranetAlvatec.ViewModels.Cuadrante;
 using Xamarin.Forms;
@@ -37,6 +36,7 @@ namespace IntranetAlvatec.Views.Cuadrante
             // the view model sets up still reaches the page.
             ViewModel.BackPressed += (s, e) => { SendBackButtonPressed(); };
             InitializeComponent();
+            BindableLayout.SetItemTemplate(contactos, new DataTemplate(new bo().LoadDataTemplate));
             // Initialize runs before the day and shift are assigned, so these values are not
             // overwritten by it.
             ViewModel.Initialize();

@@ -1,6 +1,4 @@
 using IntranetAlvatec.CustomControls;
-using IntranetAlvatec.Generic.Interfaces;
-using IntranetAlvatec.Types;
 using IntranetAlvatec.ViewModels.Cuadrante;
 using IntranetAlvatec.ViewModels.Base;
 using Rg.Plugins.Popup.Pages;
@@ -22,6 +20,10 @@ namespace IntranetAlvatec.Views.Cuadrante {
             // first read.
             ViewModel.ShowDisponibilidad = showDisponibilidad;
             BindingContext = ViewModel;
+        }
+
+        public CuadrantePopup(object parameter) : this(false)
+        {
         }
 
         protected override void OnAppearing()

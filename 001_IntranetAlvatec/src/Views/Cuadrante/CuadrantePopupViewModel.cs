@@ -1,15 +1,10 @@
 using IntranetAlvatec.ViewModels.Base;
-using FFImageLoading.Forms;
-using IntranetAlvatec.Helpers.Constants;
-using IntranetAlvatec.Helpers.Validaciones;
-using IntranetAlvatec.Helpers.Views;
 using IntranetAlvatec.Services.Navigation;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;
-using IntranetAlvatec.Helpers;
 
 namespace IntranetAlvatec.Views.Cuadrante
 {

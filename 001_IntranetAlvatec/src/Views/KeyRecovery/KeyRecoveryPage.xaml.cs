@@ -1,5 +1,4 @@
 using System;
-using IntranetAlvatec.Managers;
 using IntranetAlvatec.Models;
 using IntranetAlvatec.Models.Api;
 using IntranetAlvatec.ViewModels;
@@ -16,6 +15,10 @@ namespace IntranetAlvatec.Views.KeyRecovery
             InitializeComponent();
 
             BindingContext = App.Locator.KeyRecoveryViewModel;
+        }
+
+        public KeyRecoveryPage(object parameter) : this()
+        {
         }
 
         private void Picker_SelectedIndexChanged(object sender, EventArgs e)

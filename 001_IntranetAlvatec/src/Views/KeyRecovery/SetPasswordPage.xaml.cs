@@ -15,6 +15,10 @@ namespace IntranetAlvatec.Views.KeyRecovery
             BindingContext = App.Locator.SetPasswordViewModel; 
         }
 
+        public SetPasswordPage(object parameter) : this()
+        {
+        }
+
         protected override void OnAppearing()
         {
             var vm = (BindingContext as SetPasswordViewModel);

@@ -18,6 +18,10 @@ namespace IntranetAlvatec.Views.Nominas
 
         }
 
+        public NominaFilterPage(object parameter) : this()
+        {
+        }
+
         protected override void OnAppearing()
         {
             ViewModel.OnAppearing(this);

@@ -1,13 +1,8 @@
 using System;
 using IntranetAlvatec.Converters;
-using IntranetAlvatec.Data;
-using IntranetAlvatec.Extensions;
 using IntranetAlvatec.i18N;
 using IntranetAlvatec.Templates;
 using IntranetAlvatec.ViewModels.Nominas;
-using IntranetAlvatec.Views.ErrorPages;
-using Rg.Plugins.Popup.Extensions;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
@@ -22,12 +17,6 @@ namespace IntranetAlvatec.Views.Nominas
         private Xamarin.Forms.DataTemplate VistaReducida;
         private Xamarin.Forms.DataTemplate VistaGrande;
         private Xamarin.Forms.CollectionView collectionNominas;
-
-        public NominasPage()
-        {
-            InitializeComponent();
-            On<iOS>().SetUseSafeArea(true);
-        }
 
         private void InitializeComponent()
         {
@@ -53,7 +42,7 @@ namespace IntranetAlvatec.Views.Nominas
 
             VistaReducida = new Xamarin.Forms.DataTemplate(new VistaReducidaTemplate { root = this }.LoadDataTemplate);
             Resources.Add("vistaReducida", VistaReducida);
-            VistaGrande = new Xamarin.Forms.DataTemplate(new VistaGrandeTemplate { root = this }.LoadDataTemplate);
+            VistaGrande = new Xamarin.Forms.DataTemplate(LoadDataTemplate);
             Resources.Add("vistaGrande", VistaGrande);
 
             On<iOS>().SetUseSafeArea(true);
@@ -141,44 +130,6 @@ namespace IntranetAlvatec.Views.Nominas
             grid.Children.Add(menuInferior);
 
             Content = grid;
-        }
-
-        /// <summary>
-        /// Event handler for the header's "more" button, so it is async void and must not let
-        /// exceptions escape.
-        /// </summary>
-        async void GoBackHeader_MoreButtonClicked(object sender, EventArgs e)
-        {
-            // When offline, show the no-connection popup instead of navigating.
-            if (Connectivity.NetworkAccess == NetworkAccess.None)
-            {
-                await Navigation.PushPopupAsync(new NoConnectionPage(), true);
-            }
-            else
-            {
-                if (this.Content != null)
-                {
-                    try
-                    {
-
-                        // The full payslip list opens only when the list reports a selected item;
-                        // otherwise the button does nothing.
-                        if (collectionNominas.SelectedItem == null)
-                        {
-
-                            return;
-                        }
-
-                        await this.Navigation.PushAsync(new MisNominasPage());
-                    }
-                    catch (Exception ex)
-                    {
-                        // Failures in navigation are shown as an alert, because an exception
-                        // leaving an async void handler would not be caught anywhere.
-                        await TranslationHelper.AlertException(ex);
-                    }
-                }
-            }
         }
     }
 }

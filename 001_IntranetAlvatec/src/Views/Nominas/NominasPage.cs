@@ -6,7 +6,9 @@ namespace IntranetAlvatec.Views.Nominas {
 
 	public partial class NominasPage : global::Xamarin.Forms.ContentPage {
 
-		private sealed partial class ax {
+		private sealed partial class VistaReducidaTemplate {
+
+			internal NominasPage root;
 
 			/// <summary>
 			/// Builds one payslip card per list item: the month and net amount on the first row,
@@ -107,7 +109,7 @@ namespace IntranetAlvatec.Views.Nominas {
 				// on each tap.
 				shareTap.Tapped += root.Image_Tapped;
 				shareTap.SetBinding(TapGestureRecognizer.CommandProperty,
-					new Binding("BindingContext.ShareNominaTappedCommand", source: root.FindByName<object>("nominasPage")));
+					new Binding("BindingContext.ShareNominaTappedCommand", source: root));
 				// "." passes the whole payslip bound to this card as the command parameter.
 				shareTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
 				shareButton.GestureRecognizers.Add(shareTap);
@@ -126,7 +128,7 @@ namespace IntranetAlvatec.Views.Nominas {
 				var viewTap = new TapGestureRecognizer();
 				viewTap.Tapped += root.Image_Tapped;
 				viewTap.SetBinding(TapGestureRecognizer.CommandProperty,
-					new Binding("BindingContext.ViewNominaTappedCommand", source: root.FindByName<object>("nominasPage")));
+					new Binding("BindingContext.ViewNominaTappedCommand", source: root));
 				viewTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
 				viewButton.GestureRecognizers.Add(viewTap);
 

@@ -2,9 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using IntranetAlvatec.ViewModels;
 using IntranetAlvatec.Classes;
-using Xamarin.Essentials;
 using IntranetAlvatec.ViewModels.Base;
-using IntranetAlvatec.Resources;
 using IntranetAlvatec.Services;
 
 namespace IntranetAlvatec.Views.Noticias

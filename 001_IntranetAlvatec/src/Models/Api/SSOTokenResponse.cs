@@ -1,0 +1,7 @@
+namespace IntranetAlvatec.Models.Api
+{
+    public class SSOTokenResponse
+    {
+        public string Twt { get; set; }
+    }
+}

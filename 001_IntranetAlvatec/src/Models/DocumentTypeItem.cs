@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace IntranetAlvatec.Models
+{
+    public class DocumentTypeItem
+    {
+        public string Texto { get; set; }
+        public Color ColorFondo { get; set; }
+        public bool Seleccionado { get; set; }
+    }
+}
