@@ -5,7 +5,7 @@ using System.Net;
 using System.Linq;
 using Android.Net.Http;
 using IntranetAlvatec.Classes;
-using IntranetAlvatec.CustomRenders;
+using IntranetAlvatec.CustomControls;
 using IntranetAlvatec.Droid;
 using IntranetAlvatec.Droid.CustomRenders;
 using IntranetAlvatec.Helpers;
@@ -18,7 +18,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(IntranetAlvatec.CustomRenders.CustomNotificationsWebView), typeof(CustomNotificationsWebViewRenderer))]
+[assembly: ExportRenderer(typeof(IntranetAlvatec.CustomControls.CustomNotificationsWebView), typeof(CustomNotificationsWebViewRenderer))]
 namespace IntranetAlvatec.Droid.CustomRenders
 {
     [Activity(ConfigurationChanges = Android.Content.PM.ConfigChanges.ScreenSize | Android.Content.PM.ConfigChanges.Orientation, ScreenOrientation = Android.Content.PM.ScreenOrientation.Sensor)]

@@ -19,6 +19,8 @@ using Plugin.CurrentActivity;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(IntranetAlvatec.CustomControls.CustomWebView), typeof(CustomWebViewRenderer))]
+
 //Renderer that allows for custom web views embedded in the app. Has basic functionalty of a standard web view.
 namespace IntranetAlvatec.Droid.CustomRenders
 {

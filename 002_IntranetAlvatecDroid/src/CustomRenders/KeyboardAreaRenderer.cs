@@ -16,6 +16,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using AWindow = Android.Views.Window;
 
+[assembly: ExportRenderer(typeof(KeyboardArea), typeof(KeyboardAreaRenderer))]
+
 namespace IntranetAlvatec.Droid.CustomRenders
 {
     public class KeyboardAreaRenderer : ViewRenderer

@@ -1,6 +1,5 @@
 using Android.App;
 using IntranetAlvatec;
-using IntranetAlvatec.Contracts;
 using IntranetAlvatec.Droid;
 using IntranetAlvatec.Droid.Services;
 using IntranetAlvatec.Services;

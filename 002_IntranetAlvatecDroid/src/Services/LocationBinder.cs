@@ -3,7 +3,6 @@ using Android.Content;
 using Android.OS;
 using IntranetAlvatec.Classes;
 using IntranetAlvatec.Models.Api;
-using IntranetAlvatec.Repository;
 using System;
 using System.Threading.Tasks;
 

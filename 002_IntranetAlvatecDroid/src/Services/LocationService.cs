@@ -7,9 +7,7 @@ using Android.OS;
 using Android.Runtime;
 using Android.Util;
 using IntranetAlvatec.Classes;
-using IntranetAlvatec.Events.Api;
 using IntranetAlvatec.Models.Api;
-using IntranetAlvatec.Repository;
 using IntranetAlvatec.Services;
 using IntranetAlvatec.ViewModels.Cuadrante;
 using System;
@@ -73,7 +71,7 @@ namespace IntranetAlvatec.Droid.Services
 
         public void StartLocationUpdates(CuadranteOnDemandDetailViewModel.OnDemandItem onDemandItem, TurnoOnDemand turno)
         {
-            _location?.StartLocationUpdates(onDemandItem, turno);
+            Xamarin.Forms.DependencyService.Get<Interfaces.IStartService>().StartForegroundServiceCompat();
         }
 
         public void EnableTimer()

@@ -1,0 +1,139 @@
+// Stand-in for Mono.Android's Android.Content: contexts, intents, services and resources as plain .NET objects.
+using System;
+using System.Collections.Generic;
+using Android.App;
+using Android.OS;
+
+namespace Android.Content
+{
+    public abstract class Context : Java.Lang.Object
+    {
+        static readonly Dictionary<Type, Service> services = new Dictionary<Type, Service>();
+        static int startId;
+
+        public virtual Res.Resources Resources { get; } = new Res.Resources();
+
+        public virtual void StartActivity(Intent intent) => Activity.Launch(intent.ComponentType, intent);
+
+        public ComponentName StartService(Intent service)
+        {
+            Create(service.ComponentType).OnStartCommand(service, 0, ++startId);
+            return new ComponentName(service.ComponentType);
+        }
+
+        public bool BindService(Intent service, IServiceConnection conn, Bind flags)
+        {
+            conn.OnServiceConnected(new ComponentName(service.ComponentType), Create(service.ComponentType).OnBind(service));
+            return true;
+        }
+
+        static Service Create(Type type)
+        {
+            lock (services)
+            {
+                if (!services.TryGetValue(type, out var service))
+                {
+                    services[type] = service = (Service)Activator.CreateInstance(type);
+                    service.OnCreate();
+                }
+                return service;
+            }
+        }
+    }
+
+    public class ContextWrapper : Context
+    {
+    }
+
+    public class Intent : Java.Lang.Object
+    {
+        public Intent()
+        {
+        }
+
+        public Intent(Context packageContext, Type type)
+        {
+            ComponentType = type;
+        }
+
+        public Type ComponentType { get; }
+
+        public Bundle Extras { get; private set; }
+
+        public Intent PutExtra(string name, string value)
+        {
+            (Extras = Extras ?? new Bundle()).PutString(name, value);
+            return this;
+        }
+
+        public string GetStringExtra(string name) => Extras?.GetString(name);
+    }
+
+    public class ComponentName : Java.Lang.Object
+    {
+        public ComponentName(Type type)
+        {
+            ClassName = type.FullName;
+        }
+
+        public string ClassName { get; }
+    }
+
+    public interface IServiceConnection
+    {
+        void OnServiceConnected(ComponentName name, IBinder service);
+        void OnServiceDisconnected(ComponentName name);
+    }
+
+    [Flags]
+    public enum Bind
+    {
+        AutoCreate = 1
+    }
+}
+
+namespace Android.Content.PM
+{
+    [Flags]
+    public enum ConfigChanges
+    {
+        Orientation = 0x80,
+        ScreenSize = 0x400
+    }
+
+    public enum ScreenOrientation
+    {
+        Sensor = 4
+    }
+
+    public enum LaunchMode
+    {
+        Multiple = 0,
+        SingleTop = 1,
+        SingleTask = 2
+    }
+}
+
+namespace Android.Content.Res
+{
+    public class Resources : Java.Lang.Object
+    {
+        public Util.DisplayMetrics DisplayMetrics { get; } = new Util.DisplayMetrics();
+
+        public int GetIdentifier(string name, string defType, string defPackage) => 0;
+
+        public int GetDimensionPixelSize(int id) => 0;
+    }
+
+    public class ColorStateList : Java.Lang.Object
+    {
+        ColorStateList(Graphics.Color color)
+        {
+            DefaultColor = color;
+        }
+
+        public Graphics.Color DefaultColor { get; }
+
+        public static ColorStateList ValueOf(Graphics.Color color) => new ColorStateList(color);
+    }
+}

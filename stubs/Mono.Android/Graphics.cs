@@ -1,0 +1,195 @@
+// Stand-in for Mono.Android's Android.Graphics: colours, geometry and bitmaps as plain values; nothing is drawn.
+using System;
+
+namespace Android.Graphics
+{
+    public struct Color
+    {
+        public Color(int argb)
+        {
+            Argb = argb;
+        }
+
+        public int Argb { get; }
+
+        public static Color White => new Color(unchecked((int)0xFFFFFFFF));
+
+        public static Color Red => new Color(unchecked((int)0xFFFF0000));
+
+        public static implicit operator int(Color color) => color.Argb;
+    }
+
+    public class Bitmap : Java.Lang.Object
+    {
+        public int Width { get; private set; }
+
+        public int Height { get; private set; }
+
+        public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap { Width = width, Height = height };
+
+        public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) => new Bitmap { Width = dstWidth, Height = dstHeight };
+
+        public sealed class Config : Java.Lang.Object
+        {
+            public static Config Argb8888 { get; } = new Config();
+        }
+    }
+
+    public static class BitmapFactory
+    {
+        public static Bitmap DecodeResource(Content.Res.Resources res, int id) => Bitmap.CreateBitmap(1, 1, Bitmap.Config.Argb8888);
+    }
+
+    public class Canvas : Java.Lang.Object
+    {
+        public Canvas(Bitmap bitmap)
+        {
+            Width = bitmap.Width;
+            Height = bitmap.Height;
+        }
+
+        public int Width { get; }
+
+        public int Height { get; }
+
+        public int Save() => 1;
+
+        public bool ClipPath(Path path) => true;
+
+        public void Restore()
+        {
+        }
+
+        public void DrawBitmap(Bitmap bitmap, Rect src, Rect dst, Paint paint)
+        {
+        }
+    }
+
+    public class Path : Java.Lang.Object
+    {
+        public void Reset()
+        {
+        }
+
+        public void AddRoundRect(RectF rect, float rx, float ry, Direction dir)
+        {
+        }
+
+        public void Close()
+        {
+        }
+
+        public sealed class Direction : Java.Lang.Object
+        {
+            public static Direction Cw { get; } = new Direction();
+        }
+    }
+
+    public class RectF : Java.Lang.Object
+    {
+        public RectF(float left, float top, float right, float bottom)
+        {
+            Left = left;
+            Top = top;
+            Right = right;
+            Bottom = bottom;
+        }
+
+        public float Left { get; }
+        public float Top { get; }
+        public float Right { get; }
+        public float Bottom { get; }
+    }
+
+    public class Rect : Java.Lang.Object
+    {
+        public Rect()
+        {
+        }
+
+        public Rect(int left, int top, int right, int bottom)
+        {
+            Set(left, top, right, bottom);
+        }
+
+        public int Left { get; set; }
+        public int Top { get; set; }
+        public int Right { get; set; }
+        public int Bottom { get; set; }
+
+        public void Set(int left, int top, int right, int bottom)
+        {
+            Left = left;
+            Top = top;
+            Right = right;
+            Bottom = bottom;
+        }
+    }
+
+    public class Paint : Java.Lang.Object
+    {
+        public Paint(PaintFlags flags)
+        {
+        }
+
+        public int Alpha { get; set; } = 255;
+    }
+
+    [Flags]
+    public enum PaintFlags
+    {
+        AntiAlias = 1
+    }
+
+    public class Outline : Java.Lang.Object
+    {
+        public Rect Rect { get; private set; }
+
+        public float Radius { get; private set; }
+
+        public void SetRoundRect(Rect rect, float radius)
+        {
+            Rect = rect;
+            Radius = radius;
+        }
+    }
+
+    public class PorterDuff : Java.Lang.Object
+    {
+        public sealed class Mode : Java.Lang.Object
+        {
+            public static Mode SrcAtop { get; } = new Mode();
+        }
+    }
+}
+
+namespace Android.Graphics.Drawables
+{
+    public class Drawable : Java.Lang.Object
+    {
+        public Rect Bounds { get; } = new Rect();
+
+        public Color? ColorFilter { get; private set; }
+
+        public void SetBounds(int left, int top, int right, int bottom) => Bounds.Set(left, top, right, bottom);
+
+        public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = color;
+    }
+
+    public class GradientDrawable : Drawable
+    {
+        public int Color { get; private set; }
+
+        public float CornerRadius { get; private set; }
+
+        public void SetColor(Content.Res.ColorStateList colorStateList) => Color = colorStateList.DefaultColor;
+
+        public void SetColor(int argb) => Color = argb;
+
+        public void SetCornerRadius(float radius) => CornerRadius = radius;
+
+        public void SetStroke(int width, Graphics.Color color)
+        {
+        }
+    }
+}

@@ -1,0 +1,62 @@
+// Stand-in for Xamarin.Forms.Platform.Android's FormsAppCompatActivity: hosts a Forms application and passes the
+// activity's lifecycle on to it (start, sleep, resume) and the back button to its top page.
+using System.Linq;
+
+namespace Xamarin.Forms.Platform.Android
+{
+    public class FormsAppCompatActivity : global::AndroidX.AppCompat.App.AppCompatActivity
+    {
+        Application application;
+        bool started;
+
+        public void LoadApplication(Application application)
+        {
+            this.application = application;
+            Application.Current = application;
+            SetContentView(new FormsViewGroup(this));
+        }
+
+        protected override void OnCreate(global::Android.OS.Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+        }
+
+        protected override void OnStart()
+        {
+            base.OnStart();
+            if (application == null)
+            {
+                return;
+            }
+            if (started)
+            {
+                application.SendResume();
+            }
+            else
+            {
+                started = true;
+                application.SendStart();
+            }
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+        }
+
+        public override void OnBackPressed()
+        {
+            var page = application?.MainPage?.Navigation.ModalStack.LastOrDefault() ?? application?.MainPage;
+            if (page?.SendBackButtonPressed() != true)
+            {
+                base.OnBackPressed();
+            }
+        }
+
+        protected override void OnStop()
+        {
+            base.OnStop();
+            application?.SendSleep();
+        }
+    }
+}
