@@ -24,6 +24,11 @@ namespace Rg.Plugins.Popup.Pages
         }
 
         protected virtual bool OnBackgroundClicked() => CloseWhenBackgroundIsClicked;
+
+        /// <summary>
+        /// The platform closes the popup on the back key unless the page answers true.
+        /// </summary>
+        protected override bool OnBackButtonPressed() => false;
     }
 }
 
