@@ -1,6 +1,6 @@
 // Stand-in of the company servers: the intranet (REST services and web pages), the update status, the identity
 // token endpoint and Microsoft Graph. Its data comes from data.json beside it (or --data=<file>) and changes in
-// memory; every answer is computed from that data and the signed-in employee. GET /__log lists the requests received.
+// memory; every answer is computed from that data and the signed-in employee. GET /__log lists the requests received; POST /__reset reloads the data.
 using System.Buffers.Binary;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -17,7 +17,8 @@ using Microsoft.AspNetCore.WebUtilities;
 var builder = WebApplication.CreateBuilder(args);
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
 var app = builder.Build();
-var data = new Data(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "data.json"));
+var dataFile = builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "data.json");
+var data = new Data(dataFile);
 var log = new ConcurrentQueue<JsonObject>();
 var gate = new SemaphoreSlim(1);
 
@@ -29,7 +30,7 @@ app.Use(async (ctx, next) =>
         var req = ctx.Request;
         req.Path = Regex.Replace(req.Path.Value ?? "/", "/{2,}", "/");
         var path = req.Path.Value!;
-        if (path == "/__log")
+        if (path.StartsWith("/__"))
         {
             await next();
             return;
@@ -113,6 +114,12 @@ bool Shown(JsonNode? node, Emp? e) => node?["countries"] is not JsonArray countr
 app.MapGet("/__log", () => J(log.ToArray()));
 app.MapDelete("/__log", () =>
 {
+    log.Clear();
+    return Results.Ok();
+});
+app.MapPost("/__reset", () =>
+{
+    data = new Data(dataFile);
     log.Clear();
     return Results.Ok();
 });
@@ -963,7 +970,7 @@ static class Tools
         ["html"] = n["html"]?.DeepClone(),
         ["urlImg"] = n["urlImg"]?.DeepClone(),
         ["url"] = n["url"]?.DeepClone(),
-        ["buttons"] = n["buttons"]?.DeepClone() ?? new JsonArray(),
+        ["buttons"] = n["buttons"]?.DeepClone(),
         ["idOffer"] = n["idOffer"]?.DeepClone(),
         ["event"] = n["event"]?.DeepClone()
     };
