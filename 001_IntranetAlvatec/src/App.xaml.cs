@@ -9,6 +9,7 @@ using IntranetAlvatec.Services.Navigation;
 using IntranetAlvatec.Resx;
 using IntranetAlvatec.Helpers;
 using IntranetAlvatec.Services;
+using IntranetAlvatec.i18N;
 
 namespace IntranetAlvatec
 {
@@ -35,6 +36,14 @@ namespace IntranetAlvatec
             // The config is initialized in the constructor, before OnStart wires handlers that
             // read and write it.
             CrossBase<AppCfg>.Current.Initialize();
+
+            var localize = DependencyService.Get<ILocalize>();
+            if (localize != null)
+            {
+                var ci = localize.GetCurrentCultureInfo();
+                AppResources.Culture = ci;
+                localize.SetLocale(ci);
+            }
 
             MainPage = new LoadingPage();
         }
@@ -131,6 +140,13 @@ namespace IntranetAlvatec
             if (!login)
             {
                 ViewModelLocator.Resolve<INavigationService>().NavigateToPage<LoginPage>();
+            }
+            else if (CrossBase<AppCfg>.Current.GoToNotifications)
+            {
+                // On Android an opened notification resumes the app: the pending jump is made here.
+                CrossBase<AppCfg>.Current.GoToNotifications = false;
+                await CrossBase<NavigationHelper>.Current.NavigateTo("notificaciones_bicolor",
+                    AppResources.notification_title, "notificaciones", ViewModelLocator.Resolve<INavigationService>(), null);
             }
         }
     }

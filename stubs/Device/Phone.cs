@@ -238,6 +238,9 @@ namespace Device
                     search.Text = text;
                     search.OnSearchButtonPressed();
                     break;
+                case TimePicker time:
+                    time.Time = TimeSpan.ParseExact(text, "hh\\:mm", CultureInfo.InvariantCulture);
+                    break;
                 default:
                     throw new DeviceException($"{number} takes no text");
             }
@@ -700,7 +703,7 @@ namespace Device
         /// <summary>The view an items view shows for an item: its template's content with the item as binding context.</summary>
         View ItemView(ItemsView list, object item, DataTemplate template)
         {
-            var views = itemViews.GetOrCreateValue(list);
+            var views = itemViews.GetValue(list, l => Watch((ItemsView)l));
             if (item == null)
             {
                 return null;
@@ -724,6 +727,48 @@ namespace Device
                 list.AddLogicalChild(view);
             }
             return views[item] = view;
+        }
+
+        /// <summary>A list's item views, dropped where a platform list rebinds: a new template, items removed from its source.</summary>
+        static Dictionary<object, View> Watch(ItemsView list)
+        {
+            var views = new Dictionary<object, View>();
+            System.Collections.Specialized.INotifyCollectionChanged source = null;
+            void Drop(IEnumerable<object> items)
+            {
+                foreach (var item in items.Where(views.ContainsKey).ToList())
+                {
+                    list.RemoveLogicalChild(views[item]);
+                    views.Remove(item);
+                }
+            }
+            void Changed(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) =>
+                Drop(e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset ? views.Keys : e.OldItems?.Cast<object>() ?? Enumerable.Empty<object>());
+            void Hook()
+            {
+                if (source != null)
+                {
+                    source.CollectionChanged -= Changed;
+                }
+                source = list.ItemsSource as System.Collections.Specialized.INotifyCollectionChanged;
+                if (source != null)
+                {
+                    source.CollectionChanged += Changed;
+                }
+            }
+            Hook();
+            list.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(ItemsView.ItemsSource))
+                {
+                    Hook();
+                }
+                else if (e.PropertyName == nameof(ItemsView.ItemTemplate))
+                {
+                    Drop(views.Keys);
+                }
+            };
+            return views;
         }
 
         static string Html(string html) =>
@@ -751,7 +796,7 @@ namespace Device
 
         static string Describe(object data, int depth)
         {
-            if (data == null || data is string || data.GetType().IsPrimitive || data is Color || depth > 3)
+            if (data == null || data is string || data.GetType().IsPrimitive || data is Color || depth > 4)
             {
                 return Convert.ToString(data, CultureInfo.InvariantCulture);
             }
@@ -762,7 +807,7 @@ namespace Device
             var parts = data.GetType().GetProperties()
                 .Where(p => p.GetIndexParameters().Length == 0 && (p.PropertyType == typeof(string) || p.PropertyType.IsPrimitive
                     || typeof(IEnumerable).IsAssignableFrom(p.PropertyType) && !p.PropertyType.GetInterfaces().Concat(new[] { p.PropertyType }).Any(i => i.IsGenericType && i.GetGenericArguments()[0] == typeof(Color))))
-                .Where(p => depth < 2 || !typeof(IEnumerable).IsAssignableFrom(p.PropertyType) || p.PropertyType == typeof(string))
+                .Where(p => depth < 3 || !typeof(IEnumerable).IsAssignableFrom(p.PropertyType) || p.PropertyType == typeof(string))
                 .Select(p => (p.Name, Value: p.GetValue(data)))
                 .Where(p => p.Value != null && !(p.Value is bool) && !(p.Value is string s && s.Length == 0))
                 .Select(p => $"{p.Name}={Describe(p.Value, depth + 1)}");
@@ -917,6 +962,9 @@ namespace Device
                     case DatePicker date:
                         Leaf("date picker", "date", $"date: {date.Date:yyyy-MM-dd}");
                         return;
+                    case TimePicker time:
+                        Leaf("time picker", "type", $"time: {time.Time:hh\\:mm}");
+                        return;
                     case ActivityIndicator indicator:
                         if (indicator.IsRunning)
                         {
@@ -945,7 +993,9 @@ namespace Device
                         }
                         return;
                     case ItemsView items:
+                        WalkPart((items as StructuredItemsView)?.Header, items, depth);
                         WalkItems(items, depth);
+                        WalkPart((items as StructuredItemsView)?.Footer, items, depth);
                         return;
                 }
                 var data = element.GetType().GetProperty("ChartData")?.GetValue(element);
@@ -974,6 +1024,18 @@ namespace Device
                 foreach (var child in children.ToList())
                 {
                     Walk(child, depth);
+                }
+            }
+
+            void WalkPart(object part, ItemsView list, int depth)
+            {
+                if (part is View view)
+                {
+                    if (view.Parent == null)
+                    {
+                        list.AddLogicalChild(view);
+                    }
+                    Walk(view, depth + 1);
                 }
             }
 
@@ -1008,7 +1070,7 @@ namespace Device
                     }
                     return;
                 }
-                var views = phone.itemViews.GetOrCreateValue(list);
+                var views = phone.itemViews.GetValue(list, l => Watch((ItemsView)l));
                 foreach (var stale in views.Keys.Where(k => !items.Contains(k) && k != list.EmptyView).ToList())
                 {
                     list.RemoveLogicalChild(views[stale]);

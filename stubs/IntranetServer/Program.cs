@@ -1,6 +1,7 @@
 // Stand-in of the company servers: the intranet (REST services and web pages), the update status, the identity
 // token endpoint and Microsoft Graph. Its data comes from data.json beside it (or --data=<file>) and changes in
-// memory; every answer is computed from that data and the signed-in employee. GET /__log lists the requests received; POST /__reset reloads the data.
+// memory; every answer is computed from that data and the signed-in employee. GET /__log lists the requests received; POST /__reset reloads the data;
+// POST /__update/{platform} with a status JSON replaces that platform's update status.
 using System.Buffers.Binary;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -123,6 +124,11 @@ app.MapPost("/__reset", () =>
     log.Clear();
     return Results.Ok();
 });
+app.MapPost("/__update/{platform}", async (string platform, HttpRequest r) =>
+{
+    data.Root["update"]![platform] = await r.ReadFromJsonAsync<JsonNode>();
+    return Results.Ok();
+});
 
 // Identity and Microsoft Graph
 app.MapPost("/{tenant}/oauth2/v2.0/token", (HttpContext c) =>
@@ -161,7 +167,11 @@ app.MapPut("/v1.0/me/photo/$value", (HttpContext c) =>
 // Update status, profile, legal notice, password, countries
 app.MapGet("/dam/GLOBAL/public/Guia-App-Intranet/{platform}/status_app.json", (string platform) =>
     data.Root["update"]?[platform] is JsonNode status ? J(status) : Results.NotFound());
-app.MapGet("/v2/mobile/jsonprofile", (HttpContext c) => J(E(c).Profile()));
+app.MapGet("/v2/mobile/jsonprofile", (HttpContext c) =>
+{
+    c.Response.Cookies.Append("JSESSIONID", Tools.Guid(E(c).Account));
+    return J(E(c).Profile());
+});
 app.MapGet("/.rest/avisoLegal/v1/getAvisoLegal", (HttpContext c) =>
 {
     var e = E(c);
@@ -397,7 +407,7 @@ app.MapGet("/.rest/nominas/v1/lista_nominas", (HttpContext c) =>
     var e = E(c);
     var type = P(c, "tp_Nomina");
     var datesOk = Tools.TryDate(P(c, "fec_Ini"), out var from) & Tools.TryDate(P(c, "fec_Fin"), out var to);
-    var error = !datesOk ? "Las fechas no son válidas." : from > to ? "La fecha de inicio es posterior a la de fin." : type is not ("" or "01" or "02" or "03") ? "El tipo de nómina no es válido." : "";
+    var error = Tools.S(e.D["payslips"], "error") is { Length: > 0 } refused ? refused : !datesOk ? "Las fechas no son válidas." : from > to ? "La fecha de inicio es posterior a la de fin." : type is not ("" or "01" or "02" or "03") ? "El tipo de nómina no es válido." : "";
     var list = error != "" ? new List<Nomina>() : e.Nominas.Where(n => n.Date.Date >= from.Date && n.Date.Date <= to.Date && (type == "" || n.Tipo == type)).OrderByDescending(n => n.Date).ToList();
     return J(new
     {
@@ -716,7 +726,8 @@ class Emp
             var except = Tools.S(schedule["except"], i.ToString());
             if (times != "" || except != "")
             {
-                Shifts.Add(Shift.Parse(day, times == "" ? "08:00-16:00" : times, except == "" ? "Turno" : except, centers[Tools.S(schedule, "center")]));
+                var at = except.Split('@');
+                Shifts.Add(Shift.Parse(day, times == "" ? "08:00-16:00" : times, except == "" ? "Turno" : at[0], centers[at.Length > 1 ? at[1] : Tools.S(schedule, "center")]));
             }
         }
         Avail = d["availability"]!.AsArray().Select(a =>
@@ -852,7 +863,7 @@ class News
 {
     public string Name, Id, Path, Country, Title, Text, Rol, Image;
     public string[] Paises, Areas, Tags;
-    public bool Outstanding;
+    public string Outstanding;
     public DateTime Date;
     public HashSet<string> Likes;
     public List<Comment> Comments;
@@ -870,7 +881,7 @@ class News
         Paises = Tools.List(n["paises"]) ?? new[] { Country };
         Areas = Tools.List(n["areas"]) ?? new[] { "ALL" };
         Tags = Tools.List(n["tags"]) ?? Array.Empty<string>();
-        Outstanding = Tools.Flag(n, "outstanding");
+        Outstanding = Tools.S(n, "outstanding");
         Date = Tools.Today.AddDays(n["day"]!.GetValue<int>()).AddHours(9);
         Likes = new HashSet<string>(Tools.List(n["likes"]) ?? Array.Empty<string>(), StringComparer.OrdinalIgnoreCase);
         Comments = (n["comments"] as JsonArray ?? new JsonArray()).Select((x, i) =>
@@ -889,7 +900,7 @@ class News
         ["tags"] = Tools.Arr(Tags),
         ["imageHome"] = Tools.Image(Image),
         ["image"] = Tools.Image(Image),
-        ["jcrOutstanding"] = Outstanding ? "true" : "false",
+        ["jcrOutstanding"] = Outstanding,
         ["jcrDescription"] = Text,
         ["jcrTitle"] = Title,
         ["rol"] = Rol,

@@ -13,6 +13,8 @@ namespace Android.Content
 
         public virtual Res.Resources Resources { get; } = new Res.Resources();
 
+        public virtual PM.PackageManager PackageManager { get; } = new PM.PackageManager();
+
         public virtual void StartActivity(Intent intent) => Activity.Launch(intent.ComponentType, intent);
 
         public ComponentName StartService(Intent service)
@@ -94,6 +96,13 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
+    public class PackageManager : Java.Lang.Object
+    {
+        /// <summary>The apps installed on the phone are the packages named in DEVICE_APPS (comma-separated).</summary>
+        public Intent GetLaunchIntentForPackage(string packageName) =>
+            Array.IndexOf((Environment.GetEnvironmentVariable("DEVICE_APPS") ?? "").Split(','), packageName) >= 0 ? new Intent() : null;
+    }
+
     [Flags]
     public enum ConfigChanges
     {

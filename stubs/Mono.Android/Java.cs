@@ -39,7 +39,8 @@ namespace Java.Util
             this.name = name;
         }
 
-        public static Locale Default => new Locale(CultureInfo.CurrentCulture.Name.Replace("-", "_"));
+        /// <summary>The phone's locale: the host's culture, or es_ES where the host has none (the invariant culture).</summary>
+        public static Locale Default => new Locale(CultureInfo.CurrentCulture.Name == "" ? "es_ES" : CultureInfo.CurrentCulture.Name.Replace("-", "_"));
 
         public override string ToString() => name;
     }

@@ -7,7 +7,7 @@ using System.Linq;
 namespace IntranetAlvatec.Converters
 {
     /// <summary>
-    /// Reads a comment thread node: its comments are the child nodes that "@nodes" names.
+    /// Reads a comment thread node: its comments are the child nodes that "@nodes" names (no thread: no comments).
     /// </summary>
     public class CommentsConverter : JsonConverter
     {
@@ -21,9 +21,8 @@ namespace IntranetAlvatec.Converters
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             var thread = JObject.Load(reader)["results"] as JObject;
-            var results = thread?.ToObject<NewCommentsItemApiModel.Comments>();
-            if (results != null)
-                results.Comment = (results.Nodes ?? new string[0]).Select(n => thread[n]?.ToObject<NewCommentsItemApiModel.Comment>()).Where(c => c != null).ToList();
+            var results = thread?.ToObject<NewCommentsItemApiModel.Comments>() ?? new NewCommentsItemApiModel.Comments();
+            results.Comment = (results.Nodes ?? new string[0]).Select(n => thread[n]?.ToObject<NewCommentsItemApiModel.Comment>()).Where(c => c != null).ToList();
             return new NewCommentsItemApiModel { Results = results };
         }
 

@@ -15,7 +15,7 @@ namespace IntranetAlvatec.Converters
             var link = value as string;
             if (string.IsNullOrEmpty(link))
                 return null;
-            if (!Uri.TryCreate(link, UriKind.Absolute, out var uri))
+            if (!Uri.TryCreate(link, UriKind.Absolute, out var uri) || uri.IsFile)
                 uri = new Uri(new Uri(CrossBase<AppCfg>.Current.BASE_URL), link.TrimStart('/'));
             return ImageSource.FromUri(uri);
         }

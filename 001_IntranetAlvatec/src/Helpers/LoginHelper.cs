@@ -13,7 +13,7 @@ namespace IntranetAlvatec.Helpers
         {
             CrossBase<AppCfg>.Current.IdEmpleado = profile.Employecode;
             Preferences.Set(AppPreferences.Perfil.Nombre, profile.Name);
-            Preferences.Set(AppPreferences.Perfil.Usuario, profile.Usuario);
+            Preferences.Set(AppPreferences.Perfil.Usuario, profile.Name);
             Preferences.Set(AppPreferences.Perfil.Puesto, profile.Puesto);
             Preferences.Set(AppPreferences.Perfil.Foto, profile.Foto);
             Preferences.Set(AppPreferences.Perfil.Pais, profile.Country);

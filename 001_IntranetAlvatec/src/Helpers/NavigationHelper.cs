@@ -20,8 +20,9 @@ using Xamarin.Forms;
 namespace IntranetAlvatec.Helpers
 {
     /// <summary>
-    /// Opens what a menu entry names: its own page (keyed by icon or href), the options page of an
-    /// entry with sections, the logout dialog, or the intranet page of its href in a web view.
+    /// Opens what a menu entry names: its own page (keyed by href, else by the icon of an entry whose
+    /// href is no link), the options page of an entry with sections, the logout dialog, or the
+    /// intranet page of its href in a web view.
     /// </summary>
     public class NavigationHelper
     {
@@ -44,7 +45,7 @@ namespace IntranetAlvatec.Helpers
             {
                 await PopupNavigation.Instance.PushAsync(new LogoutDialog());
             }
-            else if (Pages.TryGetValue(key ?? "", out Type page) || Pages.TryGetValue(href ?? "", out page))
+            else if (Pages.TryGetValue(href ?? "", out Type page) || (href == null || !href.Contains("/")) && Pages.TryGetValue(key ?? "", out page))
             {
                 var view = (Page)(page.GetConstructor(new[] { typeof(string) }) != null ? Activator.CreateInstance(page, label) : Activator.CreateInstance(page));
                 if (!navigationService.IsCurrentPosition(page, view))

@@ -25,6 +25,7 @@ namespace IntranetAlvatec.Services
     {
         public const string APPLICATION_JSON = "application/json";
         const string CookiesFile = "Cookies";
+        static readonly object CookiesLock = new object();
 
         /// <summary>
         /// A null method is a GET. A GET's model goes into the query string, a POST's into a form
@@ -74,10 +75,13 @@ namespace IntranetAlvatec.Services
         {
             var container = new CookieContainer();
             var path = Path.Combine(FileSystem.AppDataDirectory, name);
-            if (File.Exists(path))
+            lock (CookiesLock)
             {
-                foreach (var c in JArray.Parse(File.ReadAllText(path)))
-                    container.Add(new Cookie((string)c["Name"], (string)c["Value"], (string)c["Path"], (string)c["Domain"]) { Expires = (DateTime)c["Expires"], Secure = (bool)c["Secure"], HttpOnly = (bool)c["HttpOnly"] });
+                if (File.Exists(path))
+                {
+                    foreach (var c in JArray.Parse(File.ReadAllText(path)))
+                        container.Add(new Cookie((string)c["Name"], (string)c["Value"], (string)c["Path"], (string)c["Domain"]) { Expires = (DateTime)c["Expires"], Secure = (bool)c["Secure"], HttpOnly = (bool)c["HttpOnly"] });
+                }
             }
             return container;
         }
@@ -85,7 +89,10 @@ namespace IntranetAlvatec.Services
         static void SaveCookiesToDisk(string name, CookieContainer container)
         {
             var cookies = CookieHelper.GetAllCookies(container).Select(c => new { c.Name, c.Value, c.Path, c.Domain, c.Expires, c.Secure, c.HttpOnly });
-            File.WriteAllText(Path.Combine(FileSystem.AppDataDirectory, name), JsonConvert.SerializeObject(cookies));
+            lock (CookiesLock)
+            {
+                File.WriteAllText(Path.Combine(FileSystem.AppDataDirectory, name), JsonConvert.SerializeObject(cookies));
+            }
         }
 
         public static void ClearCookies()

@@ -139,10 +139,10 @@ namespace IntranetAlvatec.ViewModels
                     DetalleNoticia.LikeUsuario = NewInfoHelper.FormatLikeInfo(oNewLikesItemApiModel.Like) > 0;
                     DetalleNoticia.IconoLike = DetalleNoticia.LikeUsuario ? "corazon_negro.svg" : "corazon.svg";
 
-                    DetalleNoticia.NumComments = await _newsService.GetNewCommentsNumber(new GetNewCommentItemApiModel { Reference = DetalleNoticia.Path });
+                    DetalleNoticia.NumComments = await _newsService.GetNewCommentsNumber(new GetNewCommentItemApiModel { Reference = DetalleNoticia.Path, Id = DetalleNoticia.Id });
                 }
 
-                DetalleNoticia.NumComments = await _newsService.GetNewCommentsNumber(new GetNewCommentItemApiModel { Reference = DetalleNoticia.Path });
+                DetalleNoticia.NumComments = await _newsService.GetNewCommentsNumber(new GetNewCommentItemApiModel { Reference = DetalleNoticia.Path, Id = DetalleNoticia.Id });
                 // For example, a date of 5 March 2024 is shown as 05/03/2024.
                 Fecha = DetalleNoticia.JcrDate.ToString("dd/MM/yyyy");
             }

@@ -88,11 +88,9 @@ namespace IntranetAlvatec.ViewModels
                 }
                 List<PieEntry> entries = new List<PieEntry>();
                 var nom = AppData.Current.SelectedNomina;
-                // float.Parse uses the current culture, so the decimal separator in Liquido and
-                // Retenido must match the device locale or the parse throws. The catch then logs
-                // the error and leaves the chart unset.
-                entries.Add(new PieEntry(float.Parse(nom.Liquido), ""));
-                entries.Add(new PieEntry(float.Parse(nom.Retenido), ""));
+                // The amounts come in Spanish format ("1.234,56") whatever the device locale.
+                entries.Add(new PieEntry(nom.LiquidoFloat, ""));
+                entries.Add(new PieEntry(float.Parse(nom.Retenido, System.Globalization.CultureInfo.GetCultureInfo("es-ES")), ""));
                 // The colours apply by slice order: the first goes to the net slice and the second
                 // to the withheld slice. Each has a fixed RGB fallback when the resource key is
                 // missing.

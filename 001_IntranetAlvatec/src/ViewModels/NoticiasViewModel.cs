@@ -88,7 +88,7 @@ namespace IntranetAlvatec.ViewModels
             }
             IsBusy = true;
             var filtro = ViewModelLocator.Resolve<NewFilterViewModel>();
-            var model = filtro.FilterEnabled ? filtro.FormatRequestData(_newOffset, ItemTreshold) : GetNewsApiModel.LoadNewsSectionMore(_newOffset, ItemTreshold);
+            var model = filtro.FilterEnabled ? filtro.FormatRequestData(_newOffset, ItemTreshold) : GetNewsApiModel.LoadNewsMore(_newOffset, ItemTreshold);
             var list = await _newsService.GetNews(model);
             if (list != null)
             {

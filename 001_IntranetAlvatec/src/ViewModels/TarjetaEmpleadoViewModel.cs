@@ -231,6 +231,7 @@ namespace IntranetAlvatec.ViewModels
 
         private ICommand _openInfoPopupCommand;
         public ICommand OpenInfoPopupCommand => _openInfoPopupCommand ?? (_openInfoPopupCommand = new Command(OpenInfoPopupAction));
+        public ICommand OpenQRCommand => OpenInfoPopupCommand;
 
         private readonly IPhotoService _photoService;
         private QrInfoPage _qrInfoPopup;
@@ -239,8 +240,6 @@ namespace IntranetAlvatec.ViewModels
         {
             try
             {
-                // The popup field is never assigned in this class, so this command does nothing
-                // unless it is set elsewhere.
                 if (_qrInfoPopup != null)
                 {
                     await PopupNavigation.Instance.PushAsync(_qrInfoPopup);
@@ -291,6 +290,7 @@ namespace IntranetAlvatec.ViewModels
             };
             var qrStr = JsonConvert.SerializeObject(myEmployeeQrValue);
             QRValue = qrStr;
+            _qrInfoPopup = new QrInfoPage(qrStr);
         }
 
         public override void OnDisappearing()

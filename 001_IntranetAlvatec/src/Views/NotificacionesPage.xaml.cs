@@ -33,9 +33,9 @@ namespace IntranetAlvatec.Views
         public static AppMenuInferior menuInferior;
         public NotificacionesPage(string pageTitle)
         {
+            ViewModelLocator.Resolve<NotificacionesPageViewModel>().PageTitle = pageTitle;
             InitializeComponent();
             BindingContext = ViewModelLocator.Resolve<NotificacionesPageViewModel>();
-            ((NotificacionesPageViewModel)BindingContext).PageTitle = pageTitle;
         }
 
         private async void OptionsSubMenu_OptionSelectionChanged(object sender, TappedEventArgs e)

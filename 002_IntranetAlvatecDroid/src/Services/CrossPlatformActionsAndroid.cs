@@ -63,7 +63,7 @@ namespace IntranetAlvatec.Droid.Services
 
         public bool IsAppInstalled(string packageName)
         {
-            return false;
+            return Android.App.Application.Context.PackageManager.GetLaunchIntentForPackage(packageName) != null;
         }
 
         public Task<bool> LaunchAppInstalled(string packageName)

@@ -69,6 +69,7 @@ namespace IntranetAlvatec.Views.Dialogos
             await ViewModelLocator.Resolve<Services.IAuthService>().SignOutAsync();
             PopupDialogResult = DialogResult.Yes;
             ExitDialog();
+            ViewModelLocator.Resolve<Services.Navigation.INavigationService>().NavigateToPage<LoginPage>();
         }
 
         protected override bool OnBackButtonPressed()

@@ -1,0 +1,82 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using IntranetAlvatec.Helpers;
+using Xunit;
+
+namespace IntranetAlvatec.Tests
+{
+    public class WebTests : AppTest
+    {
+        internal static T Shown<T>() => Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.OfType<T>().Last();
+
+        internal static int After(string screen, string text, string target) =>
+            int.Parse(Regex.Match(screen, Regex.Escape(text) + @"[\s\S]*?\[(\d+)\] " + Regex.Escape(target)).Groups[1].Value);
+
+        /// <summary>The page the web view shows, as the server answers its URL and bearer header.</summary>
+        internal static string Fetch(string screen)
+        {
+            var web = Regex.Match(screen, @"web: (\S+) \(Authorization: (Bearer \S+)\)");
+            using var http = new HttpClient();
+            http.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", web.Groups[2].Value);
+            return WebUtility.HtmlDecode(http.GetStringAsync(web.Groups[1].Value).Result);
+        }
+
+        [Fact]
+        public void MenuLinkOpensItsPageWithTokenAndCookies()
+        {
+            Phone.Launch();
+            SignIn();
+            Phone.WaitFor("Portal del empleado");
+            var screen = Phone.Tap("Portal del empleado");
+            Assert.Contains("Ana García López, Vigilante de seguridad", Fetch(screen));
+            Assert.StartsWith("JSESSIONID=", Android.Webkit.CookieManager.Instance.GetCookie("127.0.0.1"));
+            screen = Phone.Link(Phone.Find("web:"), Intranet.Url + "es/intranetalvatec/rrhh/vacaciones");
+            Assert.Contains("Código de empleado: E1001", Fetch(screen));
+        }
+
+        [Fact]
+        public void MyProfileShowsTheEmployeesPage()
+        {
+            Phone.Launch();
+            SignIn();
+            Phone.WaitFor("Mi perfil");
+            Phone.Tap("Mi perfil");
+            var screen = Phone.Tap("Mi perfil");
+            Assert.Contains("Hola, Ana García López", Fetch(screen));
+        }
+
+        [Fact]
+        public void MyAppsOpensTheInstalledAppOrTheStore()
+        {
+            Environment.SetEnvironmentVariable("DEVICE_APPS", "com.alvatec.go");
+            Phone.Launch();
+            SignIn();
+            Phone.WaitFor("Mis apps");
+            Assert.Contains("Alvatec Campus", Phone.Tap("Mis apps"));
+            Phone.Tap("Alvatec GO");
+            Phone.Tap("Abrir");
+            Phone.Back();
+            Phone.Tap("Alvatec Nómina");
+            Phone.Tap("Descargar");
+            Environment.SetEnvironmentVariable("DEVICE_APPS", null);
+            Assert.Equal(new[] { "[device] launch: com.alvatec.go", "[device] launch: https://play.google.com/store/apps/details?id=com.alvatec.nomina" }, Phone.Transcript);
+        }
+
+        [Theory]
+        [InlineData("/es/a", false, "{S}es/a?mobileView=T", null)]
+        [InlineData("https://www.example.org/", false, "https://www.example.org/", null)]
+        [InlineData("https://www.example.org/", true, null, "[device] browser: https://www.example.org/")]
+        [InlineData("mailto:rrhh@alvatec.example", false, null, "[device] launch: mailto:rrhh@alvatec.example")]
+        public void InterceptUrlRootsIntranetLinks(string url, bool outside, string expected, string line)
+        {
+            Phone.Launch();
+            Phone.WaitFor("Iniciar sesión");
+            Assert.Equal(expected?.Replace("{S}", Intranet.Url), UrlHelper.InterceptUrl(url.Replace("{S}", Intranet.Url), true, outside));
+            Phone.WaitIdle();
+            Assert.Equal(line, Phone.Transcript.LastOrDefault());
+        }
+    }
+}
