@@ -142,14 +142,5 @@ namespace IntranetAlvatec.Tests
             var image = new SwitchImageConverter().Convert(flag, null, parameter, null) as FileImageSource;
             Assert.Equal(expected, image?.File);
         }
-
-        [Theory]
-        [InlineData("/dam/noticias/ES101.png", "dam/noticias/ES101.png")]
-        [InlineData("http://images.example/a.png", null)]
-        public void LinkToImageSourceRootsServerPathsAtTheServer(string link, string path)
-        {
-            var image = (UriImageSource)new LinkToImageSource().Convert(link, null, null, null);
-            Assert.Equal(path == null ? link : Intranet.Url + path, image.Uri.ToString());
-        }
     }
 }

@@ -35,7 +35,8 @@ namespace IntranetAlvatec.Tests
             Phone.Launch();
             SignIn();
             Phone.WaitFor(Iso);
-            return Phone.Tap("Noticias");
+            Phone.Tap("Noticias");
+            return Phone.WaitFor("list (10 items)");
         }
 
         [Fact]
@@ -43,8 +44,8 @@ namespace IntranetAlvatec.Tests
         {
             Assert.Contains("list (10 items), scroll for more", OpenNews());
             Intranet.Received();
-            var screen = Phone.Scroll(Phone.Find("scroll for more"));
-            Assert.Contains("list (16 items)", screen);
+            Phone.Scroll(Phone.Find("scroll for more"));
+            var screen = Phone.WaitFor("list (16 items)");
             Assert.Contains("Alvatec partenaire du marathon de Paris", screen);
             Assert.Contains("\"query\":\"?lang=es&offset=10&limit=10", Intranet.Received());
         }
@@ -60,8 +61,8 @@ namespace IntranetAlvatec.Tests
             Phone.Tap("Aceptar");
             Phone.Type(Phone.Find("entry \"Buscar\""), "agence");
             Intranet.Received();
-            var screen = Phone.Tap("button \"Buscar\"");
-            Assert.Contains("list (2 items)", screen);
+            Phone.Tap("button \"Buscar\"");
+            var screen = Phone.WaitFor("list (2 items)");
             Assert.Contains("Alvatec France ouvre une agence à Lyon", screen);
             Assert.Contains("Nouvelle tenue d'hiver", screen);
             Assert.Contains("jcrCountry=%22FR%22&q=agence", Intranet.Received());
@@ -102,14 +103,15 @@ namespace IntranetAlvatec.Tests
         {
             OpenNews();
             var screen = Phone.Tap(Carrera);
-            screen = Phone.Tap(Near(screen, "comentarios.svg", "", 1));
-            Assert.Contains("2 Comentarios", screen);
+            Phone.Tap(Near(screen, "comentarios.svg", "", 1));
+            screen = Phone.WaitFor("2 Comentarios");
             Assert.Matches(@"¡Nos vemos allí![\s\S]*Yo me apunto", screen);
             Phone.Type(Phone.Find("editor"), "Allí estaré");
             Intranet.Received();
-            Assert.Contains("Mensaje enviado", Phone.Tap("Enviar"));
-            screen = Phone.Answer("Aceptar");
-            Assert.Contains("3 Comentarios", screen);
+            Phone.Tap("Enviar");
+            Phone.WaitFor("Mensaje enviado");
+            Phone.Answer("Aceptar");
+            screen = Phone.WaitFor("3 Comentarios");
             Assert.Matches(@"Ana García López\s+Allí estaré[\s\S]*¡Nos vemos allí!", screen);
             Assert.Contains("\"body\":\"command=command&messageText=All%C3%AD+estar%C3%A9", Intranet.Received());
         }

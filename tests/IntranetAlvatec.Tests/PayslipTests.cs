@@ -14,12 +14,21 @@ namespace IntranetAlvatec.Tests
 {
     public class PayslipTests : AppTest
     {
-        string OpenPayslips(string account = Intranet.Ana)
+        /// <summary>Launches the app as a fresh process would: no view models nor payslips kept from an earlier test.</summary>
+        void Launch()
         {
+            App.Locator = null;
+            Classes.AppData.Reset();
             Phone.Launch();
-            SignIn(account);
+        }
+
+        string OpenPayslips()
+        {
+            Launch();
+            SignIn();
             Phone.WaitFor("Mi nómina");
-            return Phone.Tap("Mi nómina");
+            Phone.Tap("Mi nómina");
+            return Phone.WaitFor("Histórico de nóminas");
         }
 
         int Number(string screen, string kind, int nth = 0) =>
@@ -34,7 +43,8 @@ namespace IntranetAlvatec.Tests
             var list = OpenPayslips();
             Assert.Contains($"fec_Fin={now.Year:0000}-{now.Month:00}-{DateTime.DaysInMonth(now.Year, now.Month)}&fec_Ini={now.AddMonths(-12):yyyy-MM-dd}&tp_Nomina=", Intranet.Received());
             Assert.Contains("1.839,43 €", list);
-            var detail = Phone.Tap(Phone.Find("nomina_blanco.svg"));
+            Phone.Tap(Phone.Find("nomina_blanco.svg"));
+            var detail = Phone.WaitFor("Neto a percibir");
             Assert.Contains("Devengos\n2.270,90 €\nDeducciones\n431,47 €\nNeto a percibir\n1.839,43 €", detail);
             Assert.Contains("Descarga completada", Phone.Tap("Descargar nómina"));
             Phone.Tap("Aceptar");
@@ -46,6 +56,7 @@ namespace IntranetAlvatec.Tests
             Assert.Equal(2, Phone.Transcript.Count(l => l == "[device] open file: " + pdf));
             Assert.DoesNotContain("pdf_nomina", Intranet.Received());
             Phone.Back();
+            Phone.WaitFor("Histórico de nóminas");
             Phone.Tap(Phone.Find("compartir_blanco.svg"));
             Assert.Contains("[device] share: " + pdf, Phone.Transcript);
             Assert.Contains("ver_blanco.svg", Phone.Tap(Number(Phone.Render(), "item")));
@@ -57,7 +68,7 @@ namespace IntranetAlvatec.Tests
         [Fact]
         public void PayslipErrorFromTheServerIsShown()
         {
-            Phone.Launch();
+            Launch();
             SignIn(Intranet.Marc);
             Phone.Tap(Number(Phone.WaitFor("Continuar"), "check box"));
             Phone.Tap("Continuar");
@@ -101,7 +112,8 @@ namespace IntranetAlvatec.Tests
         public void ChartShowsTheFiguresOfTheListedPayslips()
         {
             OpenPayslips();
-            Assert.Contains("Entries=[{Value=1839.43}, {Value=431.47}]", Phone.Tap(Phone.Find("grafico_blanco.svg")));
+            Phone.Tap(Phone.Find("grafico_blanco.svg"));
+            Assert.Contains("Entries=[{Value=1839.43}, {Value=431.47}]", Phone.WaitFor("chart:"));
             var bars = Phone.Tap("Evolución");
             Assert.Contains("Label=Normal", bars);
             Assert.Contains("Y=1839.43", bars);
