@@ -34,6 +34,8 @@ namespace IntranetAlvatec.Tests
         int Number(string screen, string kind, int nth = 0) =>
             int.Parse(Regex.Matches(screen, $@"\[(\d+)\] {kind}")[nth].Groups[1].Value);
 
+        string Tap(string icon) => Phone.Tap(Number(Phone.Render(), $@"tap: image: \S*{icon}_blanco"));
+
         string[] Pdfs() => Directory.GetFiles(DataFolder, "*.pdf", SearchOption.AllDirectories);
 
         [Fact]
@@ -43,7 +45,7 @@ namespace IntranetAlvatec.Tests
             var list = OpenPayslips();
             Assert.Contains($"fec_Fin={now.Year:0000}-{now.Month:00}-{DateTime.DaysInMonth(now.Year, now.Month)}&fec_Ini={now.AddMonths(-12):yyyy-MM-dd}&tp_Nomina=", Intranet.Received());
             Assert.Contains("1.839,43 €", list);
-            Phone.Tap(Phone.Find("nomina_blanco.svg"));
+            Tap("nomina");
             var detail = Phone.WaitFor("Neto a percibir");
             Assert.Contains("Devengos\n2.270,90 €\nDeducciones\n431,47 €\nNeto a percibir\n1.839,43 €", detail);
             Assert.Contains("Descarga completada", Phone.Tap("Descargar nómina"));
@@ -57,7 +59,7 @@ namespace IntranetAlvatec.Tests
             Assert.DoesNotContain("pdf_nomina", Intranet.Received());
             Phone.Back();
             Phone.WaitFor("Histórico de nóminas");
-            Phone.Tap(Phone.Find("compartir_blanco.svg"));
+            Tap("compartir");
             Assert.Contains("[device] share: " + pdf, Phone.Transcript);
             Assert.Contains("ver_blanco.svg", Phone.Tap(Number(Phone.Render(), "item")));
             Phone.Tap(Phone.Find("imgMore"));
@@ -112,7 +114,7 @@ namespace IntranetAlvatec.Tests
         public void ChartShowsTheFiguresOfTheListedPayslips()
         {
             OpenPayslips();
-            Phone.Tap(Phone.Find("grafico_blanco.svg"));
+            Tap("grafico");
             Assert.Contains("Entries=[{Value=1839.43}, {Value=431.47}]", Phone.WaitFor("chart:"));
             var bars = Phone.Tap("Evolución");
             Assert.Contains("Label=Normal", bars);
