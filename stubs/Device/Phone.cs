@@ -729,7 +729,7 @@ namespace Device
             return views[item] = view;
         }
 
-        /// <summary>A list's item views, dropped where a platform list rebinds: a new template, items removed from its source.</summary>
+        /// <summary>A list's item views, dropped where a platform list rebinds: a new source or template, items removed from the source.</summary>
         static Dictionary<object, View> Watch(ItemsView list)
         {
             var views = new Dictionary<object, View>();
@@ -763,7 +763,7 @@ namespace Device
                 {
                     Hook();
                 }
-                else if (e.PropertyName == nameof(ItemsView.ItemTemplate))
+                if (e.PropertyName == nameof(ItemsView.ItemsSource) || e.PropertyName == nameof(ItemsView.ItemTemplate))
                 {
                     Drop(views.Keys);
                 }

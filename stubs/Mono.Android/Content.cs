@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.Content: contexts, intents, services and resources as plain .NET objects.
+// Stand-in for Mono.Android's Android.Content: contexts, intents, services, installed packages and resources as plain .NET objects.
 using System;
 using System.Collections.Generic;
 using Android.App;

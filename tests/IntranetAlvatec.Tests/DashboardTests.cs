@@ -110,7 +110,12 @@ namespace IntranetAlvatec.Tests
         [Fact]
         public void FavouritesAreStarredListedOpenedAndUnstarred()
         {
-            Dashboard();
+            Phone.Launch();
+            Phone.WaitFor("Iniciar sesión");
+            Phone.Tap("Habla con Trinity");
+            Phone.Back();
+            SignIn();
+            Phone.WaitFor("Alvatec renueva su certificación ISO 9001");
             Phone.Tap("Recursos humanos");
             Assert.Contains("favoritos_seleccionado", Phone.Tap("image: favoritos"));
             Phone.Back();

@@ -71,7 +71,7 @@ namespace IntranetAlvatec.Tests
         }
     }
 
-    /// <summary>A fresh phone per test, with its own data folder, signed in as the given account when asked.</summary>
+    /// <summary>A fresh phone per test, as a fresh process: its own data folder and none of the app's state kept from an earlier test.</summary>
     public abstract class AppTest : IDisposable
     {
         protected readonly Phone Phone = new Phone();
@@ -80,8 +80,11 @@ namespace IntranetAlvatec.Tests
         protected AppTest()
         {
             Intranet.Reset();
+            App.Locator = null;
+            Classes.AppData.Reset();
+            Classes.AppCfg.Reset();
             Environment.SetEnvironmentVariable("DEVICE_DATA", DataFolder);
-            foreach (var name in new[] { "DEVICE_ACCOUNT", "DEVICE_PASSWORD", "DEVICE_OFFLINE", "DEVICE_LOCATION", "DEVICE_DENY", "DEVICE_PHOTO" })
+            foreach (var name in new[] { "DEVICE_ACCOUNT", "DEVICE_PASSWORD", "DEVICE_OFFLINE", "DEVICE_LOCATION", "DEVICE_DENY", "DEVICE_PHOTO", "DEVICE_APPS" })
             {
                 Environment.SetEnvironmentVariable(name, null);
             }

@@ -30,11 +30,14 @@ namespace IntranetAlvatec.Tests
             }
         }
 
-        string OpenNews()
+        string OpenNews(bool launch = true)
         {
-            Phone.Launch();
-            SignIn();
-            Phone.WaitFor(Iso);
+            if (launch)
+            {
+                Phone.Launch();
+                SignIn();
+                Phone.WaitFor(Iso);
+            }
             Phone.Tap("Noticias");
             return Phone.WaitFor("list (10 items)");
         }
@@ -86,11 +89,11 @@ namespace IntranetAlvatec.Tests
         public void LikeFromTheDetailAndFromADashboardCard()
         {
             Phone.Launch();
-            var screen = SignIn();
-            screen = Phone.Tap(Near(Phone.WaitFor(Carrera), Carrera, "image: corazon", -1));
+            SignIn();
+            var screen = Phone.Tap(Near(Phone.WaitFor(Carrera), Carrera, "image: corazon", -1));
             Assert.Matches(@"corazon_negro\.svg\s+\[\d+\] 1\s", screen);
             Assert.Contains("click=true", Intranet.Received());
-            screen = Phone.Tap(Phone.Find("Noticias"));
+            OpenNews(false);
             screen = Phone.Tap(Iso);
             Assert.Matches(@"corazon\.svg\s+\[\d+\] 2\s", screen);
             screen = Phone.Tap(Near(screen, "corazon", "image: corazon", 1));

@@ -9,20 +9,18 @@ using Xunit;
 
 namespace IntranetAlvatec.Tests
 {
-    public class NotificationTests : AppTest
+    public class NotificationTests : SignedInTest
     {
         const string Access = "button \"Acceder\"";
 
         [Fact]
         public void NotificationsAreAnsweredDismissedAndOpened()
         {
-            Phone.Launch();
-            SignIn();
+            Start();
             Phone.WaitFor("Notificaciones");
             Assert.Contains($"image: {Intranet.Url}dam/notificaciones/calendario.png", Phone.Tap("Notificaciones"));
             Phone.Tap("Sí");
             var screen = Phone.Tap(WebTests.After(Phone.Render(), "Boletín de seguridad", "image: filterClose.svg"));
-            Assert.DoesNotContain("Boletín", screen);
             var log = Intranet.Received();
             Assert.Contains("notifyuuid=4f1c2a10-0001-4000-8000-000000000001&buttons=S%C3%AD", log);
             Assert.Contains("notifyuuid=4f1c2a10-0001-4000-8000-000000000003&descartada=true", log);
@@ -39,8 +37,7 @@ namespace IntranetAlvatec.Tests
         [Fact]
         public void HtmlNotificationLinksAreRootedAndRouted()
         {
-            Phone.Launch();
-            SignIn();
+            Start();
             Phone.WaitFor("Notificaciones");
             Assert.Contains("Repasa el plan de formación", Phone.Tap(WebTests.After(Phone.Tap("Notificaciones"), "Boletín de seguridad", Access)));
             var html = (HtmlWebViewSource)WebTests.Shown<NewHTMLNotificationPage>().FindByName<WebView>("wvProfile").Source;

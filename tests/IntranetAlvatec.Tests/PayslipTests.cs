@@ -14,17 +14,9 @@ namespace IntranetAlvatec.Tests
 {
     public class PayslipTests : AppTest
     {
-        /// <summary>Launches the app as a fresh process would: no view models nor payslips kept from an earlier test.</summary>
-        void Launch()
-        {
-            App.Locator = null;
-            Classes.AppData.Reset();
-            Phone.Launch();
-        }
-
         string OpenPayslips()
         {
-            Launch();
+            Phone.Launch();
             SignIn();
             Phone.WaitFor("Mi nómina");
             Phone.Tap("Mi nómina");
@@ -70,7 +62,7 @@ namespace IntranetAlvatec.Tests
         [Fact]
         public void PayslipErrorFromTheServerIsShown()
         {
-            Launch();
+            Phone.Launch();
             SignIn(Intranet.Marc);
             Phone.Tap(Number(Phone.WaitFor("Continuar"), "check box"));
             Phone.Tap("Continuar");

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace IntranetAlvatec.Tests
 {
-    public class ProfileTests : AppTest
+    public class ProfileTests : SignedInTest
     {
         [Theory]
         [InlineData(4 * 1024 * 1024, "Foto actualizada")]
@@ -19,8 +19,7 @@ namespace IntranetAlvatec.Tests
             var photo = Path.Combine(Directory.CreateDirectory(DataFolder).FullName, "picked.jpg");
             File.WriteAllBytes(photo, new byte[size]);
             Environment.SetEnvironmentVariable("DEVICE_PHOTO", size > 0 ? photo : null);
-            Phone.Launch();
-            SignIn();
+            Start();
             Phone.WaitFor("Tarjeta de empleado");
             Phone.Tap("Tarjeta de empleado");
             Phone.Tap("edit.svg");
@@ -37,8 +36,7 @@ namespace IntranetAlvatec.Tests
         [Fact]
         public void EmployeeCardShowsTheEmployee()
         {
-            Phone.Launch();
-            SignIn();
+            Start();
             Phone.WaitFor("Tarjeta de empleado");
             var photo = Path.Combine(DataFolder, "profilephoto.jpg");
             Assert.Matches($"image: {photo}[\\s\\S]*Ana García López\\s+Vigilante de seguridad", Phone.Tap("Tarjeta de empleado"));

@@ -8,7 +8,18 @@ using Xunit;
 
 namespace IntranetAlvatec.Tests
 {
-    public class WebTests : AppTest
+    public abstract class SignedInTest : AppTest
+    {
+        /// <summary>Signs in once the login page is idle (its own silent sign-in is over).</summary>
+        protected string Start()
+        {
+            Phone.Launch();
+            Phone.WaitFor("Iniciar sesión");
+            return SignIn();
+        }
+    }
+
+    public class WebTests : SignedInTest
     {
         internal static T Shown<T>() => Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.OfType<T>().Last();
 
@@ -27,8 +38,7 @@ namespace IntranetAlvatec.Tests
         [Fact]
         public void MenuLinkOpensItsPageWithTokenAndCookies()
         {
-            Phone.Launch();
-            SignIn();
+            Start();
             Phone.WaitFor("Portal del empleado");
             var screen = Phone.Tap("Portal del empleado");
             Assert.Contains("Ana García López, Vigilante de seguridad", Fetch(screen));
@@ -40,8 +50,7 @@ namespace IntranetAlvatec.Tests
         [Fact]
         public void MyProfileShowsTheEmployeesPage()
         {
-            Phone.Launch();
-            SignIn();
+            Start();
             Phone.WaitFor("Mi perfil");
             Phone.Tap("Mi perfil");
             var screen = Phone.Tap("Mi perfil");
@@ -52,8 +61,7 @@ namespace IntranetAlvatec.Tests
         public void MyAppsOpensTheInstalledAppOrTheStore()
         {
             Environment.SetEnvironmentVariable("DEVICE_APPS", "com.alvatec.go");
-            Phone.Launch();
-            SignIn();
+            Start();
             Phone.WaitFor("Mis apps");
             Assert.Contains("Alvatec Campus", Phone.Tap("Mis apps"));
             Phone.Tap("Alvatec GO");

@@ -134,9 +134,10 @@ namespace IntranetAlvatec.ViewModels
         public override void OnDisappearing()
         {
 
-            // Cleared on leave, so a reused instance does not briefly show the previous page's
-            // address.
+            // Cleared on leave, so a reused instance shows neither the previous page's address
+            // nor the star and icon hidden for the login's pages.
             Uri = string.Empty;
+            ShowFavButton = IconVisible = true;
             base.OnDisappearing();
         }
     }

@@ -107,7 +107,6 @@ namespace IntranetAlvatec.Views.Nominas
                     collectionNominas.ItemTemplate = VistaGrande;
                 }
                 OnPropertyChanged(nameof(collectionNominas.ItemTemplate));
-                Console.WriteLine("DBG2 red=" + (collectionNominas.ItemTemplate == VistaReducida) + " eqg=" + (VistaReducida == VistaGrande) + " content=" + ((Layout)collectionNominas.ItemTemplate.CreateContent()).Children.Count);
             }
             else if (action.Equals(filtro))
             {
