@@ -74,7 +74,7 @@ namespace IntranetAlvatec.Tests
     /// <summary>A fresh phone per test, as a fresh process: its own data folder and none of the app's state kept from an earlier test.</summary>
     public abstract class AppTest : IDisposable
     {
-        protected readonly Phone Phone = new Phone();
+        protected readonly Phone Phone = new Phone { SettleMs = 400 };
         protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "intranet-tests", Guid.NewGuid().ToString("N"));
 
         protected AppTest()

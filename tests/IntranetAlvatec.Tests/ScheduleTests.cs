@@ -52,11 +52,9 @@ namespace IntranetAlvatec.Tests
             return Phone.WaitFor(text);
         }
 
-        /// <summary>Signs in from the login page once it is up, then opens the entry.</summary>
         string Start(string entry, string text)
         {
             Phone.Launch();
-            Phone.WaitFor("Iniciar sesión");
             SignIn();
             return TapFor(entry, text);
         }
