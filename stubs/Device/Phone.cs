@@ -54,6 +54,8 @@ namespace Device
         static Phone()
         {
             DiagnosticListener.AllListeners.Subscribe(new HttpObserver());
+            ThreadPool.GetMinThreads(out var workers, out var ports);
+            ThreadPool.SetMinThreads(Math.Max(workers, 32), ports);
             Console.SetOut(new Tee(Console.Out));
         }
 
@@ -442,7 +444,7 @@ namespace Device
                     {
                         return false;
                     }
-                    if (busy || looper.QueueLength > 0 || Volatile.Read(ref inFlight) > 0)
+                    if (busy || looper.QueueLength > 0 || Volatile.Read(ref inFlight) > 0 || ThreadPool.PendingWorkItemCount > 0)
                     {
                         quiet = clock.ElapsedMilliseconds;
                     }

@@ -81,8 +81,14 @@ namespace IntranetAlvatec.Tests
             var filter = Phone.Answer("Filtrar");
             Phone.Tap(Number(filter, "radio", 1));
             Phone.Date(Number(filter, "date"), DateTime.Now.AddYears(-2).ToString("yyyy-MM-dd"));
-            var list = Phone.Tap("Aplicar");
+            Phone.Tap("Aplicar");
             Assert.Contains($"fec_Ini={DateTime.Now.AddYears(-2):yyyy-MM-dd}&tp_Nomina=02", Intranet.Received());
+            var list = Phone.Render();
+            for (var i = 0; i < 50 && list.Contains("Normal"); i++, System.Threading.Thread.Sleep(100))
+            {
+                Phone.WaitIdle();
+                list = Phone.Render();
+            }
             Assert.Contains("Extra", list);
             Assert.DoesNotContain("Normal", list);
             Phone.Tap(Phone.Find("imgMore"));

@@ -37,7 +37,7 @@ namespace IntranetAlvatec.Tests
         /// <summary>Waits until the server received the text; answers the requests received meanwhile, one a line.</summary>
         string Received(string text)
         {
-            for (var i = 0; i < 50 && !log.Contains(text); i++, Thread.Sleep(100))
+            for (var i = 0; i < 150 && !log.Contains(text); i++, Thread.Sleep(100))
             {
                 log += string.Concat(JArray.Parse(Intranet.Received()).Select(r => $"{r["method"]} {r["path"]}{r["query"]} {r["status"]} {r["body"]}\n"));
             }
