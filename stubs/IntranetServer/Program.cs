@@ -1,6 +1,6 @@
 // Stand-in of the company servers: the intranet (REST services and web pages), the update status, the identity
 // token endpoint and Microsoft Graph. Its data comes from data.json beside it (or --data=<file>) and changes in
-// memory; every answer is computed from that data and the signed-in employee. GET /__log lists the requests received; POST /__reset reloads the data;
+// memory; every answer is computed from that data and the signed-in employee. GET /__log lists the requests received, DELETE /__log takes them; POST /__reset reloads the data;
 // POST /__update/{platform} with a status JSON replaces that platform's update status.
 using System.Buffers.Binary;
 using System.Collections.Concurrent;
@@ -115,8 +115,12 @@ bool Shown(JsonNode? node, Emp? e) => node?["countries"] is not JsonArray countr
 app.MapGet("/__log", () => J(log.ToArray()));
 app.MapDelete("/__log", () =>
 {
-    log.Clear();
-    return Results.Ok();
+    var taken = new List<JsonObject>();
+    while (log.TryDequeue(out var entry))
+    {
+        taken.Add(entry);
+    }
+    return J(taken);
 });
 app.MapPost("/__reset", () =>
 {

@@ -26,9 +26,7 @@ namespace IntranetAlvatec.Tests
         /// <summary>The requests the server received since the last call (method, path, query, body, status as JSON).</summary>
         public static string Received()
         {
-            var log = http.GetStringAsync(Url + "__log").Result;
-            http.DeleteAsync(Url + "__log").Wait();
-            return log;
+            return http.DeleteAsync(Url + "__log").Result.Content.ReadAsStringAsync().Result;
         }
 
         /// <summary>The server's data as in its file again, and the request log cleared.</summary>
