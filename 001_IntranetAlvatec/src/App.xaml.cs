@@ -136,10 +136,10 @@ namespace IntranetAlvatec
             // Result blocks until the sign-in task finishes.
             login = azureLoginThread.Result;
 
-            // A failed sign-in on resume sends the user back to the login page.
+            // A failed sign-in on resume leaves the login page as the only page.
             if (!login)
             {
-                ViewModelLocator.Resolve<INavigationService>().NavigateToPage<LoginPage>();
+                MainPage = new LoginPage();
             }
             else if (CrossBase<AppCfg>.Current.GoToNotifications)
             {

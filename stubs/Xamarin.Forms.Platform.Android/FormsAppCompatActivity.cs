@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Forms.Platform.Android's FormsAppCompatActivity: hosts a Forms application and passes the
-// activity's lifecycle on to it (start, sleep, resume) and the back button to its top page.
+// activity's lifecycle on to it (start, sleep, resume) and the back button to its top page; a new main page starts
+// with an empty modal stack.
 using System.Linq;
 
 namespace Xamarin.Forms.Platform.Android
@@ -14,6 +15,14 @@ namespace Xamarin.Forms.Platform.Android
             this.application = application;
             Application.Current = application;
             SetContentView(new FormsViewGroup(this));
+            // As the platform does for a new main page: the modal pages shown over the old one go with it.
+            application.PropertyChanged += (s, e) =>
+            {
+                while (e.PropertyName == nameof(Application.MainPage) && application.NavigationProxy.ModalStack.Count > 0)
+                {
+                    application.NavigationProxy.PopModalAsync(false);
+                }
+            };
         }
 
         protected override void OnCreate(global::Android.OS.Bundle savedInstanceState)

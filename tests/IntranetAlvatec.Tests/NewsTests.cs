@@ -59,6 +59,14 @@ namespace IntranetAlvatec.Tests
             OpenNews();
             Phone.Tap("imgMore");
             Phone.Answer("Filtrar noticias");
+            Phone.Type(Phone.Find("entry \"Buscar\""), "prevención");
+            Phone.Tap("button \"Buscar\"");
+            Phone.WaitFor("list (1 items)");
+            Intranet.Received();
+            Assert.Contains("list (1 items)", Phone.Scroll(Phone.Find("scroll for more")));
+            Assert.Matches("offset=10&limit=10[^\"]*&q=prevenci%C3%B3n\"", Intranet.Received());
+            Phone.Tap("imgMore");
+            Phone.Answer("Filtrar noticias");
             var countries = Phone.Tap("Selecciona los países");
             Phone.Tap(Near(countries, "Francia", "check box", 1));
             Phone.Tap("Aceptar");

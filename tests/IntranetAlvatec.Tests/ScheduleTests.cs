@@ -95,6 +95,11 @@ namespace IntranetAlvatec.Tests
             Phone.Tap("Avenida de Andalucía 40, Madrid");
             Assert.Contains("[device] map: 40.37,-3.695", Phone.Transcript);
             Phone.Back();
+            var empty = Enumerable.Range(-7, 14).Select(Day).First(d => Weekday(d) && d.Month == Day(1).Month && d.Day > 1 && d != Day(1));
+            screen = Phone.Tap(Cell(Phone.Render(), empty));
+            Assert.Contains("No hay horas asignadas", screen);
+            Assert.DoesNotContain("Sede Castellana", screen);
+            Phone.Back();
             Phone.Tap("Alvatec Seguridad S.A.");
             screen = Phone.Tap(Day(1).Day > 14 ? Next : "button \"<\"");
             Assert.Contains(Month(Day(1).AddMonths(Day(1).Day > 14 ? 1 : -1)), screen);
@@ -109,6 +114,7 @@ namespace IntranetAlvatec.Tests
             var screen = Phone.Tap("Agenda");
             var days = Enumerable.Range(2, 7).Select(Day).Where(Weekday).Select(Title).ToList();
             Assert.InRange(screen.IndexOf(days[0]), 1, screen.IndexOf(days[1]));
+            Assert.Contains("08:00h - 14:00h\n      15:00h - 18:00h", screen);
             Assert.DoesNotContain("Sede Castellana", Phone.Tap("Servicios Auxiliares"));
             Assert.Contains("Jorge Sanz (coordinador)", Phone.Tap("Hospital del Sur"));
         }
@@ -149,6 +155,10 @@ namespace IntranetAlvatec.Tests
             TapFor("button \"Aceptar\"", "Disponibilidad guardada");
             Phone.Tap("Aceptar");
             Assert.Contains($"\"StartTime\":\"{first:yyyy-MM-dd} 19:00:00\"", Received($"\"StartTime\":\"{first.AddDays(1):yyyy-MM-dd} 19:00:00\""));
+            Phone.Tap(Cell(ShowMonth(first), first));
+            Slot("Añadir disponibilidad", "21:00", "22:00", "Disponibilidad guardada");
+            Assert.Contains("19:00h - 21:00h", Phone.Tap("Aceptar"));
+            Received($"\"EndTime\":\"{first:yyyy-MM-dd} 21:00:00\"}},{{\"StartTime\":\"{first:yyyy-MM-dd} 21:00:00\"");
         }
 
         [Fact]

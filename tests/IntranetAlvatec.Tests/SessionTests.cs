@@ -96,6 +96,8 @@ namespace IntranetAlvatec.Tests
             Phone.Resume();
             Assert.Contains("Iniciar sesión", Phone.WaitFor("Iniciar sesión"));
             Assert.Equal("LoginPage", Phone.Pages.Last());
+            Phone.Back();
+            Assert.True(Phone.Closed);
         }
 
         [Fact]
@@ -155,6 +157,8 @@ namespace IntranetAlvatec.Tests
             Assert.False(Directory.Exists(payslips));
             Assert.Equal("{}", File.ReadAllText(Path.Combine(DataFolder, "preferences.json")).Trim());
             Assert.DoesNotContain("oauth2", Intranet.Received());
+            Phone.Back();
+            Assert.True(Phone.Closed);
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
+using IntranetAlvatec.Extensions;
 using IntranetAlvatec.Models.Api;
 using IntranetAlvatec.Resx;
 using IntranetAlvatec.ViewModels.Cuadrante;
@@ -81,18 +82,18 @@ namespace IntranetAlvatec.CustomControls
         public CalendarOptionsViewModel Options { get; set; }
 
         /// <summary>
-        /// Called by a day cell: raises DayPicked with the day and the tapped shift's company, if
-        /// any, and tells whether the cell may toggle its selection (availability mode, today or later).
+        /// Called by a day cell: raises DayPicked with the day and the tapped shift's company, or
+        /// the selected tab's for an empty cell, and tells whether the cell may toggle its selection (availability mode, today or later).
         /// </summary>
         public bool OnDayPicked(DateTime day, string id)
         {
-            DayPicked?.Invoke(this, Tuple.Create(day, id));
+            DayPicked?.Invoke(this, Tuple.Create(day, id ?? ActiveCompanyCode));
             return Options != null && day.Date >= DateTime.Today;
         }
 
         public void LoadCuadrante(CuadranteApiModel cuadranteApiModel)
         {
-            cuadrante = cuadranteApiModel;
+            cuadrante = cuadranteApiModel?.ConDisponibilidad();
             tabs = (cuadrante?.ListaTurnos ?? new List<Turno>()).Select(x => x.IdCompany).Distinct()
                 .Select(id => new TabCalendarItem { Id = id, Name = cuadrante.ListaTurnos.First(x => x.IdCompany == id).Company ?? id })
                 .ToList();
@@ -147,8 +148,6 @@ namespace IntranetAlvatec.CustomControls
             lblMonth.Text = ci.TextInfo.ToUpper(title[0]) + title.Substring(1);
 
             var items = (cuadrante?.ListaTurnos ?? new List<Turno>())
-                .Concat((cuadrante?.ListaDisponibilidad ?? new List<Disponibilidad>())
-                    .Select(d => new Turno { StartDateTime = d.StartTime, EndDateTime = d.EndTime, IdCompany = d.IdCompany, ShiftType = "Disponibilidad" }))
                 .Where(x => ActiveCompanyCode == null || x.IdCompany == ActiveCompanyCode)
                 .ToList();
 

@@ -27,5 +27,21 @@ namespace IntranetAlvatec.Extensions
                 }).ToList()
             };
         }
+
+        /// <summary>
+        /// The schedule with its availability slots among the shifts, as the day view sorts them
+        /// (ShiftType "DISPONIBILIDAD").
+        /// </summary>
+        public static CuadranteApiModel ConDisponibilidad(this CuadranteApiModel cuadrante)
+        {
+            return new CuadranteApiModel
+            {
+                ListaTurnos = (cuadrante.ListaTurnos ?? new List<Turno>())
+                    .Concat((cuadrante.ListaDisponibilidad ?? new List<Disponibilidad>())
+                        .Select(d => new Turno { StartDateTime = d.StartTime, EndDateTime = d.EndTime, IdCompany = d.IdCompany, ShiftType = "DISPONIBILIDAD" }))
+                    .ToList(),
+                ListaDisponibilidad = new List<Disponibilidad>()
+            };
+        }
     }
 }

@@ -60,7 +60,7 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
         private void DayTappedCommandExecuted(Turno item)
         {
             // Get all turns for date
-            var tappedDayTurnos = AppData.Current.MiCuadrante.GetTurnosDia(item.GetDate(item.StartDateTime));
+            var tappedDayTurnos = AppData.Current.MiCuadrante.ConDisponibilidad().GetTurnosDia(item.GetDate(item.StartDateTime));
             if (tappedDayTurnos.Any())
             {
                 navigationService.NavigateToPage<CuadranteDetailPage>(tappedDayTurnos, item.GetDate(item.StartDateTime), item.IdCompany);

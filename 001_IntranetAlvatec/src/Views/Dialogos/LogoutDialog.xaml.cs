@@ -69,7 +69,7 @@ namespace IntranetAlvatec.Views.Dialogos
             await ViewModelLocator.Resolve<Services.IAuthService>().SignOutAsync();
             PopupDialogResult = DialogResult.Yes;
             ExitDialog();
-            ViewModelLocator.Resolve<Services.Navigation.INavigationService>().NavigateToPage<LoginPage>();
+            App.Current.MainPage = new LoginPage();
         }
 
         protected override bool OnBackButtonPressed()
