@@ -1,4 +1,5 @@
-// Stand-in for Mono.Android's Android.App: activities with their lifecycle on a stack, the application and services.
+// Stand-in for Mono.Android's Android.App: activities with their lifecycle on a stack, the application, services and
+// notifications (a notification posted on a channel the app created shows as "[device] notification: <title>: <text>").
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -190,6 +191,60 @@ namespace Android.App
         public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
     }
 
+    public class NotificationManager : Java.Lang.Object
+    {
+        readonly HashSet<string> channels = new HashSet<string>();
+
+        public void CreateNotificationChannel(NotificationChannel channel)
+        {
+            lock (channels)
+            {
+                channels.Add(channel.Id);
+            }
+        }
+
+        public void Notify(int id, Notification notification)
+        {
+            if (notification.SmallIcon == 0)
+            {
+                throw new ArgumentException("Invalid notification (no valid small icon)");
+            }
+            lock (channels)
+            {
+                if (channels.Contains(notification.ChannelId))
+                {
+                    Console.WriteLine($"[device] notification: {notification.Title}: {notification.Text}");
+                }
+            }
+        }
+    }
+
+    public class NotificationChannel : Java.Lang.Object
+    {
+        public NotificationChannel(string id, string name, NotificationImportance importance)
+        {
+            Id = id;
+        }
+
+        public string Id { get; }
+    }
+
+    public enum NotificationImportance
+    {
+        Default = 3
+    }
+
+    public class Notification : Java.Lang.Object
+    {
+        public string ChannelId { get; internal set; }
+
+        public string Title { get; internal set; }
+
+        public string Text { get; internal set; }
+
+        public int SmallIcon { get; internal set; }
+    }
+
     public enum StartCommandResult
     {
         NotSticky = 2,
@@ -226,5 +281,44 @@ namespace Android.App
     public sealed class ServiceAttribute : Attribute
     {
         public string Name { get; set; }
+    }
+}
+
+namespace AndroidX.Core.App
+{
+    using Android.App;
+    using Android.Content;
+
+    public static class NotificationCompat
+    {
+        public class Builder : Java.Lang.Object
+        {
+            readonly Notification notification = new Notification();
+
+            public Builder(Context context, string channelId)
+            {
+                notification.ChannelId = channelId;
+            }
+
+            public Builder SetContentTitle(string title)
+            {
+                notification.Title = title;
+                return this;
+            }
+
+            public Builder SetContentText(string text)
+            {
+                notification.Text = text;
+                return this;
+            }
+
+            public Builder SetSmallIcon(int icon)
+            {
+                notification.SmallIcon = icon;
+                return this;
+            }
+
+            public Notification Build() => notification;
+        }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for Mono.Android's Android.Content: contexts, intents, services, installed packages and resources as plain .NET objects.
+// Stand-in for Mono.Android's Android.Content: contexts, intents, services, installed packages and resources as plain .NET objects;
+// an intent for another app's package is that app starting ("[device] launch: <package>").
 using System;
 using System.Collections.Generic;
 using Android.App;
@@ -8,14 +9,31 @@ namespace Android.Content
 {
     public abstract class Context : Java.Lang.Object
     {
+        public const string NotificationService = "notification";
+
         static readonly Dictionary<Type, Service> services = new Dictionary<Type, Service>();
+        static readonly NotificationManager notificationManager = new NotificationManager();
         static int startId;
 
         public virtual Res.Resources Resources { get; } = new Res.Resources();
 
         public virtual PM.PackageManager PackageManager { get; } = new PM.PackageManager();
 
-        public virtual void StartActivity(Intent intent) => Activity.Launch(intent.ComponentType, intent);
+        public virtual void StartActivity(Intent intent)
+        {
+            if (intent.ComponentType == null && intent.Package != null)
+            {
+                if (!intent.Flags.HasFlag(ActivityFlags.NewTask))
+                {
+                    throw new InvalidOperationException("Calling startActivity() from outside of an Activity context requires the FLAG_ACTIVITY_NEW_TASK flag");
+                }
+                Console.WriteLine($"[device] launch: {intent.Package}");
+                return;
+            }
+            Activity.Launch(intent.ComponentType, intent);
+        }
+
+        public Java.Lang.Object GetSystemService(string name) => name == NotificationService ? notificationManager : null;
 
         public ComponentName StartService(Intent service)
         {
@@ -60,7 +78,23 @@ namespace Android.Content
 
         public Type ComponentType { get; }
 
+        public string Package { get; private set; }
+
+        public ActivityFlags Flags { get; private set; }
+
         public Bundle Extras { get; private set; }
+
+        public Intent SetPackage(string packageName)
+        {
+            Package = packageName;
+            return this;
+        }
+
+        public Intent AddFlags(ActivityFlags flags)
+        {
+            Flags |= flags;
+            return this;
+        }
 
         public Intent PutExtra(string name, string value)
         {
@@ -69,6 +103,12 @@ namespace Android.Content
         }
 
         public string GetStringExtra(string name) => Extras?.GetString(name);
+    }
+
+    [Flags]
+    public enum ActivityFlags
+    {
+        NewTask = 0x10000000
     }
 
     public class ComponentName : Java.Lang.Object
@@ -100,7 +140,7 @@ namespace Android.Content.PM
     {
         /// <summary>The apps installed on the phone are the packages named in DEVICE_APPS (comma-separated).</summary>
         public Intent GetLaunchIntentForPackage(string packageName) =>
-            Array.IndexOf((Environment.GetEnvironmentVariable("DEVICE_APPS") ?? "").Split(','), packageName) >= 0 ? new Intent() : null;
+            Array.IndexOf((Environment.GetEnvironmentVariable("DEVICE_APPS") ?? "").Split(','), packageName) >= 0 ? new Intent().SetPackage(packageName) : null;
     }
 
     [Flags]

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace Android.OS
 {
@@ -100,11 +101,18 @@ namespace Android.OS
             looper.Post(action);
             return true;
         }
+
+        public bool PostDelayed(Action action, long delayMillis)
+        {
+            Task.Delay(TimeSpan.FromMilliseconds(Math.Max(0, delayMillis))).ContinueWith(_ => looper.Post(action));
+            return true;
+        }
     }
 
     public enum BuildVersionCodes
     {
         Lollipop = 21,
+        O = 26,
         Tiramisu = 33
     }
 

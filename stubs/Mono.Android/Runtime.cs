@@ -10,6 +10,11 @@ namespace Android
         {
             public const int Content = 16908290;
         }
+
+        public static class Drawable
+        {
+            public const int IcDialogInfo = 17301659;
+        }
     }
 }
 

@@ -1,4 +1,5 @@
-// Stand-in for Xamarin.Essentials location: the GPS fix (DEVICE_LOCATION), location permissions (DEVICE_DENY) and the maps app.
+// Stand-in for Xamarin.Essentials location: the GPS fix (DEVICE_LOCATION), location permissions (DEVICE_DENY; denied, there
+// is no fix) and the maps app.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -40,15 +41,27 @@ namespace Xamarin.Essentials
 
     public static class Geolocation
     {
-        public static Task<Location> GetLocationAsync(GeolocationRequest request) => Task.FromResult(CurrentFix());
+        public static Task<Location> GetLocationAsync(GeolocationRequest request) => CurrentFix();
 
-        public static Task<Location> GetLastKnownLocationAsync() => Task.FromResult(CurrentFix());
+        public static Task<Location> GetLastKnownLocationAsync() => CurrentFix();
 
-        static Location CurrentFix()
+        /// <summary>Without the location permission there is no fix: the call fails with a PermissionException.</summary>
+        static Task<Location> CurrentFix()
         {
+            if (Permissions.CheckStatusAsync<Permissions.LocationWhenInUse>().Result != PermissionStatus.Granted)
+            {
+                return Task.FromException<Location>(new PermissionException("LocationWhenInUse permission was not granted: Denied"));
+            }
             var setting = Environment.GetEnvironmentVariable("DEVICE_LOCATION");
             var parts = (string.IsNullOrEmpty(setting) ? "40.4168,-3.7038" : setting).Split(',');
-            return new Location(double.Parse(parts[0].Trim(), CultureInfo.InvariantCulture), double.Parse(parts[1].Trim(), CultureInfo.InvariantCulture));
+            return Task.FromResult(new Location(double.Parse(parts[0].Trim(), CultureInfo.InvariantCulture), double.Parse(parts[1].Trim(), CultureInfo.InvariantCulture)));
+        }
+    }
+
+    public class PermissionException : UnauthorizedAccessException
+    {
+        public PermissionException(string message) : base(message)
+        {
         }
     }
 

@@ -166,6 +166,13 @@ namespace IntranetAlvatec.Tests
             Assert.Equal((true, 5 * 60 * 1000d), (timer.Enabled, timer.Interval));
             ThreadPool.QueueUserWorkItem(_ => typeof(CrossLocation).GetMethod("_timer_Elapsed", hidden).Invoke(location, new object[] { timer, null }));
             Received("setGeoposition 200 {\"event\":\"EV-5001\",\"latitude\":40.43,\"longitude\":-3.57");
+            Environment.SetEnvironmentVariable("DEVICE_DENY", "location");
+            ThreadPool.QueueUserWorkItem(_ => typeof(CrossLocation).GetMethod("_timer_Elapsed", hidden).Invoke(location, new object[] { timer, null }));
+            var notification = $"[device] notification: {Resx.AppResources.gps_notification_title}: {Resx.AppResources.gps_notification_message}";
+            for (var i = 0; i < 100 && !Phone.Transcript.Contains(notification); i++, Thread.Sleep(100))
+            {
+            }
+            Assert.Contains(notification, Phone.Transcript);
             Phone.WaitIdle();
             timer.Stop();
         }

@@ -1,8 +1,8 @@
-using System;
 using System.IO;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
+using Android.Content;
 using IntranetAlvatec.Classes;
 using IntranetAlvatec.Droid.Services;
 using IntranetAlvatec.Interfaces;
@@ -68,7 +68,12 @@ namespace IntranetAlvatec.Droid.Services
 
         public Task<bool> LaunchAppInstalled(string packageName)
         {
-            Console.WriteLine($"[device] launch: {packageName}");
+            var context = Android.App.Application.Context;
+            var intent = context.PackageManager.GetLaunchIntentForPackage(packageName);
+            if (intent == null)
+                return Task.FromResult(false);
+            intent.AddFlags(ActivityFlags.NewTask);
+            context.StartActivity(intent);
             return Task.FromResult(true);
         }
 
@@ -79,7 +84,7 @@ namespace IntranetAlvatec.Droid.Services
 
         public void OpenPDF(string fullpath, string title)
         {
-            Console.WriteLine($"[device] open file: {fullpath}");
+            Launcher.OpenAsync(new OpenFileRequest { File = new ReadOnlyFile(fullpath, "application/pdf") });
         }
     }
 }
