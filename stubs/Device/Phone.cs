@@ -844,7 +844,9 @@ namespace Device
                 {
                     phone.rendered.Add(popup ?? (Page)page);
                 }
-                text.AppendLine($"== {Title(page)} ==");
+                var orientation = Activity.Current?.RequestedOrientation ?? Android.Content.PM.ScreenOrientation.Unspecified;
+                text.AppendLine($"== {Title(page)} ==" + (orientation != Android.Content.PM.ScreenOrientation.Unspecified
+                    ? $" ({Regex.Replace(orientation.ToString(), "(?<=.)([A-Z])", " $1").ToLowerInvariant()})" : ""));
                 if (popup != null)
                 {
                     text.AppendLine($"-- popup {Title(popup)} --");

@@ -23,6 +23,8 @@ namespace Android.App
 
         public bool IsFinishing { get; private set; }
 
+        public ScreenOrientation RequestedOrientation { get; set; } = ScreenOrientation.Unspecified;
+
         bool stopped;
 
         public static Activity Launch(Type activityType, Intent intent)

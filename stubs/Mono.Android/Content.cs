@@ -152,7 +152,13 @@ namespace Android.Content.PM
 
     public enum ScreenOrientation
     {
-        Sensor = 4
+        Unspecified = -1,
+        Landscape = 0,
+        Portrait = 1,
+        Sensor = 4,
+        ReverseLandscape = 8,
+        ReversePortrait = 9,
+        FullSensor = 10
     }
 
     public enum LaunchMode

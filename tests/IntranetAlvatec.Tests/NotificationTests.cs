@@ -40,6 +40,7 @@ namespace IntranetAlvatec.Tests
             Start();
             Phone.WaitFor("Notificaciones");
             Assert.Contains("Repasa el plan de formación", Phone.Tap(WebTests.After(Phone.Tap("Notificaciones"), "Boletín de seguridad", Access)));
+            Assert.Equal(Android.Content.PM.ScreenOrientation.FullSensor, Android.App.Activity.Current.RequestedOrientation);
             var html = (HtmlWebViewSource)WebTests.Shown<NewHTMLNotificationPage>().FindByName<WebView>("wvProfile").Source;
             Assert.Contains($"<a href=\"{Intranet.Url}es/intranetalvatec/rrhh/formacion\">", html.Html);
             var web = Phone.Find("web:");

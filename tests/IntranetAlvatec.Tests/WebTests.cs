@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using Android.Content.PM;
 using IntranetAlvatec.Helpers;
 using Xunit;
 
@@ -40,11 +41,15 @@ namespace IntranetAlvatec.Tests
         {
             Start();
             Phone.WaitFor("Portal del empleado");
+            Assert.Equal(ScreenOrientation.Portrait, Android.App.Activity.Current.RequestedOrientation);
             var screen = Phone.Tap("Portal del empleado");
+            Assert.Equal(ScreenOrientation.FullSensor, Android.App.Activity.Current.RequestedOrientation);
             Assert.Contains("Ana García López, Vigilante de seguridad", Fetch(screen));
             Assert.StartsWith("JSESSIONID=", Android.Webkit.CookieManager.Instance.GetCookie("127.0.0.1"));
             screen = Phone.Link(Phone.Find("web:"), Intranet.Url + "es/intranetalvatec/rrhh/vacaciones");
             Assert.Contains("Código de empleado: E1001", Fetch(screen));
+            Phone.Back();
+            Assert.Equal(ScreenOrientation.Portrait, Android.App.Activity.Current.RequestedOrientation);
         }
 
         [Fact]

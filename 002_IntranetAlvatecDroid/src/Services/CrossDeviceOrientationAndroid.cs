@@ -1,17 +1,30 @@
+using System;
+using Android.Content.PM;
 using IntranetAlvatec.Droid.Services;
 using IntranetAlvatec.Enums;
 using IntranetAlvatec.Interfaces;
+using Plugin.CurrentActivity;
 using Xamarin.Forms;
 
 [assembly: Dependency(typeof(CrossDeviceOrientationAndroid))]
 namespace IntranetAlvatec.Droid.Services
 {
     /// <summary>
-    /// The phone stays in the orientation the app last locked it to (portrait at start).
+    /// The orientation is the one the current activity requests.
     /// </summary>
     public class CrossDeviceOrientationAndroid : ICrossDeviceOrientation
     {
-        static DeviceOrientations orientation = DeviceOrientations.Portrait;
+        /// <summary>
+        /// The activity's orientation for each of DeviceOrientations, in the enum's order.
+        /// </summary>
+        static readonly ScreenOrientation[] screenOrientations =
+        {
+            ScreenOrientation.Unspecified,
+            ScreenOrientation.Portrait,
+            ScreenOrientation.Landscape,
+            ScreenOrientation.ReversePortrait,
+            ScreenOrientation.ReverseLandscape
+        };
 
         public DeviceOrientations DeviceRealOrientation(DeviceOrientations orientation)
         {
@@ -20,7 +33,7 @@ namespace IntranetAlvatec.Droid.Services
 
         public DeviceOrientations GetOrientation()
         {
-            return orientation;
+            return (DeviceOrientations)Math.Max(0, Array.IndexOf(screenOrientations, CrossCurrentActivity.Current.Activity.RequestedOrientation));
         }
 
         public DeviceOrientations GetOrientation(object orientation)
@@ -30,7 +43,7 @@ namespace IntranetAlvatec.Droid.Services
 
         public void SetOrientation(DeviceOrientations orientation)
         {
-            CrossDeviceOrientationAndroid.orientation = orientation;
+            CrossCurrentActivity.Current.Activity.RequestedOrientation = screenOrientations[(int)orientation];
         }
 
         public void ForcePortrait()
@@ -45,6 +58,7 @@ namespace IntranetAlvatec.Droid.Services
 
         public void ForceFullSensor()
         {
+            CrossCurrentActivity.Current.Activity.RequestedOrientation = ScreenOrientation.FullSensor;
         }
     }
 }
