@@ -696,10 +696,13 @@ namespace Device
             return renderer;
         }
 
-        Android.Webkit.WebView NativeWebView(VisualElement element)
+        Android.Webkit.WebView NativeWebView(VisualElement element) => NativeView<Android.Webkit.WebView>(element);
+
+        /// <summary>The native control of the element's renderer, where it has one of that type.</summary>
+        T NativeView<T>(VisualElement element) where T : Android.Views.View
         {
             var renderer = Renderer(element, false);
-            return renderer?.GetType().GetProperty("Control")?.GetValue(renderer) as Android.Webkit.WebView;
+            return renderer?.GetType().GetProperty("Control")?.GetValue(renderer) as T;
         }
 
         /// <summary>The view an items view shows for an item: its template's content with the item as binding context.</summary>
@@ -775,6 +778,14 @@ namespace Device
 
         static string Html(string html) =>
             WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html, @"<(br|/p|/div|/li|/h\d)[^>]*>", "\n", RegexOptions.IgnoreCase), "<[^>]*>", ""));
+
+        /// <summary>An image in a text view as the phone shows it: its source and, where it holds a picture, the size it is drawn at.</summary>
+        static string Image(Android.Text.Style.ImageSpan span)
+        {
+            var bounds = span.Drawable?.Bounds;
+            return $"[image: {span.Source} " + (span.Drawable?.Current is Android.Graphics.Drawables.BitmapDrawable
+                ? $"{bounds.Right - bounds.Left}x{bounds.Bottom - bounds.Top}]" : "(blank)]");
+        }
 
         static string OneLine(string text) => Regex.Replace(text ?? "", @"\s*\n\s*", " / ").Trim();
 
@@ -927,7 +938,12 @@ namespace Device
                 {
                     case Label label:
                         var value = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
-                        if (label.TextType == TextType.Html || Regex.IsMatch(value ?? "", @"<(/?[a-z]+[^>]*|br\s*/?)>", RegexOptions.IgnoreCase))
+                        if (phone.NativeView<Android.Widget.TextView>(label)?.TextFormatted is Android.Text.SpannableStringBuilder shown)
+                        {
+                            var images = shown.Images.GetEnumerator();
+                            value = Regex.Replace(shown.ToString().Trim(), "\uFFFC", m => images.MoveNext() ? Image(images.Current) : "");
+                        }
+                        else if (label.TextType == TextType.Html || Regex.IsMatch(value ?? "", @"<(/?[a-z]+[^>]*|br\s*/?)>", RegexOptions.IgnoreCase))
                         {
                             value = Html(value ?? "");
                         }

@@ -1,5 +1,8 @@
-// Stand-in for Mono.Android's Android.Graphics: colours, geometry and bitmaps as plain values; nothing is drawn.
+// Stand-in for Mono.Android's Android.Graphics: colours, geometry and bitmaps as plain values; nothing is drawn. A PNG
+// decodes to a bitmap of the size its header gives.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace Android.Graphics
 {
@@ -38,6 +41,18 @@ namespace Android.Graphics
     public static class BitmapFactory
     {
         public static Bitmap DecodeResource(Content.Res.Resources res, int id) => Bitmap.CreateBitmap(1, 1, Bitmap.Config.Argb8888);
+
+        /// <summary>A PNG's width and height from its IHDR chunk; null for data that is not a PNG, as Android answers.</summary>
+        public static Bitmap DecodeByteArray(byte[] data, int offset, int length)
+        {
+            byte[] signature = { 137, 80, 78, 71, 13, 10, 26, 10 };
+            if (length < 24 || !data.Skip(offset).Take(8).SequenceEqual(signature))
+            {
+                return null;
+            }
+            int At(int i) => data[offset + i] << 24 | data[offset + i + 1] << 16 | data[offset + i + 2] << 8 | data[offset + i + 3];
+            return Bitmap.CreateBitmap(At(16), At(20), Bitmap.Config.Argb8888);
+        }
     }
 
     public class Canvas : Java.Lang.Object
@@ -169,6 +184,16 @@ namespace Android.Graphics.Drawables
     {
         public Rect Bounds { get; } = new Rect();
 
+        public int Level { get; private set; }
+
+        public virtual Drawable Current => this;
+
+        public bool SetLevel(int level)
+        {
+            Level = level;
+            return true;
+        }
+
         public Color? ColorFilter { get; private set; }
 
         public void SetBounds(int left, int top, int right, int bottom) => Bounds.Set(left, top, right, bottom);
@@ -191,5 +216,25 @@ namespace Android.Graphics.Drawables
         public void SetStroke(int width, Graphics.Color color)
         {
         }
+    }
+
+    public class BitmapDrawable : Drawable
+    {
+        public BitmapDrawable(Content.Res.Resources res, Bitmap bitmap)
+        {
+            Bitmap = bitmap;
+        }
+
+        public Bitmap Bitmap { get; }
+    }
+
+    /// <summary>Shows the drawable added for the range its level is in (none: nothing).</summary>
+    public class LevelListDrawable : Drawable
+    {
+        readonly List<(int Low, int High, Drawable Drawable)> levels = new List<(int, int, Drawable)>();
+
+        public override Drawable Current => levels.FirstOrDefault(l => Level >= l.Low && Level <= l.High).Drawable;
+
+        public void AddLevel(int low, int high, Drawable drawable) => levels.Add((low, high, drawable));
     }
 }

@@ -11,7 +11,20 @@ namespace Android.Widget
         {
         }
 
-        public string Text { get; set; } = "";
+        string text = "";
+
+        public string Text
+        {
+            get => text;
+            set
+            {
+                text = value ?? "";
+                TextFormatted = null;
+            }
+        }
+
+        /// <summary>The styled text last set (its spans, such as images), or null after a plain text.</summary>
+        public Java.Lang.ICharSequence TextFormatted { get; private set; }
 
         public bool AllCaps { get; private set; } = true;
 
@@ -23,7 +36,11 @@ namespace Android.Widget
 
         public int EndDrawable { get; private set; }
 
-        public void SetText(Java.Lang.ICharSequence text, BufferType type) => Text = text?.ToString() ?? "";
+        public void SetText(Java.Lang.ICharSequence text, BufferType type)
+        {
+            Text = text?.ToString();
+            TextFormatted = text;
+        }
 
         public void SetAllCaps(bool allCaps) => AllCaps = allCaps;
 

@@ -79,6 +79,7 @@ namespace IntranetAlvatec.Tests
             Assert.Contains("== NewDetailPage", screen);
             Assert.Contains("Tres años más con la calidad certificada.", screen);
             Assert.Contains("La auditoría anual confirma la calidad de nuestros servicios.", screen);
+            Assert.Contains($"[image: {Intranet.Url}dam/noticias/ES101-auditoria.png 64x48]", screen);
             Assert.Matches(@"comentarios\.svg\s+\[\d+\] 1\s", screen);
             screen = Phone.Tap(Near(screen, Iso, "image: http", -1));
             Assert.Contains("== PhotoDetailPage", screen);
