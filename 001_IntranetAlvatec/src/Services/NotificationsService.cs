@@ -69,10 +69,10 @@ namespace IntranetAlvatec.Services
                 {
                     notification.Status = NotificationStatus.Leida;
                     // The single access button is offered only when the server sent no button list
-                    // and there is a URL, an HTML body or an offer to open.
+                    // and there is a URL or HTML body to open.
                     if (notification.Buttons == null)
                     {
-                        if (!string.IsNullOrEmpty(notification.Url) || !string.IsNullOrEmpty(notification.Html) || !string.IsNullOrEmpty(notification.IdOffer))
+                        if (!string.IsNullOrEmpty(notification.Url) || !string.IsNullOrEmpty(notification.Html))
                         {
                             notification.VisibleButton = true;
                             notification.TextButton = _translateExtension.GetTranslation("notification_access");
@@ -177,7 +177,7 @@ namespace IntranetAlvatec.Services
 
                         if (notification.Buttons == null)
                         {
-                            if (!string.IsNullOrEmpty(notification.Url) || !string.IsNullOrEmpty(notification.Html) || !string.IsNullOrEmpty(notification.IdOffer))
+                            if (!string.IsNullOrEmpty(notification.Url) || !string.IsNullOrEmpty(notification.Html))
                             {
                                 notification.VisibleButton = true;
                                 notification.TextButton = _translateExtension.GetTranslation("notification_access");
