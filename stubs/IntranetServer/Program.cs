@@ -1,6 +1,6 @@
 // Stand-in of the company servers: the intranet (REST services and web pages), the update status, the identity
 // token endpoint and Microsoft Graph. Its data comes from data.json beside it (or --data=<file>) and changes in
-// memory; every answer is computed from that data and the signed-in employee. GET /__log lists the requests received, DELETE /__log takes them; POST /__reset reloads the data;
+// memory; every answer is computed from that data and the signed-in employee (its bearer token, or without one the session cookie the profile sets). GET /__log lists the requests received, DELETE /__log takes them; POST /__reset reloads the data;
 // POST /__update/{platform} with a status JSON replaces that platform's update status.
 using System.Buffers.Binary;
 using System.Collections.Concurrent;
@@ -71,7 +71,8 @@ app.Use(async (ctx, next) =>
             }
         }
         var auth = req.Headers.Authorization.ToString();
-        var emp = auth.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) ? data.ByToken(auth[7..].Trim()) : null;
+        var emp = auth.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) ? data.ByToken(auth[7..].Trim())
+            : auth == "" ? data.Sessions.GetValueOrDefault(req.Cookies["JSESSIONID"] ?? "") : null;
         ctx.Items["p"] = p;
         ctx.Items["json"] = json;
         ctx.Items["body"] = body;
@@ -173,7 +174,9 @@ app.MapGet("/dam/GLOBAL/public/Guia-App-Intranet/{platform}/status_app.json", (s
     data.Root["update"]?[platform] is JsonNode status ? J(status) : Results.NotFound());
 app.MapGet("/v2/mobile/jsonprofile", (HttpContext c) =>
 {
-    c.Response.Cookies.Append("JSESSIONID", Tools.Guid(E(c).Account));
+    var session = Tools.NewToken();
+    data.Sessions[session] = E(c);
+    c.Response.Cookies.Append("JSESSIONID", session);
     return J(E(c).Profile());
 });
 app.MapGet("/.rest/avisoLegal/v1/getAvisoLegal", (HttpContext c) =>
@@ -689,6 +692,7 @@ class Data
     public Dictionary<string, (Emp Emp, DateTime Expires)> Access = new();
     public Dictionary<string, Emp> Refresh = new();
     public Dictionary<string, Emp> Tickets = new();
+    public Dictionary<string, Emp> Sessions = new();
 
     public Data(string file)
     {

@@ -1,5 +1,6 @@
 // Stand-in for Mono.Android's Android.Webkit, Android.Net and Android.Net.Http: the web view remembers what it was
-// asked to load and tells its client the page started and finished; cookies are kept per URL.
+// asked to load and the headers it requested it with (the cookies held for its host among them) and tells its client
+// the page started and finished; cookies are kept per host.
 using System.Collections.Generic;
 using Android.Content;
 using Android.Graphics;
@@ -34,7 +35,7 @@ namespace Android.Webkit
         public void LoadUrl(string url, IDictionary<string, string> additionalHttpHeaders)
         {
             Url = url;
-            LoadedHeaders = additionalHttpHeaders;
+            LoadedHeaders = new Dictionary<string, string>(additionalHttpHeaders);
             LoadedData = null;
             Loaded(url);
         }
@@ -49,6 +50,10 @@ namespace Android.Webkit
 
         void Loaded(string url) => Looper.MainLooper.Post(() =>
         {
+            if (LoadedHeaders != null && CookieManager.Instance.GetCookie(url) is string cookie)
+            {
+                LoadedHeaders["Cookie"] = cookie;
+            }
             WebViewClient.OnPageStarted(this, url, null);
             WebViewClient.OnPageFinished(this, url);
         });
@@ -110,13 +115,15 @@ namespace Android.Webkit
             }
         }
 
+        static string Host(string url) => System.Uri.TryCreate(url.Contains("://") ? url : "http://" + url, System.UriKind.Absolute, out var uri) ? uri.Host : url;
+
         public void SetCookie(string url, string value)
         {
             lock (cookies)
             {
-                if (!cookies.TryGetValue(url, out var list))
+                if (!cookies.TryGetValue(Host(url), out var list))
                 {
-                    cookies[url] = list = new List<string>();
+                    cookies[Host(url)] = list = new List<string>();
                 }
                 list.RemoveAll(c => c.Split('=')[0] == value.Split('=')[0]);
                 list.Add(value);
@@ -127,7 +134,7 @@ namespace Android.Webkit
         {
             lock (cookies)
             {
-                return cookies.TryGetValue(url, out var list) ? string.Join("; ", list) : null;
+                return cookies.TryGetValue(Host(url), out var list) ? string.Join("; ", list) : null;
             }
         }
     }

@@ -26,12 +26,15 @@ namespace IntranetAlvatec.Tests
         internal static int After(string screen, string text, string target) =>
             int.Parse(Regex.Match(screen, Regex.Escape(text) + @"[\s\S]*?\[(\d+)\] " + Regex.Escape(target)).Groups[1].Value);
 
-        /// <summary>The page the web view shows, as the server answers its URL and bearer header.</summary>
+        /// <summary>The page the web view shows, as the server answers its URL and the headers it was loaded with.</summary>
         internal static string Fetch(string screen)
         {
-            var web = Regex.Match(screen, @"web: (\S+) \(Authorization: (Bearer \S+)\)");
+            var web = Regex.Match(screen, @"web: (\S+) \((.+)\)");
             using var http = new HttpClient();
-            http.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", web.Groups[2].Value);
+            foreach (var header in web.Groups[2].Value.Split(", "))
+            {
+                http.DefaultRequestHeaders.TryAddWithoutValidation(header.Split(": ")[0], header.Split(": ")[1]);
+            }
             return WebUtility.HtmlDecode(http.GetStringAsync(web.Groups[1].Value).Result);
         }
 

@@ -59,25 +59,11 @@ namespace IntranetAlvatec.Droid.CustomRenders
                 if ((int)Build.VERSION.SdkInt >= 21) { base.Control.Settings.MixedContentMode = MixedContentHandling.AlwaysAllow; }
                 this.Control.SetWebViewClient(customWebViewClient);
                 this.Control.SetWebChromeClient(new CustomWebChromeClient());
-                LoadWithToken();
+
 
             }
             var activity = (Activity)Context;
 
-        }
-
-        protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
-        {
-            base.OnElementPropertyChanged(sender, e);
-            if (e.PropertyName == Xamarin.Forms.WebView.SourceProperty.PropertyName)
-                LoadWithToken();
-        }
-
-        //Loads the page's address with the bearer token, as the client does for every followed link
-        private void LoadWithToken()
-        {
-            if (control != null && Element?.Source is UrlWebViewSource source)
-                control.LoadUrl(source.Url, new Dictionary<string, string> { { "Authorization", "Bearer " + AppCfg.Current.AccessToken } });
         }
 
         //Injects the cookies into the WebView
