@@ -1,6 +1,7 @@
 using IntranetAlvatec.Enums;
 using IntranetAlvatec.Interfaces;
 using System;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace IntranetAlvatec.Classes

@@ -1,3 +1,4 @@
+using FFImageLoading.Svg.Forms;
 using IntranetAlvatec.Services;
 using Rg.Plugins.Popup.Pages;
 using System.Threading.Tasks;

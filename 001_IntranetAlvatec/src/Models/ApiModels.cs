@@ -1,3 +1,4 @@
+using IntranetAlvatec.Resx;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using IntranetAlvatec.Classes;
 using static IntranetAlvatec.Classes.Api;
+using IntranetAlvatec.i18N;
 using IntranetAlvatec.Models.Api;
 using IntranetAlvatec.Resx;
 using Xamarin.Essentials;

@@ -1,6 +1,8 @@
 using IntranetAlvatec.Classes;
 using IntranetAlvatec.Resx;
 using IntranetAlvatec.ViewModels.Base;
+using Plugin.Media;
+using Plugin.Media.Abstractions;
 using System;
 using System.Net.Http;
 using System.Net.Http.Headers;

@@ -10,6 +10,9 @@ using IntranetAlvatec.ViewModels.Base;
 using IntranetAlvatec.ViewModels;
 using Plugin.Media;
 using IntranetAlvatec.CustomControls;
+using FFImageLoading.Svg.Forms;
+using FFImageLoading.Cache;
+using FFImageLoading.Work;
 
 namespace IntranetAlvatec.Templates
 {

@@ -1,3 +1,5 @@
+using FFImageLoading.Svg.Forms;
+using IntranetAlvatec.Helpers;
 using IntranetAlvatec.Resx;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;

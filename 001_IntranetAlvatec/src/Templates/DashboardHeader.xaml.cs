@@ -1,4 +1,5 @@
 using IntranetAlvatec.CustomControls;
+using IntranetAlvatec.i18N;
 using IntranetAlvatec.Resx;
 using IntranetAlvatec.Services.Navigation;
 using IntranetAlvatec.ViewModels;

@@ -1,3 +1,4 @@
+using FFImageLoading.Forms;
 using IntranetAlvatec.Classes;
 using IntranetAlvatec.Extensions;
 using IntranetAlvatec.Models;

@@ -1,4 +1,5 @@
 using System;
+using FFImageLoading.Svg.Forms;
 using IntranetAlvatec.Resx;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;

@@ -1,6 +1,9 @@
 using System;
+using FFImageLoading.Svg.Forms;
+using IntranetAlvatec.Resx;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace IntranetAlvatec.Templates

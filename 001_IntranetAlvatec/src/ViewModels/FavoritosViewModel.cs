@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using IntranetAlvatec.Classes;
+using IntranetAlvatec.Extensions;
 using IntranetAlvatec.Helpers;
 using IntranetAlvatec.Models;
 using IntranetAlvatec.Models.Api;

@@ -5,6 +5,7 @@ using IntranetAlvatec.Resx;
 using IntranetAlvatec.Services;
 using IntranetAlvatec.Services.Navigation;
 using IntranetAlvatec.ViewModels.Base;
+using Microsoft.AppCenter.Crashes;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

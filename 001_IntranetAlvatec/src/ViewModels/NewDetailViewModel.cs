@@ -5,6 +5,7 @@ using IntranetAlvatec.Services;
 using IntranetAlvatec.Services.Navigation;
 using IntranetAlvatec.ViewModels.Base;
 using IntranetAlvatec.Views.Noticias;
+using Microsoft.AppCenter.Crashes;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;

@@ -5,6 +5,7 @@ using IntranetAlvatec.Services;
 using IntranetAlvatec.Services.Navigation;
 using IntranetAlvatec.ViewModels.Base;
 using IntranetAlvatec.Views.Noticias.Popups;
+using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.ObjectModel;

@@ -1,6 +1,7 @@
 using IntranetAlvatec.Classes;
 using IntranetAlvatec.Services.Navigation;
 using IntranetAlvatec.ViewModels.Base;
+using Microsoft.AppCenter.Crashes;
 using System;
 using System.Text.RegularExpressions;
 

@@ -5,6 +5,7 @@ using IntranetAlvatec.Models.Api;
 using IntranetAlvatec.Resx;
 using IntranetAlvatec.Services;
 using IntranetAlvatec.Services.Navigation;
+using IntranetAlvatec.i18N;
 using IntranetAlvatec.Templates;
 using IntranetAlvatec.ViewModels.Base;
 using IntranetAlvatec.Views;

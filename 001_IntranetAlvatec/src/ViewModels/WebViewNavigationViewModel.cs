@@ -5,6 +5,7 @@ using IntranetAlvatec.Services.Navigation;
 using IntranetAlvatec.ViewModels.Base;
 using Newtonsoft.Json;
 using System;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using NavAppResources = IntranetAlvatec.Resx.AppResources;
 

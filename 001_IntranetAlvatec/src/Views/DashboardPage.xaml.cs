@@ -6,6 +6,7 @@ using IntranetAlvatec.Resx;
 using IntranetAlvatec.Templates;
 using IntranetAlvatec.ViewModels;
 using IntranetAlvatec.ViewModels.Base;
+using Plugin.FirebasePushNotification;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;

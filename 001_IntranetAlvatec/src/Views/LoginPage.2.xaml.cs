@@ -11,6 +11,7 @@ using IntranetAlvatec.Models;
 using IntranetAlvatec.i18N;
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
+using FFImageLoading.Transformations;
 using LabelHtml.Forms.Plugin.Abstractions;
 
 namespace IntranetAlvatec.Views

@@ -1,6 +1,8 @@
 using IntranetAlvatec.Models;
 using IntranetAlvatec.ViewModels;
+using Plugin.Media.Abstractions;
 using System;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace IntranetAlvatec.Views

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using Xamarin.Forms;
 using NavAppResources = IntranetAlvatec.Resx.AppResources;
 using IntranetAlvatec.Classes;
+using Xamarin.Essentials;
 
 namespace IntranetAlvatec.ViewModels.Cuadrante
 {

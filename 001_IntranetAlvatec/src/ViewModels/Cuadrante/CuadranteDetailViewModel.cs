@@ -1,5 +1,6 @@
 using IntranetAlvatec.Classes;
 using IntranetAlvatec.Extensions;
+using IntranetAlvatec.Helpers;
 using IntranetAlvatec.Models.Api;
 using IntranetAlvatec.Resx;
 using IntranetAlvatec.Services;

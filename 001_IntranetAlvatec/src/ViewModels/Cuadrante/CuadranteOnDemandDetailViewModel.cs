@@ -5,6 +5,7 @@ using IntranetAlvatec.Resx;
 using IntranetAlvatec.Services;
 using IntranetAlvatec.Services.Navigation;
 using IntranetAlvatec.ViewModels.Base;
+using Rg.Plugins.Popup.Pages;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;

@@ -1,10 +1,12 @@
 using IntranetAlvatec.ViewModels.Base;
+using FFImageLoading.Forms;
 using IntranetAlvatec.Services.Navigation;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;
+using IntranetAlvatec.Helpers;
 
 namespace IntranetAlvatec.Views.Cuadrante
 {

@@ -1,8 +1,10 @@
+using IntranetAlvatec.Helpers;
 using IntranetAlvatec.Models.Api;
 using IntranetAlvatec.ViewModels.Base;
 using IntranetAlvatec.ViewModels.MisApps;
 using System;
 using System.Linq;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

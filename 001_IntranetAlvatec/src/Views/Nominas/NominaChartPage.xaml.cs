@@ -2,10 +2,12 @@ using IntranetAlvatec.Templates;
 using IntranetAlvatec.ViewModels;
 using IntranetAlvatec.ViewModels.Base;
 using System;
+using UltimateXF.Widget.Charts;
 using UltimateXF.Widget.Charts.Models;
 using UltimateXF.Widget.Charts.Models.Component;
 using UltimateXF.Widget.Charts.Models.Formatters;
 using UltimateXF.Widget.Charts.Models.Legend;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,8 +1,11 @@
 using System;
 using IntranetAlvatec.Converters;
+using IntranetAlvatec.Extensions;
 using IntranetAlvatec.i18N;
 using IntranetAlvatec.Templates;
 using IntranetAlvatec.ViewModels.Nominas;
+using Rg.Plugins.Popup.Extensions;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;

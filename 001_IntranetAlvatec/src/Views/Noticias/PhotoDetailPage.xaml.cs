@@ -2,6 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using IntranetAlvatec.ViewModels;
 using IntranetAlvatec.Classes;
+using Xamarin.Essentials;
 using IntranetAlvatec.ViewModels.Base;
 using IntranetAlvatec.Services;
 
