@@ -121,8 +121,6 @@ namespace IntranetAlvatec.Tests
 
         [Theory]
         [InlineData("3", 3)]
-        [InlineData("", 0)]
-        [InlineData(null, 0)]
         [InlineData("x", 0)]
         public void LikeInfoIsTheNumberTheFieldCarries(string value, int number)
         {

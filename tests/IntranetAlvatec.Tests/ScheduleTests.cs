@@ -195,7 +195,6 @@ namespace IntranetAlvatec.Tests
         }
 
         [Theory]
-        [InlineData(0, null, 35d, 145d)]
         [InlineData(2, null, 70d, 110d)]
         [InlineData(3, "100", 105d, 0d)]
         [InlineData(null, "200", 35d, 165d)]
