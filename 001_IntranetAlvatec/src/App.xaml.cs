@@ -133,8 +133,8 @@ namespace IntranetAlvatec
             var azureLoginThread = Task.Run(() => AzureHelper.AzureLoginTask(authService));
             Task.WaitAll();
 
-            // Result blocks until the sign-in task finishes.
-            login = azureLoginThread.Result;
+            // The sign-in task is awaited, so the main thread stays free while it runs.
+            login = await azureLoginThread;
 
             // A failed sign-in on resume leaves the login page as the only page.
             if (!login)

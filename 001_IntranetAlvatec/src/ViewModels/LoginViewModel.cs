@@ -392,7 +392,7 @@ namespace IntranetAlvatec.ViewModels
             var azureLoginTask = Task.Run(() => AzureHelper.AzureLoginTask(_authService));
 
             Task.WaitAll();
-            if (azureLoginTask.Result)
+            if (await azureLoginTask)
             {
                 await LoginOK();
             }
