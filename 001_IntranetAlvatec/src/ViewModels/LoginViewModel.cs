@@ -360,7 +360,7 @@ namespace IntranetAlvatec.ViewModels
 
         private async Task<string> FormatUsernameAsync(string username)
         {
-            var countryCode = username.Substring(0, 2).ToLower();
+            var countryCode = username.Length >= 2 ? username.Substring(0, 2).ToLower() : string.Empty;
 
             List<Country> countries = await _countryService.GetCountries(new GetCountryItemApiModel { Language = countryCode });
             if (countries != null)
