@@ -2,6 +2,7 @@ using IntranetAlvatec.Classes;
 using IntranetAlvatec.Services.Navigation;
 using IntranetAlvatec.Views;
 using System;
+using System.Linq;
 using System.Windows.Input;
 using Xamarin.Forms;
 
@@ -51,14 +52,14 @@ namespace IntranetAlvatec.ViewModels.Base
 
         /// <summary>
         /// Pops only when more than one modal page is open or the single modal is the key-recovery
-        /// or RGPD page. Otherwise it does nothing. An empty modal stack throws at index 0.
+        /// or RGPD page. Otherwise, and with no modal open, it does nothing.
         /// </summary>
         public virtual void GoBackCommandExecute()
         {
             IsBusy = true;
             if(Application.Current.MainPage.Navigation.ModalStack.Count > 1
-                || Application.Current.MainPage.Navigation.ModalStack[0].GetType() == typeof(Views.KeyRecovery.KeyRecoveryPage)
-                || Application.Current.MainPage.Navigation.ModalStack[0].GetType() == typeof(RGPDPage))
+                || Application.Current.MainPage.Navigation.ModalStack.FirstOrDefault()?.GetType() == typeof(Views.KeyRecovery.KeyRecoveryPage)
+                || Application.Current.MainPage.Navigation.ModalStack.FirstOrDefault()?.GetType() == typeof(RGPDPage))
             {
                 navigationService.NavigateBack();
             }
