@@ -65,6 +65,13 @@ namespace Xamarin.Essentials
         }
     }
 
+    public class FeatureNotEnabledException : InvalidOperationException
+    {
+        public FeatureNotEnabledException(string message) : base(message)
+        {
+        }
+    }
+
     public enum PermissionStatus
     {
         Unknown,

@@ -41,9 +41,16 @@ namespace IntranetAlvatec.Views
                 }
 
                 
-                // Low accuracy with a five-second timeout keeps the first fix quick; a timeout or
-                // no fix falls back to the last known position.
-                Xamarin.Essentials.Location location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Low, TimeSpan.FromSeconds(5)));
+                // Low accuracy with a five-second timeout keeps the first fix quick; a timeout, no
+                // fix or location services switched off fall back to the last known position.
+                Xamarin.Essentials.Location location = null;
+                try
+                {
+                    location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Low, TimeSpan.FromSeconds(5)));
+                }
+                catch (FeatureNotEnabledException)
+                {
+                }
                 if (location == null)
                 {
                     location = await Geolocation.GetLastKnownLocationAsync();
