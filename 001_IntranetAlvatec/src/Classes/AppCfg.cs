@@ -223,7 +223,7 @@ namespace IntranetAlvatec.Classes
             set
             {
                 _socialDistancingEnabled = value;
-                Preferences.Set("Covid.GeolocationEnabled", value);
+                Preferences.Set("Covid.SocialDistancingEnabled", value);
             }
         }
 
