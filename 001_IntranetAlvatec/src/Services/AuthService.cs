@@ -173,8 +173,7 @@ namespace IntranetAlvatec.Services
                                 }
 
                                 // The popup is closed before any alert is shown, so an error
-                                // dialog is not hidden behind it. An exception thrown by PutAsync
-                                // skips this line and leaves the popup open.
+                                // dialog is not hidden behind it.
                                 await PopupNavigation.Instance.PopAllAsync();
 
                                 if (response.IsSuccessStatusCode)
@@ -212,6 +211,8 @@ namespace IntranetAlvatec.Services
             }
             catch (Exception ex)
             {
+                if (PopupNavigation.Instance.PopupStack?.Count > 0)
+                    await PopupNavigation.Instance.PopAllAsync();
                 await Application.Current.MainPage.DisplayAlert(AppResources.error, "Error occurred: " + ex.Message, AppResources.ok);
                 Console.WriteLine("Error occurred: " + ex.Message);
                 return false;

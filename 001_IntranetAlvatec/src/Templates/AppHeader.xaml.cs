@@ -256,11 +256,11 @@ namespace IntranetAlvatec.Templates
                 var result = await Application.Current.MainPage.DisplayActionSheet(AppResources.photo_action, AppResources.cancel, null, AppResources.take_photo, AppResources.select_photo);
 
                 // Cancel or dismissing the sheet matches neither option, so nothing happens.
-                if (result.Equals(AppResources.select_photo))
+                if (result == AppResources.select_photo)
                 {
                     await SelectPhotoFromGallery(fotoPerfil);
                 }
-                else if (result.Equals(AppResources.take_photo))
+                else if (result == AppResources.take_photo)
                 {
                     await TakePhotoFromCamera(fotoPerfil);
                 }

@@ -243,7 +243,7 @@ namespace IntranetAlvatec.ViewModels
             }
             else
             {
-                Error = loginCode.Item2;
+                Error = loginCode.Item1 ? null : loginCode.Item2;
                 if (string.IsNullOrEmpty(Error))
                     Error = AppResources.error_server;
             }

@@ -130,13 +130,11 @@ namespace IntranetAlvatec.ViewModels
                 // option, so nothing happens.
                 string action = await Application.Current.MainPage.DisplayActionSheet(
                     NavAppResources.photo_action, NavAppResources.cancel, null, NavAppResources.take_photo, NavAppResources.select_photo);
-                // If the sheet returns null, Equals throws here and the catch below logs it and
-                // shows the generic error dialog.
-                if (action.Equals(NavAppResources.select_photo))
+                if (action == NavAppResources.select_photo)
                 {
                     await SelectPhotoFromGallery(fotoPerfil);
                 }
-                else if (action.Equals(NavAppResources.take_photo))
+                else if (action == NavAppResources.take_photo)
                 {
                     await TakePhotoFromCamera(fotoPerfil);
                 }
