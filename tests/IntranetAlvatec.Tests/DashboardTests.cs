@@ -37,7 +37,7 @@ namespace IntranetAlvatec.Tests
             Assert.Contains("Reconocimiento a la seguridad en eventos", screen);
             Assert.DoesNotContain("portal de administración", screen);
             Assert.DoesNotContain("Alvatec France", screen);
-            Assert.Contains("offset=6&limit=6&rol=E%7Cboth&filtroArea=Operaciones%7CALL&filtroPais=ES%7CALL", Intranet.Received());
+            Assert.Contains("offset=6&limit=6&rol=E%7Cboth&filtroArea=OPE%7CSEG%7CALL&filtroPais=ES%7CALL", Intranet.Received());
         }
 
         [Fact]

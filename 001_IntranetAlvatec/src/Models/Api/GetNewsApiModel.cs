@@ -157,7 +157,7 @@ namespace IntranetAlvatec.Models.Api
             var apiModel = new GetNewsApiModel()
             {
                 Rol = $"{Preferences.Get("Perfil.Rol", string.Empty)}|both",
-                FiltroArea = $"{Preferences.Get("Perfil.AreaDesc", string.Empty)}|ALL",
+                FiltroArea = $"{Preferences.Get("Perfil.Area", string.Empty)}|{Preferences.Get("Perfil.BusinessCode", string.Empty)}|ALL",
                 FiltroPais = $"{Preferences.Get("Perfil.Pais", string.Empty)}|ALL",
                 Offset = offset,
                 Limit = limit,
