@@ -59,12 +59,14 @@ namespace IntranetAlvatec.Tests
             OpenNews();
             Phone.Tap("imgMore");
             Phone.Answer("Filtrar noticias");
-            Phone.Type(Phone.Find("entry \"Buscar\""), "prevención");
+            Phone.Type(Phone.Find("entry \"Buscar\""), "de");
             Phone.Tap("button \"Buscar\"");
-            Phone.WaitFor("list (1 items)");
+            Phone.WaitFor("portal de administración");
             Intranet.Received();
-            Assert.Contains("list (1 items)", Phone.Scroll(Phone.Find("scroll for more")));
-            Assert.Matches("offset=10&limit=10[^\"]*&q=prevenci%C3%B3n\"", Intranet.Received());
+            var more = Phone.Scroll(Phone.Find("scroll for more"));
+            Assert.Contains("list (13 items)", more);
+            Assert.Contains("Alvatec partenaire du marathon de Paris", more);
+            Assert.Matches("offset=10&limit=10&orderBy=[^\"]*&q=de\"", Intranet.Received());
             Phone.Tap("imgMore");
             Phone.Answer("Filtrar noticias");
             var countries = Phone.Tap("Selecciona los países");

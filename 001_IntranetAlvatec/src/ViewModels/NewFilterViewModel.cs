@@ -111,7 +111,7 @@ namespace IntranetAlvatec.ViewModels
                 ViewModelLocator.Resolve<NoticiasViewModel>().News.Clear();
             }
 
-            if (!string.IsNullOrEmpty(TextoBuscar) && SelectedPaises == null)
+            if (string.IsNullOrEmpty(TextoBuscar) && (SelectedPaises == null || !SelectedPaises.Any()))
             {
                 FilterEnabled = false;
             }

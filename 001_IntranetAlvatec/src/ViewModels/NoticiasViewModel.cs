@@ -16,7 +16,7 @@ namespace IntranetAlvatec.ViewModels
 {
     /// <summary>
     /// News list, paged on scroll; the filter popup replaces the list and paging then follows the
-    /// filter, or its text alone where the filter popup leaves it disabled.
+    /// filter.
     /// </summary>
     public class NoticiasViewModel : ViewModelBase
     {
@@ -25,7 +25,6 @@ namespace IntranetAlvatec.ViewModels
         private NewItemApiModel _selectedNew;
         private int _itemTreshold;
         private int _newOffset;
-        private string _textoFiltro;
 
         public ObservableCollection<NewItemApiModel> News
         {
@@ -77,7 +76,6 @@ namespace IntranetAlvatec.ViewModels
             IsBusy = true;
             ViewModelLocator.Resolve<NewFilterViewModel>().FilterEnabled = false;
             _newOffset = ItemTreshold;
-            _textoFiltro = null;
             News = (await _newsService.GetNews(GetNewsApiModel.NewsSection()))?.ToObservableCollection() ?? new ObservableCollection<NewItemApiModel>();
             IsBusy = false;
         }
@@ -90,9 +88,7 @@ namespace IntranetAlvatec.ViewModels
             }
             IsBusy = true;
             var filtro = ViewModelLocator.Resolve<NewFilterViewModel>();
-            var model = filtro.FilterEnabled ? filtro.FormatRequestData(_newOffset, ItemTreshold)
-                : _textoFiltro != null ? GetNewsApiModel.LoadFilterNews(_newOffset, ItemTreshold, _textoFiltro)
-                : GetNewsApiModel.LoadNewsMore(_newOffset, ItemTreshold);
+            var model = filtro.FilterEnabled ? filtro.FormatRequestData(_newOffset, ItemTreshold) : GetNewsApiModel.LoadNewsMore(_newOffset, ItemTreshold);
             var list = await _newsService.GetNews(model);
             if (list != null)
             {
@@ -116,7 +112,6 @@ namespace IntranetAlvatec.ViewModels
                 if (page.ViewModel.DialogResult)
                 {
                     _newOffset = ItemTreshold;
-                    _textoFiltro = page.ViewModel.FilterEnabled ? null : page.ViewModel.TextoBuscar.Trim();
                 }
             };
             await PopupNavigation.Instance.PushAsync(page);
