@@ -94,6 +94,11 @@ namespace IntranetAlvatec.Tests
             Assert.Contains("== NewDetailPage ==", screen);
             Assert.Contains("Más de 200 compañeros", screen);
             Phone.Back();
+            Phone.Scroll(Phone.Find("scroll for more"));
+            Phone.Type(2, "de");
+            Intranet.Received();
+            Phone.Scroll(Phone.Find("scroll for more"));
+            Assert.Contains("offset=10&limit=10", Intranet.Received());
 
             Phone.Tap("Funcionalidades");
             screen = Phone.Type(2, "recursos");

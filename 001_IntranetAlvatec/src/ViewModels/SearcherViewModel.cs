@@ -270,8 +270,9 @@ namespace IntranetAlvatec.ViewModels
 
                 if (OpcionSeleccionada.Nombre.Equals(AppResources.news))
                 {
-                    // The first search takes 20 items from offset 0. NewOffset is not reset here,
-                    // so a new search keeps the previous paging offset.
+                    // The first search takes 20 items from offset 0. NewOffset starts again as in
+                    // the constructor, so a new search pages from its own start.
+                    NewOffset = 10;
                     var model = GetNewsApiModel.LoadFilterNews(0, 20, TextoBuscar);
                     await ObtenerNoticias(model);
                 }
@@ -307,8 +308,8 @@ namespace IntranetAlvatec.ViewModels
         {
             IsBusy = true;
             FuncItem = await _funcService.GetFuncs(model);
-            // FuncItem is overwritten on each call, so after ObtenerTodasFuncionalidades it holds
-            // the lateral menu, which FuncTappedCommandExecuted then searches for "#" links.
+            // FuncItem is overwritten on each call; ObtenerTodasFuncionalidades then adds the
+            // default menu's secondary menus, which FuncTappedCommandExecuted searches for "#" links.
             IsBusy = false;
             return new List<Item>(_funcService.FilterByLabel(FuncItem, TextoBuscar));
         }
@@ -317,10 +318,15 @@ namespace IntranetAlvatec.ViewModels
             IsBusy = true;
             GetFuncsApiModel model = GetFuncsApiModel.Default();
             var items = await ObtenerFuncionalidades(model);
+            var secundarios = FuncItem?.Secundario;
             // The same model is reused for a second request with the Lateral menu type, and both
             // filtered lists are merged.
             model.Menu = GetFuncsApiModel.MenuType.Lateral.ToString();
             items.AddRange(await ObtenerFuncionalidades(model));
+            // FuncItem keeps the default menu's secondary menus after the lateral ones, so a "#"
+            // item of either menu finds its sections.
+            if (FuncItem != null && secundarios != null)
+                FuncItem.Secundario = (FuncItem.Secundario ?? new List<Secundario>()).Concat(secundarios).ToList();
             // Items with the same Label from both menus are merged, keeping the one that appears
             // first.
             var newItems = new ObservableCollection<object>(items.GroupBy(x => x.Label).Select(group => group.First()));
@@ -338,6 +344,7 @@ namespace IntranetAlvatec.ViewModels
             {
                 if (OpcionSeleccionada.Nombre.Equals(AppResources.news))
                 {
+                    NewOffset = 10;
                     var model = GetNewsApiModel.LoadFilterNews(0, 20, text);
                     await ObtenerNoticias(model);
                 }
