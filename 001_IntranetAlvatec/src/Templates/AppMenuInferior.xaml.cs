@@ -61,11 +61,10 @@ namespace IntranetAlvatec.Templates
                     data = null;
                 }
 
-                // Pending notifications are fetched on every call, unlike the menu. If this
-                // throws, or the result has no Count, control jumps to the catch and no icons are
-                // added.
+                // Pending notifications are fetched on every call, unlike the menu. A failed
+                // request gives no list, and the badge then shows 0.
                 var resultNotificaciones = await _notificationsService.GetNotificacionesPendientes();
-                int notificacionesPendientes = resultNotificaciones.Count;
+                int notificacionesPendientes = resultNotificaciones?.Count ?? 0;
 
                 if (_menuInferior != null && _menuInferior.Menu.Principal.Any())
                 {
