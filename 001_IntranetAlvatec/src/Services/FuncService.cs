@@ -33,8 +33,9 @@ namespace IntranetAlvatec.Services
 			{
 				foreach (Principal menuFunc in menuPrincipal?.Principal)
 				{
-					// The match ignores case by lower-casing both the label and the search text.
-					if (menuFunc != null && (textoBuscar == null || menuFunc.Item.Label.ToLower().Contains(textoBuscar.ToLower())))
+					// The match ignores case by lower-casing both the label and the search text. An
+					// item with no label counts as no match while filtering.
+					if (menuFunc != null && (textoBuscar == null || menuFunc.Item?.Label?.ToLower().Contains(textoBuscar.ToLower()) == true))
 						items.Add(menuFunc.Item);
 				}
 			}        
