@@ -134,11 +134,14 @@ namespace IntranetAlvatec.ViewModels
                 if (DetalleNoticia.Origin?.Equals("Dashboard")==false)
                 {
                     NewLikesItemApiModel oNewLikesItemApiModel = await _newsService.GetNewLikes(new GetNewLikesItemApiModel { LikeRef = DetalleNoticia.Id });
-                    // A Count that does not parse leaves the like total at 0.
-                    int.TryParse(oNewLikesItemApiModel.Count, out int oLikesCount);
-                    DetalleNoticia.NumLikes = oLikesCount;
-                    DetalleNoticia.LikeUsuario = NewInfoHelper.FormatLikeInfo(oNewLikesItemApiModel.Like) > 0;
-                    DetalleNoticia.IconoLike = DetalleNoticia.LikeUsuario ? "corazon_negro.svg" : "corazon.svg";
+                    if (oNewLikesItemApiModel != null)
+                    {
+                        // A Count that does not parse leaves the like total at 0.
+                        int.TryParse(oNewLikesItemApiModel.Count, out int oLikesCount);
+                        DetalleNoticia.NumLikes = oLikesCount;
+                        DetalleNoticia.LikeUsuario = NewInfoHelper.FormatLikeInfo(oNewLikesItemApiModel.Like) > 0;
+                        DetalleNoticia.IconoLike = DetalleNoticia.LikeUsuario ? "corazon_negro.svg" : "corazon.svg";
+                    }
 
                     DetalleNoticia.NumComments = await _newsService.GetNewCommentsNumber(new GetNewCommentItemApiModel { Reference = DetalleNoticia.Path, Id = DetalleNoticia.Id });
                 }
@@ -165,13 +168,15 @@ namespace IntranetAlvatec.ViewModels
                 string pattern = @"href\s*=\s*(?:""(?<1>[^""]*)""|(?<1>\S+))";
 
                 var test = System.Text.RegularExpressions.Regex.Matches(detalleNoticia.JcrDescription, pattern);
-                foreach (var item in test)
+                foreach (System.Text.RegularExpressions.Match item in test)
                 {
-                    if (!(item.ToString().ToLower().Contains("http")))
+                    if (!(item.ToString().ToLower().Contains("http")) && item.Groups[1].Value.StartsWith("/"))
                     {
-                        // Inserts the base URL after the first six characters of the match. For
-                        // href="/news/a", that gives href=" + base + /news/a".
-                        var nueva = item.ToString().Substring(0, 6) + CrossBase<AppCfg>.Current.BASE_URL.TrimEnd('/') + item.ToString().Substring(6);
+                        // Inserts the base URL in front of the href value when it is a path. For
+                        // href="/news/a", that gives href=" + base + /news/a"; anchors and mail
+                        // links stay as they are.
+                        var inicio = item.Groups[1].Index - item.Index;
+                        var nueva = item.ToString().Substring(0, inicio) + CrossBase<AppCfg>.Current.BASE_URL.TrimEnd('/') + item.ToString().Substring(inicio);
                         detalleNoticia.JcrDescription = detalleNoticia.JcrDescription.Replace(item.ToString(), nueva);
                     }
                 }
