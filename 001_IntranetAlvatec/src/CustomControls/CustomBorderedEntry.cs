@@ -11,7 +11,7 @@ namespace IntranetAlvatec.CustomControls
         public static readonly BindableProperty IsSearchFieldProperty =
             BindableProperty.Create(propertyName: nameof(IsSearchField),
                                     returnType: typeof(bool),
-                                    declaringType: typeof(CustomEntry),
+                                    declaringType: typeof(CustomBorderedEntry),
                                     defaultValue: false,
                                     defaultBindingMode: BindingMode.TwoWay);
 

@@ -54,7 +54,7 @@ namespace IntranetAlvatec.CustomControls
                 {
                     // Each anchor's OuterHtml is matched literally in the raw text. Example: "See
                     // <a href='x'>docs</a> now" splits into "See " and " now".
-                    string[] texto1 = LinksText.Split(aList.ToArray(), StringSplitOptions.RemoveEmptyEntries);
+                    string[] texto1 = LinksText.Split(aList.ToArray(), StringSplitOptions.None);
                     FormattedString formattedString1 = new FormattedString();
                     for (int i = 0; i < texto1.Count(); i++)
                     {

@@ -15,7 +15,7 @@ namespace IntranetAlvatec.Templates
     public partial class DashboardHeader : Grid
     {
         public static readonly BindableProperty Header1VisibleProperty = BindableProperty.Create(nameof(Header1Visible), typeof(bool), typeof(Xamarin.Forms.Grid), true, BindingMode.TwoWay, null, HandlePropertyChanged);
-        public static readonly BindableProperty Header2VisibleProperty = BindableProperty.Create(nameof(Header2Visible), typeof(bool), typeof(Xamarin.Forms.Grid), false, BindingMode.TwoWay, null, HandlePropertyChanged);
+        public static readonly BindableProperty Header2VisibleProperty = BindableProperty.Create(nameof(Header2Visible), typeof(bool), typeof(Xamarin.Forms.Grid), false, BindingMode.TwoWay, null, (bindable, oldValue, newValue) => HandlePropertyChanged(bindable, !(bool)oldValue, !(bool)newValue));
 
         public bool Header1Visible
         {
@@ -47,8 +47,9 @@ namespace IntranetAlvatec.Templates
             if (me != null)
             {
                 // Children[0] is the large header Grid, so this branch handles every bool change.
-                // The new value shows or hides the large layout, and the compact one always gets
-                // the opposite, so only one of them is visible at a time.
+                // The new value shows or hides the large layout (Header2Visible hands over its
+                // opposite), and the compact one always gets the opposite, so only one of them is
+                // visible at a time.
                 if (newValue is bool && me.Children[0] is Grid)
                 {
                     me.header1.IsVisible = (bool)newValue;
