@@ -143,6 +143,23 @@ namespace IntranetAlvatec.Tests
         }
 
         [Fact]
+        public void SlotEditedOnADayWithoutShiftsShowsOnceOnReturn()
+        {
+            var day = Enumerable.Range(2, 7).Select(Day).First(Weekday);
+            OpenSchedule();
+            Phone.Tap("Servicios Auxiliares");
+            Phone.Tap(Cell(ShowMonth(day), day));
+            Slot("Añadir disponibilidad", "19:00", "21:00", "Disponibilidad guardada");
+            Phone.Tap("Aceptar");
+            Slot("editar", "19:00", "22:00", "Disponibilidad modificada");
+            Phone.Tap("Aceptar");
+            Phone.Back();
+            var screen = Phone.Tap(Cell(Phone.Render(), day));
+            Assert.Contains("19:00h - 22:00h", screen);
+            Assert.DoesNotContain("19:00h - 21:00h", screen);
+        }
+
+        [Fact]
         public void AvailabilityCalendarSetsSlotOnSeveralDays()
         {
             var first = Day(4).Month == Day(5).Month ? Day(4) : Day(5);

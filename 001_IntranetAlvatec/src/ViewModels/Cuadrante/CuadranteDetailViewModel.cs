@@ -266,14 +266,14 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
 
         /// <summary>
         /// Writes the local slots back to the cached schedule. The old entries for this company on
-        /// Today are removed first so the re-add does not duplicate them.
+        /// the selected day are removed first so the re-add does not duplicate them.
         /// </summary>
         public override void OnDisappearing()
         {
             base.OnDisappearing();
             try
             {
-                CrossBase<AppData>.Current.MiCuadrante.ListaDisponibilidad.RemoveAll(x => x.IdCompany == IdCompany && x.GetDate(x.StartTime) == Today.Date);
+                CrossBase<AppData>.Current.MiCuadrante.ListaDisponibilidad.RemoveAll(x => x.IdCompany == IdCompany && x.GetDate(x.StartTime) == CurrentSelectedDay.Date);
                 foreach (var item in Disponibilidad)
                 {
                     CrossBase<AppData>.Current.MiCuadrante.ListaDisponibilidad.Add(new Disponibilidad { IdCompany = item.IdCompany, StartTime = item.StartDateTime, EndTime = item.EndDateTime });
