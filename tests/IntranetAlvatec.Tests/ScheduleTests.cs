@@ -75,9 +75,9 @@ namespace IntranetAlvatec.Tests
 
         string ShowMonth(DateTime day) => day.Month == DateTime.Today.Month ? Phone.Render() : Phone.Tap(Next);
 
-        string OpenOffer()
+        string OpenOffer(string screen = null)
         {
-            var screen = Start("Notificaciones", "Nueva oferta de turno");
+            screen = screen ?? Start("Notificaciones", "Nueva oferta de turno");
             Phone.Tap(int.Parse(Regex.Match(screen, @"Nueva oferta de turno[\s\S]*?\[(\d+)\] button ""Acceder""").Groups[1].Value));
             return Phone.WaitFor("Centro Logístico Coslada");
         }
@@ -211,6 +211,10 @@ namespace IntranetAlvatec.Tests
             TapFor("Cancelar", "¿Quieres rechazar la oferta?");
             Phone.Tap("Aceptar");
             Received("setUserAccept 200 {\"event\":\"EV-5001\",\"accepted\":false");
+            OpenOffer(TapFor("Leida", "Nueva oferta de turno"));
+            TapFor("button \"Aceptar\"", "¿Quieres aceptar la oferta?");
+            TapFor("Aceptar", "La oferta ha sido rechazada");
+            Phone.Tap("Aceptar");
             ViewModelLocator.Resolve<CuadranteOnDemandDetailViewModel>().CurrentItem = new CuadranteOnDemandDetailViewModel.OnDemandItem { IdOffer = "OF-0000" };
             Android.OS.Looper.MainLooper.Post(() => ViewModelLocator.Resolve<INavigationService>().NavigateTo<CuadranteOnDemandDetailViewModel>());
             Phone.WaitFor("No se ha encontrado la oferta");

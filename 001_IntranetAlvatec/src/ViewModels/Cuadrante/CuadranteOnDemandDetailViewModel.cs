@@ -107,9 +107,14 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
                 var userLocation = await Geolocation.GetLocationAsync(locationSettings);
                 if (userLocation == null) userLocation = await Geolocation.GetLastKnownLocationAsync();
 
+                if (userLocation == null)
+                {
+                    await DialogService.ShowDialog(AppResources.gps_error, AppResources.gps_error_desciption, AppResources.ok);
+                    IsBusy = false;
+                    return;
+                }
+
                 var service = ViewModelLocator.Resolve<ICuadranteOnDemandService>();
-                // userLocation may still be null here, and that throws. The catch below logs it,
-                // and the page then navigates back without showing any message.
                 var response = await service.UserAccept(new UserAcceptRequest() { Accepted = true, Event = CurrentItem.Event, OfferID = CurrentItem.IdOffer, Longitude = userLocation.Longitude, Latitude = userLocation.Latitude });
 
                 if (response == null)
@@ -119,8 +124,12 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
                     return;
                 }
 
-                // Updates start after any non-null response, whatever its Success value.
-                CrossBase<CrossLocation>.Current.StartLocationUpdates(currentItem, turno);
+                // Updates start only when the server gives the offer to the user; a refusal is
+                // shown instead.
+                if (response.Success)
+                    CrossBase<CrossLocation>.Current.StartLocationUpdates(currentItem, turno);
+                else
+                    await DialogService.ShowDialog(AppResources.connection_error_sorry, AppResources.on_demand_offer_rejected, AppResources.ok);
             }
             catch (Exception ex)
             {
