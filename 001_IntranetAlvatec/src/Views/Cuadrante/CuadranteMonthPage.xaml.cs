@@ -53,11 +53,16 @@ namespace IntranetAlvatec.Views.Cuadrante
                 this.calendar.IsRunning = true;
                 var detailPage = new CuadranteDetailPage(this.calendar.cuadrante.GetTurnosDia(tuple.Item1, tuple.Item2), tuple.Item1, ViewModel.Calendar.ActiveCompanyCode);
                 // When the detail page closes, the month is reloaded and the calendar returns to
-                // the picked day, so changes made there show on return.
+                // the picked day, so changes made there show on return. A failed reload is logged.
                 detailPage.Disappearing += async (object _sender, System.EventArgs args) =>
                 {
-                    await ViewModel.UpdateMonthView(false);
-                    ViewModel.Calendar.UpdateViewAsync(tuple.Item1);
+                    try {
+                        await ViewModel.UpdateMonthView(false);
+                        ViewModel.Calendar.UpdateViewAsync(tuple.Item1);
+                    }
+                    catch (System.Exception ex) {
+                        CrossBase<Logger>.Current.WriteException(ex);
+                    }
                 };
 
                 ViewModel.navigationService.Push(detailPage, false);
