@@ -141,7 +141,8 @@ namespace IntranetAlvatec.Models.Api
         /// <summary>
         /// True only when the requested slot lies wholly before the shift start or wholly after its
         /// end. Comparisons are strict, so a slot ending exactly at the start counts as not free.
-        /// Only times of day are compared.
+        /// Only times of day are compared; a shift that ends on a later day leaves free only the
+        /// hours before its start.
         /// </summary>
         public bool GetDisponibilidad(TimeSpan solicitudInicio, TimeSpan solicitudFin)
         {
@@ -149,7 +150,7 @@ namespace IntranetAlvatec.Models.Api
             {
                 return true;
             }
-            else if (solicitudInicio > this.GetHora(this.EndDateTime) && solicitudFin > this.GetHora(this.EndDateTime))
+            else if (this.GetDate(this.EndDateTime) == this.GetDate(this.StartDateTime) && solicitudInicio > this.GetHora(this.EndDateTime) && solicitudFin > this.GetHora(this.EndDateTime))
             {
                 return true;
             }
