@@ -21,7 +21,7 @@ namespace IntranetAlvatec.Classes
                     }
                 }
             }
-            return Point.Empty;
+            return new Point(-1, -1);
         }
     }
 }
