@@ -53,8 +53,7 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
 
         /// <summary>
         /// Asks for confirmation, then removes the slot locally before posting the remaining list,
-        /// so the server receives the list without it. The post result is not checked, so a
-        /// rejected delete still leaves the slot gone here.
+        /// so the server receives the list without it. A rejected delete puts the slot back.
         /// </summary>
         private async void DeleteCommandExecuted(Turno item)
         {
@@ -65,7 +64,13 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
 
             Disponibilidad.Remove(item);
 
-            await ViewModelLocator.Resolve<ICuadranteService>().PostDisponibilidad(this.Disponibilidad.ToList().TurnosToCuadrante(CrossBase<AppCfg>.Current.IdEmpleado, IdCompany, CurrentSelectedDay));
+            var result = await ViewModelLocator.Resolve<ICuadranteService>().PostDisponibilidad(this.Disponibilidad.ToList().TurnosToCuadrante(CrossBase<AppCfg>.Current.IdEmpleado, IdCompany, CurrentSelectedDay));
+
+            if (result is null)
+            {
+                Disponibilidad.Add(item);
+                await Application.Current.MainPage.DisplayAlert(AppResources.error, AppResources.connection_error, AppResources.ok);
+            }
 
             UpdateAddDisponibilidadButton();
         }
