@@ -150,13 +150,14 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
             if (IsBusy)
                 return;
 
-            // The confirmation is shown before IsBusy is set, so a second tap while this dialog is
-            // open can start a parallel run.
+            // IsBusy is set before the confirmation, so a second tap while this dialog is open
+            // cannot start a parallel run.
+            IsBusy = true;
             if (await DialogService.ShowDialog(null, AppResources.on_demand_accept_pressed, AppResources.accept, AppResources.cancel) != DialogService.Response.Confirm)
             {
+                IsBusy = false;
                 return;
             }
-            IsBusy = true;
             try
             {
                 // When-in-use alone can satisfy the request below. The always status is logged so
