@@ -143,18 +143,17 @@ namespace IntranetAlvatec.CustomControls
         {
             VisualStateDays state = VisualStateDays.Today;
             DateTime present = DateTime.Now;
-            // Compares month numbers only, not years, so a December grid showing January of the
-            // next year gives 1 < 12 and the January day comes out as PrevMonth.
-            if (_day.Month < _month)
+            // Month numbers are compared across the year's end, so a December grid showing January
+            // of the next year gives NextMonth and a January grid's December days PrevMonth.
+            if ((_day.Month + 12 - _month) % 12 == 11)
                 state = VisualStateDays.PrevMonth;
             else if (_day.Month == _month)
             {
-                // Only the day number is compared with today, and only when today is in the shown
-                // month. When the shown month is another month, every in-month day reaches
-                // AfterToday, even in a past month.
-                if (_day.Day < present.Day && present.Month == _month)
+                // The whole date is compared with today, so days of a past month or of another
+                // year are styled by where they fall.
+                if (_day.Date < present.Date)
                     state = VisualStateDays.BeforeToday;
-                else if (_day.Day == present.Day && present.Month == _month)
+                else if (_day.Date == present.Date)
                     state = VisualStateDays.Today;
                 else if (_day.Month <= _month)
                     state = VisualStateDays.AfterToday;
