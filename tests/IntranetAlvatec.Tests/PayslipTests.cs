@@ -57,6 +57,12 @@ namespace IntranetAlvatec.Tests
             Phone.Tap(Phone.Find("imgMore"));
             Assert.DoesNotContain("ver_blanco.svg", Phone.Answer("Eliminar descargas"));
             Assert.Empty(Pdfs());
+            Directory.CreateDirectory(pdf);
+            Assert.Contains(AppResources.share_error, Tap("compartir"));
+            Assert.Contains("Histórico de nóminas", Phone.Answer("Aceptar"));
+            Tap("nomina");
+            Phone.WaitFor("Neto a percibir");
+            Assert.Contains(AppResources.error_occurred, Phone.Tap("Descargar nómina"));
         }
 
         [Fact]

@@ -35,8 +35,8 @@ namespace IntranetAlvatec.ViewModels
         }
 
         /// <summary>
-        /// The task returned by DownloadCommandExecute is not awaited, so any exception it throws
-        /// is not observed by the command.
+        /// The task returned by DownloadCommandExecute is not awaited, so it catches its own
+        /// failures.
         /// </summary>
         public ICommand DownloadCommand => new Command(() => DownloadCommandExecute());
 
@@ -72,6 +72,11 @@ namespace IntranetAlvatec.ViewModels
                 // opens it.
                 ButtonText = AppResources.view;
                 OnPropertyChanged(nameof(SelectedNomina));
+            }
+            catch (Exception ex)
+            {
+                CrossBase<Logger>.Current.WriteException(ex);
+                await DialogService.ShowDialog(string.Empty, AppResources.error_occurred, AppResources.ok);
             }
             finally
             {

@@ -212,8 +212,10 @@ namespace IntranetAlvatec.ViewModels
             catch (Exception ex)
             {
                 CrossBase<Logger>.Current.WriteException(ex);
+                await DialogService.ShowDialog(string.Empty, AppResources.error_occurred, AppResources.ok);
             }
-            // A failed download is only logged, and the flag is cleared so the user can try again.
+            // A failed download is logged and shown, and the flag is cleared so the user can try
+            // again.
             downloading = false;
         }
 
@@ -296,15 +298,21 @@ namespace IntranetAlvatec.ViewModels
                 {
                     hash = Api.Nominas.GetNominaPdf(nomina.FecNomina.Replace(" ", "").Substring(0, 10), nomina.OrEmpleado, nomina.OrPaga, nomina.OrPagaEmpl.Replace(" ", ""));
                     // A loading page is pushed while the PDF downloads and is popped on the main
-                    // thread before sharing. If the download throws, the pop is skipped.
+                    // thread before sharing, or before the error is shown if the download throws.
                     var loading = new LoadingContentPage(AppResources.preparing_payroll);
                     navigationService.Push(loading, false);
 
-                    await CrossBase<CrossPlatformActions>.Current.Download(hash, filename, nominasPath);
-                    await MainThread.InvokeOnMainThreadAsync(async () =>
+                    try
                     {
-                        await Application.Current.MainPage.Navigation.PopModalAsync(false);
-                    });
+                        await CrossBase<CrossPlatformActions>.Current.Download(hash, filename, nominasPath);
+                    }
+                    finally
+                    {
+                        await MainThread.InvokeOnMainThreadAsync(async () =>
+                        {
+                            await Application.Current.MainPage.Navigation.PopModalAsync(false);
+                        });
+                    }
 
                     UpdateLstItem(nomina);
                 }
