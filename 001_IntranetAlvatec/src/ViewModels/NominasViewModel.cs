@@ -118,10 +118,10 @@ namespace IntranetAlvatec.ViewModels
             if (_selected == null || !_selected.Any())
                 return;
 
-            bool showAlert = false;
-            // count is incremented before the comparison. With 3 selected items, count reaches 3
-            // after the second download, so only the third download shows the completion alert.
-            // With 1 item, count goes to 2 and never matches, so no alert is shown.
+            // A single selected item shows the completion alert at once. Otherwise count is
+            // incremented before the comparison: with 3 selected items, count reaches 3 after the
+            // second download, so only the third download shows the completion alert.
+            bool showAlert = _selected.Count == 1;
             int count = 1;
             foreach (var nomina in _selected)
             {
