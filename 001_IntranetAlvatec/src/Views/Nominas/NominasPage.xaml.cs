@@ -59,9 +59,9 @@ namespace IntranetAlvatec.Views.Nominas
             {
                 image.Scale = s;
             }, 0.5, 1, Easing.BounceOut);
-            // The fixed name "image" ties the animation to this page, so a new tap restarts it
-            // instead of stacking another.
-            scaleAnimation.Commit(this, "image", 16, 500);
+            // The animation belongs to the icon, so a new tap on the same icon restarts it instead
+            // of stacking another, and a tap on another icon leaves it running.
+            scaleAnimation.Commit(image, "image", 16, 500);
         }
 
         async void GoBackHeader_MoreButtonClicked(object sender, EventArgs e)
