@@ -39,8 +39,8 @@ namespace IntranetAlvatec.ViewModels
 
         private List<IntranetAlvatec.Templates.OptionItem> _optionsMenu;
         /// <summary>
-        /// Filled by BarChart, which only appends and never clears it. A second call therefore adds
-        /// a second set of month labels after the first.
+        /// Filled by BarChart, which puts each month's label at the index of its bar's x value. A
+        /// second call writes the same labels again at the same indexes.
         /// </summary>
         public List<string> StackLabels { get; set; } = new List<string>();
 
@@ -146,7 +146,9 @@ namespace IntranetAlvatec.ViewModels
                 // The month name comes from the first year and the year text from c.Item1. For
                 // example, March 2021 gives the month name followed by 2021.
                 var mes = string.Format("{0}{1}", new DateTime(intMinYear, c.Item2, 1).ToString("MMM"), c.Item1);
-                StackLabels.Add(mes);
+                while (StackLabels.Count <= interval)
+                    StackLabels.Add(string.Empty);
+                StackLabels[(int)interval] = mes;
 
                 if (lstMesActual.Any(x => x.TpNomina == "01"))
                 {
@@ -206,8 +208,8 @@ namespace IntranetAlvatec.ViewModels
             BarChartData barData = new BarChartData(new List<IBarDataSet>() { totalGray, totalYellow, totalGreen });
             chart.XAxis.XAXISPosition = XAXISPosition.Bottom;
             chart.XAxis.DrawGridLines = false;
-            // The formatter looks up labels by x value. x is the month offset, and StackLabels is
-            // in loop order.
+            // The formatter looks up labels by x value. x is the month offset, and StackLabels holds
+            // each label at that index.
             chart.XAxis.AxisValueFormatter = new TextByIndexXAxisFormatter(StackLabels);
             chart.ChartData = barData;
         }
