@@ -224,27 +224,27 @@ namespace IntranetAlvatec.ViewModels
                 List<BubbleEntry> bubbleEntries2 = new List<BubbleEntry>();
                 List<string> labels = new List<string>();
 
-                // The bubble and candle data are built but never put into combinedData, so only
-                // the labels from this loop reach the chart.
+                // The bubble and candle data are built but never put into combinedData.
                 Random r = new Random();
 
                 for (int i = 0; i < 8; i++)
                 {
                     bubbleEntries1.Add(new BubbleEntry(i, r.Next(8), r.Next(20)));
                     bubbleEntries2.Add(new BubbleEntry(i, r.Next(8), r.Next(20)));
-                    labels.Add("Entry" + i);
                 }
 
                 var lst = AppData.Current.MisNominas;
                 int i2 = 0;
 
-                // x is the slip's position in MisNominas. The line shows net pay and the bar shows
-                // gross pay for each slip.
+                // x is the slip's position in MisNominas, and so is its label. The line shows net
+                // pay and the bar shows gross pay for each slip.
                 foreach (var f in lst)
                 {
 
-                    lineEntries.Add(new EntryChart(i2, float.Parse(f.Liquido)));
-                    barEntries.Add(new EntryChart(i2, float.Parse(f.Devengo)));
+                    lineEntries.Add(new EntryChart(i2, f.LiquidoFloat));
+                    barEntries.Add(new EntryChart(i2, float.Parse(f.Devengo, System.Globalization.CultureInfo.GetCultureInfo("es-ES"))));
+                    var fecha = StringDateHelper.AlvatecStringToDateTime(f.FecNomina);
+                    labels.Add(string.Format("{0}{1}", fecha.ToString("MMM"), fecha.Year));
                     i2++;
                 }
 
@@ -311,8 +311,6 @@ namespace IntranetAlvatec.ViewModels
                 };
 
                 chart.ChartData = combinedData;
-                // These labels stop at "Entry7", so slips past the eighth have no text at their
-                // index.
                 chart.XAxis.AxisValueFormatter = new TextByIndexXAxisFormatter(labels);
             }
             catch (Exception ex)
