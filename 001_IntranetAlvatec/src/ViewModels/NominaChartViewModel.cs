@@ -39,8 +39,8 @@ namespace IntranetAlvatec.ViewModels
 
         private List<IntranetAlvatec.Templates.OptionItem> _optionsMenu;
         /// <summary>
-        /// Filled by BarChart, which only appends and never clears it. A second call therefore adds
-        /// a second set of month labels after the first.
+        /// Filled by BarChart, which puts each month's label at the index of its bar's x value. A
+        /// second call writes the same labels again at the same indexes.
         /// </summary>
         public List<string> StackLabels { get; set; } = new List<string>();
 
@@ -146,7 +146,9 @@ namespace IntranetAlvatec.ViewModels
                 // The month name comes from the first year and the year text from c.Item1. For
                 // example, March 2021 gives the month name followed by 2021.
                 var mes = string.Format("{0}{1}", new DateTime(intMinYear, c.Item2, 1).ToString("MMM"), c.Item1);
-                StackLabels.Add(mes);
+                while (StackLabels.Count <= interval)
+                    StackLabels.Add(string.Empty);
+                StackLabels[(int)interval] = mes;
 
                 if (lstMesActual.Any(x => x.TpNomina == "01"))
                 {
@@ -206,8 +208,8 @@ namespace IntranetAlvatec.ViewModels
             BarChartData barData = new BarChartData(new List<IBarDataSet>() { totalGray, totalYellow, totalGreen });
             chart.XAxis.XAXISPosition = XAXISPosition.Bottom;
             chart.XAxis.DrawGridLines = false;
-            // The formatter looks up labels by x value. x is the month offset, and StackLabels is
-            // in loop order.
+            // The formatter looks up labels by x value. x is the month offset, and StackLabels holds
+            // each label at that index.
             chart.XAxis.AxisValueFormatter = new TextByIndexXAxisFormatter(StackLabels);
             chart.ChartData = barData;
         }
@@ -222,27 +224,27 @@ namespace IntranetAlvatec.ViewModels
                 List<BubbleEntry> bubbleEntries2 = new List<BubbleEntry>();
                 List<string> labels = new List<string>();
 
-                // The bubble and candle data are built but never put into combinedData, so only
-                // the labels from this loop reach the chart.
+                // The bubble and candle data are built but never put into combinedData.
                 Random r = new Random();
 
                 for (int i = 0; i < 8; i++)
                 {
                     bubbleEntries1.Add(new BubbleEntry(i, r.Next(8), r.Next(20)));
                     bubbleEntries2.Add(new BubbleEntry(i, r.Next(8), r.Next(20)));
-                    labels.Add("Entry" + i);
                 }
 
                 var lst = AppData.Current.MisNominas;
                 int i2 = 0;
 
-                // x is the slip's position in MisNominas. The line shows net pay and the bar shows
-                // gross pay for each slip.
+                // x is the slip's position in MisNominas, and so is its label. The line shows net
+                // pay and the bar shows gross pay for each slip.
                 foreach (var f in lst)
                 {
 
-                    lineEntries.Add(new EntryChart(i2, float.Parse(f.Liquido)));
-                    barEntries.Add(new EntryChart(i2, float.Parse(f.Devengo)));
+                    lineEntries.Add(new EntryChart(i2, f.LiquidoFloat));
+                    barEntries.Add(new EntryChart(i2, float.Parse(f.Devengo, System.Globalization.CultureInfo.GetCultureInfo("es-ES"))));
+                    var fecha = StringDateHelper.AlvatecStringToDateTime(f.FecNomina);
+                    labels.Add(string.Format("{0}{1}", fecha.ToString("MMM"), fecha.Year));
                     i2++;
                 }
 
@@ -309,8 +311,6 @@ namespace IntranetAlvatec.ViewModels
                 };
 
                 chart.ChartData = combinedData;
-                // These labels stop at "Entry7", so slips past the eighth have no text at their
-                // index.
                 chart.XAxis.AxisValueFormatter = new TextByIndexXAxisFormatter(labels);
             }
             catch (Exception ex)
