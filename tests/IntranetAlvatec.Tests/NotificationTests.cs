@@ -46,8 +46,9 @@ namespace IntranetAlvatec.Tests
             var web = Phone.Find("web:");
             Phone.Link(web, Intranet.Url + "dam/docs/boletin-seguridad.pdf");
             Phone.Link(web, "https://www.example.org/");
+            Phone.Link(web, "https://www.example.org/?r=" + Intranet.Url);
             Assert.Contains("Cursos disponibles para el área Operaciones", WebTests.Fetch(Phone.Link(web, Intranet.Url + "es/intranetalvatec/rrhh/formacion")));
-            Assert.Equal(new[] { $"[device] browser: {Intranet.Url}dam/docs/boletin-seguridad.pdf", "[device] browser: https://www.example.org/" }, Phone.Transcript);
+            Assert.Equal(new[] { $"[device] browser: {Intranet.Url}dam/docs/boletin-seguridad.pdf", "[device] browser: https://www.example.org/", $"[device] browser: https://www.example.org/?r={Intranet.Url}" }, Phone.Transcript);
         }
 
         [Fact]

@@ -51,6 +51,7 @@ namespace IntranetAlvatec.Tests
             Assert.StartsWith("JSESSIONID=", Android.Webkit.CookieManager.Instance.GetCookie("127.0.0.1"));
             screen = Phone.Link(Phone.Find("web:"), Intranet.Url + "es/intranetalvatec/rrhh/vacaciones");
             Assert.Contains("Código de empleado: E1001", Fetch(screen));
+            Assert.Matches(@"(?m)web: https://www\.example\.org/\r?$", Phone.Link(Phone.Find("web:"), "https://www.example.org/"));
             Phone.Back();
             Assert.Equal(ScreenOrientation.Portrait, Android.App.Activity.Current.RequestedOrientation);
         }

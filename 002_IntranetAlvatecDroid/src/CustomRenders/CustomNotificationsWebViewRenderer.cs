@@ -52,7 +52,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
                 Control.Settings.BlockNetworkImage = false;
                 if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
                 {
-                    Control.Settings.MixedContentMode = MixedContentHandling.AlwaysAllow;
+                    Control.Settings.MixedContentMode = MixedContentHandling.NeverAllow;
                 }
                 Control.SetWebViewClient(customWebViewClient);
                 Control.SetWebChromeClient(new CustomNotificationsWebChromeClient());
@@ -162,7 +162,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
                         UrlHelper.InterceptUrl(url, true, true);
                         return true;
                     }
-                    else if (request.Url.ToString().ToLower().Contains(CrossBase<AppCfg>.Current.BASE_URL))
+                    else if (new Uri(url).GetLeftPart(UriPartial.Authority) == new Uri(CrossBase<AppCfg>.Current.BASE_URL).GetLeftPart(UriPartial.Authority))
                     {
                         var tempUrl = request.Url.ToString();
 
@@ -198,7 +198,9 @@ namespace IntranetAlvatec.Droid.CustomRenders
                     { "Authorization", "Bearer " + CrossBase<AppCfg>.Current.AccessToken }
                 };
 
-                view.LoadUrl(url, myHeaders);
+                url = UrlHelper.InterceptUrl(url, true, true);
+                if (url != null)
+                    view.LoadUrl(url, myHeaders);
 
                 return true;
             }

@@ -56,7 +56,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
                 this.Control.Settings.AllowFileAccess = true;
                 this.Control.Settings.SetSupportMultipleWindows(true);
                 this.Control.Settings.BlockNetworkImage = false;
-                if ((int)Build.VERSION.SdkInt >= 21) { base.Control.Settings.MixedContentMode = MixedContentHandling.AlwaysAllow; }
+                if ((int)Build.VERSION.SdkInt >= 21) { base.Control.Settings.MixedContentMode = MixedContentHandling.NeverAllow; }
                 this.Control.SetWebViewClient(customWebViewClient);
                 this.Control.SetWebChromeClient(new CustomWebChromeClient());
 
@@ -164,6 +164,8 @@ namespace IntranetAlvatec.Droid.CustomRenders
                 {
                     if (!String.IsNullOrEmpty(url))
                     {
+                        if (new Uri(url).GetLeftPart(UriPartial.Authority) != new Uri(AppCfg.Current.BASE_URL).GetLeftPart(UriPartial.Authority))
+                            authHeaders.Clear();
                         _renderer.control.LoadUrl(url, authHeaders);
                     }
                 }
