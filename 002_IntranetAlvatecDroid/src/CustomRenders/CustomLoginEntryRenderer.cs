@@ -13,7 +13,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Color = Android.Graphics.Color;
 
-[assembly: ExportRenderer(typeof(Entry), typeof(CustomLoginEntryRenderer))]
+[assembly: ExportRenderer(typeof(CustomLoginEntry), typeof(CustomLoginEntryRenderer))]
 namespace IntranetAlvatec.Droid.CustomRenders
 {
     public class CustomLoginEntryRenderer : EntryRenderer
