@@ -10,6 +10,11 @@ namespace Java.Lang
 
         public void Dispose()
         {
+            Dispose(true);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
         }
     }
 

@@ -192,6 +192,10 @@ namespace Android.Animation
         public void Start()
         {
         }
+
+        public void Cancel()
+        {
+        }
     }
 
     public class ObjectAnimator : ValueAnimator

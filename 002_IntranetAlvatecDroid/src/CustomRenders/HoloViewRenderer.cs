@@ -41,10 +41,11 @@ namespace IntranetAlvatec.Droid.CustomRenders
 
 
         //animation
+        private ObjectAnimator animation;
 
         public HoloViewRenderer(Context context) : base(context)
         {
-            var animation = ObjectAnimator.OfFloat(this, "progress", 0f, 1f);
+            animation = ObjectAnimator.OfFloat(this, "progress", 0f, 1f);
             animation.RepeatMode = ValueAnimatorRepeatMode.Restart;
             animation.RepeatCount = ValueAnimator.Infinite;
             animation.SetDuration(3000);
@@ -112,6 +113,13 @@ namespace IntranetAlvatec.Droid.CustomRenders
             {
                 Logger.Current.WriteException(ex);
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                animation?.Cancel();
+            base.Dispose(disposing);
         }
 
         protected override void OnSizeChanged(int w, int h, int oldw, int oldh)
