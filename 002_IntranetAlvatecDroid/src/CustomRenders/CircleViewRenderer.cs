@@ -40,7 +40,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
         {
             base.OnSizeChanged(w, h, oldw, oldh);
 
-            if (w != oldw && h != oldh)
+            if (w != oldw || h != oldh)
             {
                 _bounds = new RectF(0, 0, w, h);
             }

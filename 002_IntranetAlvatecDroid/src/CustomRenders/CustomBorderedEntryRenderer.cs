@@ -65,7 +65,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
         {
             base.OnElementPropertyChanged(sender, e);
 
-            if (e.PropertyName == "IsPasswordProperty")
+            if (e.PropertyName == Entry.IsPasswordProperty.PropertyName)
             {
                 if ((Element as CustomBorderedEntry).IsSearchField) ConfigureControl(true);//Only show the seacrhIcon if it its a search field
             }

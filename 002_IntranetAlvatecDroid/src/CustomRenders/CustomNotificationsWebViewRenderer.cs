@@ -242,7 +242,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
 
                 loadingfinished = false;
                 var e = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url);
-                _renderer.Element.SendNavigating(e);
+                _renderer.Element?.SendNavigating(e);
             }
 
         }

@@ -28,7 +28,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
         
         public static void assistActivity(Activity activity, IWindowManager windowManager)
         {
-            new KeyboardAreaRenderer(activity);
+            new KeyboardAreaRenderer(activity, windowManager);
         }
 
         private KeyboardAreaRenderer(Activity activity, IWindowManager windowManager)
