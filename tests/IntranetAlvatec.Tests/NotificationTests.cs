@@ -43,6 +43,7 @@ namespace IntranetAlvatec.Tests
             Assert.Equal(Android.Content.PM.ScreenOrientation.FullSensor, Android.App.Activity.Current.RequestedOrientation);
             var html = (HtmlWebViewSource)WebTests.Shown<NewHTMLNotificationPage>().FindByName<WebView>("wvProfile").Source;
             Assert.Contains($"<a href=\"{Intranet.Url}es/intranetalvatec/rrhh/formacion\">", html.Html);
+            Assert.Contains("<a href=\"mailto:seguridad@alvatec.example\">", html.Html);
             var web = Phone.Find("web:");
             Phone.Link(web, Intranet.Url + "dam/docs/boletin-seguridad.pdf");
             Phone.Link(web, "https://www.example.org/");

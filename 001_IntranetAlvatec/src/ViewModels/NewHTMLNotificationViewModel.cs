@@ -23,8 +23,8 @@ namespace IntranetAlvatec.ViewModels
 
         public string DetalleNotificacion
         {
-            // The rewrite runs again on every read. There is no separate change notification for
-            // this property.
+            // The rewrite runs again on every read; a change of OriginalText notifies this
+            // property too.
             get
             {
                 return LinkBuilder();
@@ -42,6 +42,7 @@ namespace IntranetAlvatec.ViewModels
             {
                 _originalText = value;
                 OnPropertyChanged("OriginalText");
+                OnPropertyChanged("DetalleNotificacion");
             }
         }
 
@@ -74,18 +75,18 @@ namespace IntranetAlvatec.ViewModels
             string url = OriginalText ?? "";
             try
             {
-                string pattern = @"href\s*=\s*(?:""(?<1>[^""]*)""|(?<1>\S+))";
+                string pattern = @"href\s*=\s*(?:""(?<1>[^""]*)""|'(?<1>[^']*)'|(?<1>\S+))";
 
                 // Regex.Matches throws on a null input. The exception is caught below and the
                 // empty url is returned.
                 var test = System.Text.RegularExpressions.Regex.Matches(OriginalText, pattern);
-                foreach (var item in test)
+                foreach (Match item in test)
                 {
-                    if (!(item.ToString().ToLower().Contains("http")))
+                    if (!Regex.IsMatch(item.Groups[1].Value, @"^(#|\w+:)"))
                     {
-                        // The same rewrite as NewDetailViewModel.LinkBuilder: the base URL is
-                        // inserted after the first six characters of each non-http href match.
-                        var nueva = item.ToString().Substring(0, 6) + CrossBase<AppCfg>.Current.BASE_URL.TrimEnd('/') + item.ToString().Substring(6);
+                        // Links with a scheme (http, mailto, tel...) and anchors are left as they
+                        // are; the base URL is inserted in front of any other link, with a slash.
+                        var nueva = item.ToString().Substring(0, item.Groups[1].Index - item.Index) + CrossBase<AppCfg>.Current.BASE_URL.TrimEnd('/') + (item.Groups[1].Value.StartsWith("/") ? "" : "/") + item.ToString().Substring(item.Groups[1].Index - item.Index);
                         url = url.Replace(item.ToString(), nueva);
                     }
                 }

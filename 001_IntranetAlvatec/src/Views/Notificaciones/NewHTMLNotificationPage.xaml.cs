@@ -87,10 +87,9 @@ namespace IntranetAlvatec.Views.Notificaciones
                 string html = LinkBuilder(HTMLText);
                 HTMLBody += html;
                 HTMLBody += "</body></html>";
-                // HTMLText is overwritten with the wrapped page, so each later OnAppearing wraps
-                // and rewrites the already wrapped HTML again.
-                HTMLText = HTMLBody;
-                source.Html = HTMLText;
+                // HTMLText keeps the notification body alone, so a later OnAppearing wraps it just
+                // once as well.
+                source.Html = HTMLBody;
                 wvProfile.Source = source;
                 ViewModel.IsBusy = false;
             }
@@ -108,14 +107,15 @@ namespace IntranetAlvatec.Views.Notificaciones
         {
             try
             {
-                string pattern = "href\\s*=\\s*(?:\"(?<1>[^\"]*)\"|(?<1>\\S+))";
-                foreach (var match in Regex.Matches(detalleNotificacion, pattern))
+                string pattern = "href\\s*=\\s*(?:\"(?<1>[^\"]*)\"|'(?<1>[^']*)'|(?<1>\\S+))";
+                foreach (Match match in Regex.Matches(detalleNotificacion, pattern))
                 {
-                    // Any href whose text contains "http" anywhere, in any case, is treated as
-                    // already absolute and left unchanged.
-                    if (!match.ToString().ToLower().Contains("http"))
+                    // A link with a scheme (http, mailto, tel...) or an anchor is left unchanged;
+                    // the base URL goes in front of any other link, with a slash between them.
+                    var link = match.Groups[1];
+                    if (!Regex.IsMatch(link.Value, "^(#|\\w+:)"))
                     {
-                        var newString = match.ToString().Substring(0, 6) + CrossBase<AppCfg>.Current.BASE_URL.TrimEnd('/') + (match.ToString().Substring(6));
+                        var newString = match.ToString().Substring(0, link.Index - match.Index) + CrossBase<AppCfg>.Current.BASE_URL.TrimEnd('/') + (link.Value.StartsWith("/") ? "" : "/") + (match.ToString().Substring(link.Index - match.Index));
                         // Replace rewrites every occurrence of the same link text at once, so
                         // repeated identical links are all rewritten together.
                         detalleNotificacion = detalleNotificacion.Replace(match.ToString(), newString);
