@@ -11,7 +11,7 @@ namespace IntranetAlvatec.CustomControls
     public partial class DialogControl : PopupPage
     {
         /// <summary>
-        /// Replaced at the end of each OnAppearing; the handlers read it when tapped, not when they
+        /// Made at the end of the first OnAppearing; the handlers read it when tapped, not when they
         /// are attached.
         /// </summary>
         TaskCompletionSource<object> Proccess;
@@ -105,10 +105,13 @@ namespace IntranetAlvatec.CustomControls
                 {
                     DialogAction?.Invoke();
                 };
+                lblAction.GestureRecognizers.Clear();
                 lblAction.GestureRecognizers.Add(tapgesture);
             }
-            // GetResult must only be called after this has run.
-            Proccess = new TaskCompletionSource<object>();
+            // GetResult must only be called after this has run. A later appearance keeps the same
+            // result, so a caller already waiting on it still gets the answer.
+            if (Proccess == null)
+                Proccess = new TaskCompletionSource<object>();
             }
 
         /// <summary>
