@@ -104,12 +104,12 @@ namespace IntranetAlvatec.Views
             btnNotification2.Setters.Add(new Setter
             {
                 Property = Button.PaddingProperty,
-                Value = new OnPlatform<double>
+                Value = new OnPlatform<Thickness>
                 {
                     Platforms =
                     {
-                        new On { Platform = new List<string> { Device.iOS }, Value = 10d },
-                        new On { Platform = new List<string> { Device.Android }, Value = 3d }
+                        new On { Platform = new List<string> { Device.iOS }, Value = new Thickness(10d) },
+                        new On { Platform = new List<string> { Device.Android }, Value = new Thickness(3d) }
                     }
                 }
             });
@@ -162,12 +162,12 @@ namespace IntranetAlvatec.Views
             btnNotification3.Setters.Add(new Setter
             {
                 Property = Button.PaddingProperty,
-                Value = new OnPlatform<double>
+                Value = new OnPlatform<Thickness>
                 {
                     Platforms =
                     {
-                        new On { Platform = new List<string> { Device.iOS }, Value = 20d },
-                        new On { Platform = new List<string> { Device.Android }, Value = 10d }
+                        new On { Platform = new List<string> { Device.iOS }, Value = new Thickness(20d) },
+                        new On { Platform = new List<string> { Device.Android }, Value = new Thickness(10d) }
                     }
                 }
             });
