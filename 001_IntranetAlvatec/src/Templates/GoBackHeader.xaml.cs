@@ -197,7 +197,11 @@ namespace IntranetAlvatec.Templates
         {
             var control = bindable as GoBackHeader;
             if (control != null)
+            {
                 control.gridContainer.BackgroundColor = (Color)newValue;
+                // The bicolor choice of the icon depends on the background, so it is made again.
+                control.icono.Source = control.BicolorName(control.ImagenIcono);
+            }
         }
 
         /// <summary>
