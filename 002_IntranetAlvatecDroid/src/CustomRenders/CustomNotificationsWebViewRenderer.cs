@@ -162,7 +162,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
                         UrlHelper.InterceptUrl(url, true, true);
                         return true;
                     }
-                    else if (new Uri(url).GetLeftPart(UriPartial.Authority) == new Uri(CrossBase<AppCfg>.Current.BASE_URL).GetLeftPart(UriPartial.Authority))
+                    else if (url.StartsWith(CrossBase<AppCfg>.Current.BASE_URL, StringComparison.OrdinalIgnoreCase))
                     {
                         var tempUrl = request.Url.ToString();
 

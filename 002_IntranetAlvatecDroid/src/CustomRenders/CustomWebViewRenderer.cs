@@ -164,7 +164,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
                 {
                     if (!String.IsNullOrEmpty(url))
                     {
-                        if (new Uri(url).GetLeftPart(UriPartial.Authority) != new Uri(AppCfg.Current.BASE_URL).GetLeftPart(UriPartial.Authority))
+                        if (!url.StartsWith(AppCfg.Current.BASE_URL, StringComparison.OrdinalIgnoreCase))
                             authHeaders.Clear();
                         _renderer.control.LoadUrl(url, authHeaders);
                     }
