@@ -86,7 +86,8 @@ namespace IntranetAlvatec.ViewModels
                     {
                         // Links with a scheme (http, mailto, tel...) and anchors are left as they
                         // are; the base URL is inserted in front of any other link, with a slash.
-                        var nueva = item.ToString().Substring(0, item.Groups[1].Index - item.Index) + CrossBase<AppCfg>.Current.BASE_URL.TrimEnd('/') + (item.Groups[1].Value.StartsWith("/") ? "" : "/") + item.ToString().Substring(item.Groups[1].Index - item.Index);
+                        var inicio = item.Groups[1].Index - item.Index;
+                        var nueva = item.ToString().Substring(0, inicio) + CrossBase<AppCfg>.Current.BASE_URL.TrimEnd('/') + (item.Groups[1].Value.StartsWith("/") ? "" : "/") + item.ToString().Substring(inicio);
                         url = url.Replace(item.ToString(), nueva);
                     }
                 }
