@@ -1,169 +1,171 @@
-namespace IntranetAlvatec.Views.Nominas {
-	using Xamarin.Forms;
-	using Xamarin.Forms.Xaml;
-	using IntranetAlvatec.CustomControls;
-	using IntranetAlvatec.Extensions;
+using IntranetAlvatec.CustomControls;
+using IntranetAlvatec.Resx;
+using IntranetAlvatec.ViewModels;
+using IntranetAlvatec.ViewModels.Base;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
-	public partial class NominasPage : global::Xamarin.Forms.ContentPage {
+namespace IntranetAlvatec.Views.Nominas
+{
+    /// <summary>
+    /// Detalles de una nomina
+    /// </summary>
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class NominasPage : ContentPage
+    {
+        #region Objetos..
+        NominasViewModel ViewModel;
+        #endregion
 
-		private sealed partial class VistaReducidaTemplate {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="pageTitle"></param>
+        public NominasPage(string pageTitle)
+        {
+            ViewModel = ViewModelLocator.Resolve<NominasViewModel>();
+            // Set before binding so the first load can be told apart from returns to the page.
+            ViewModel.IsFirstLoading = true;
+            ViewModel.PageTitle = pageTitle;
+            InitializeComponent();
+            BindingContext = ViewModel;
+        }
 
-			internal NominasPage root;
+        /// <summary>
+        /// Actualizamos el listview que le pasamos por parámetros al ViewModel
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            ViewModel.OnAppearing(this);
 
-			/// <summary>
-			/// Builds one payslip card per list item: the month and net amount on the first row,
-			/// the type and the share and view buttons on the second.
-			/// </summary>
-			internal object LoadDataTemplate() {
-				var card = new StackLayout();
-				card.Margin = new Thickness(0.0, 1.0);
+            // Actualizamos los cambios que hayan en el ViewModel a la hora de regresar a la página  anterior
+            OnPropertyChanged(nameof(collectionNominas));
+        }
 
-				// Normal has no setters, so leaving Selected puts the card back to its default
-				// background.
-				var normalState = new VisualState { Name = "Normal" };
-				var selectedState = new VisualState { Name = "Selected" };
-				selectedState.Setters.Add(new Setter {
-					Property = VisualElement.BackgroundColorProperty,
-					Value = FindResource("my_comment_background")
-				});
-				var commonStates = new VisualStateGroup { Name = "CommonStates" };
-				commonStates.States.Add(normalState);
-				commonStates.States.Add(selectedState);
-				// The state names must be exactly "Normal" and "Selected", the names the list sets
-				// on the item's root view when its selection changes; the root card therefore
-				// carries the highlight background.
-				VisualStateManager.GetVisualStateGroups(card).Add(commonStates);
+        #region Eventos...
+        /// <summary>
+        /// Evento que ejecuta que el animation
+        /// </summary>
+        /// <param name="sender"></param>
+        private void ImageAnimation(object sender)
+        {
+            SvgSmallIcon image = ((SvgSmallIcon)sender);
 
-				var frame = new Frame();
-				frame.Margin = new Thickness(16.0, 8.0);
-				frame.Padding = new Thickness(0.0);
-				frame.BackgroundColor = Color.White;
+            // Grows the icon from half size to full with a bounce over 500 ms, at 16 ms per frame.
+            var scaleAnimation = new Animation((s) =>
+            {
+                image.Scale = s;
+            }, 0.5, 1, Easing.BounceOut);
+            // The animation belongs to the icon, so a new tap on the same icon restarts it instead
+            // of stacking another, and a tap on another icon leaves it running.
+            scaleAnimation.Commit(image, "image", 16, 500);
+        }
 
-				var grid = new Grid();
-				// Fixed row heights of 32 and 54 give every card the same 86-unit body regardless
-				// of text length.
-				grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(32) });
-				grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(54) });
-				grid.RowSpacing = 0.0;
-				grid.BackgroundColor = Color.White;
+        async void GoBackHeader_MoreButtonClicked(object sender, EventArgs e)
+        {
+            var muchasSeleccionadas = (collectionNominas.SelectedItems.Count > 0);
+            var descargar = AppResources.download;
+            var enviar = AppResources.send;
+            var imprimir = AppResources.print;
+            var cambiarVista = AppResources.change_view;
+            var filtro = AppResources.filter;
+            var borrar_filtro = AppResources.delete_filter;
+            var limpiar = AppResources.clean_selection;
+            var eliminar = AppResources.remove_downloads;
 
-				var header = new StackLayout();
-				Grid.SetRow(header, 0);
-				header.Padding = new Thickness(14.0, 8.0);
+            // With nothing selected only view and filter options are offered; actions on items
+            // appear only when at least one payslip is selected.
+            List<string> filtros = new List<string>() { cambiarVista,filtro,borrar_filtro };
 
-				var firstLine = new StackLayout();
-				firstLine.Orientation = StackOrientation.Horizontal;
+            if (muchasSeleccionadas)
+            {
+                filtros = new List<string>() { descargar, enviar, cambiarVista,filtro,borrar_filtro,limpiar, eliminar };
+            }
 
-				var monthLabel = new Label();
-				monthLabel.SetBinding(Label.TextProperty,
-					new Binding("FecNomina", converter: (IValueConverter)FindResource("monthconverter")));
-				monthLabel.Style = (Style)FindResource("labelSectionTitle");
-				monthLabel.HorizontalOptions = LayoutOptions.FillAndExpand;
-				firstLine.Children.Add(monthLabel);
+            // Cancelling the sheet or tapping outside it yields null, so leave without acting;
+            // otherwise the label chosen is matched against the same resource strings offered.
+            string action = await DisplayActionSheet(AppResources.options, AppResources.cancel, null, filtros.ToArray());
 
-				var amountLabel = new Label();
-				amountLabel.Style = (Style)FindResource("labelSectionTitle");
-				var amountBinding = new MultiBinding();
-				amountBinding.Converter = (IMultiValueConverter)FindResource("currencyToSymbolConverter");
-				amountBinding.Bindings.Add(new Binding("Liquido"));
-				amountBinding.Bindings.Add(new Binding("Moneda"));
-				amountLabel.SetBinding(Label.TextProperty, amountBinding);
-				firstLine.Children.Add(amountLabel);
+            if (action == null)
+            {
+                return;
+            }
 
-				header.Children.Add(firstLine);
-				grid.Children.Add(header);
+            if (action.Equals(cambiarVista))
+            {
+                // The compact and large templates are compared by reference, so any template other
+                // than the large one switches back to the large view.
+                if (collectionNominas.ItemTemplate == VistaGrande)
+                {
+                    collectionNominas.ItemTemplate = VistaReducida;
+                }
+                else
+                {
+                    collectionNominas.ItemTemplate = VistaGrande;
+                }
+                OnPropertyChanged(nameof(collectionNominas.ItemTemplate));
+            }
+            else if (action.Equals(filtro))
+            {
+                await ViewModel.OpenFilter();
+            }
+            else if (action.Equals(borrar_filtro))
+            {
+                await ViewModel.DeleteFilter();
+            }
+            else if (action.Equals(descargar))
+            {
+                await ViewModel.DownloadSelected();
+            }
+            else if (action.Equals(limpiar))
+            {
+                collectionNominas.SelectedItems.Clear();
+            }
+            else if (action.Equals(eliminar))
+            {
+                ViewModel.DeleteSelected();
+            }
+            else if (action.Equals(enviar))
+            {
+                ViewModel.ShareMultipleFiles();
+            }
+        }
 
-				var secondLine = new StackLayout();
-				Grid.SetRow(secondLine, 1);
-				secondLine.Padding = new Thickness(14.0, 0.0, 0.0, 0.0);
-				secondLine.Orientation = StackOrientation.Horizontal;
-				secondLine.VerticalOptions = LayoutOptions.FillAndExpand;
+        private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+            // Both fades start without being awaited, so the fade to 1 begins at once and the dip
+            // to 0.3 may barely show.
+            var img = (SvgSmallIcon)sender;
+            img.FadeTo(0.3, 10);
+            img.FadeTo(1, 500);
 
-				var typeLabel = new Label();
-				typeLabel.Margin = new Thickness(0.0);
-				// The negative top padding pulls the type text up by 5 units, and the bottom
-				// padding of 5 gives that height back to the row.
-				typeLabel.Padding = new Thickness(0.0, -5.0, 0.0, 5.0);
-				typeLabel.SetBinding(Label.TextProperty,
-					new Binding("TpNomina", converter: (IValueConverter)FindResource("tipoNominaConverter")));
-				typeLabel.VerticalOptions = LayoutOptions.FillAndExpand;
-				typeLabel.VerticalTextAlignment = TextAlignment.Start;
-				typeLabel.HorizontalOptions = LayoutOptions.FillAndExpand;
-				typeLabel.Style = (Style)FindResource("labelColorTitle");
-				secondLine.Children.Add(typeLabel);
+            // With several items selected the whole selection is cleared; otherwise only the
+            // single selected item is reset.
+            if (collectionNominas.SelectedItems.Any())
+            {
+                collectionNominas.SelectedItems.Clear();
+            }
+            else
+            {
+                collectionNominas.SelectedItem = null;
+            }
 
-				var buttons = new StackLayout();
-				buttons.Margin = new Thickness(0.0);
-				buttons.Padding = new Thickness(0.0);
-				buttons.Spacing = 0.0;
-				buttons.HorizontalOptions = LayoutOptions.End;
-				buttons.Orientation = StackOrientation.Horizontal;
+        }
 
-				var shareButton = new StackLayout();
-				shareButton.HorizontalOptions = LayoutOptions.EndAndExpand;
-				shareButton.Padding = new Thickness(15.0, 0.0);
-				shareButton.AutomationId = "PayrollShareButton";
+        private void Image_Tapped(object sender, EventArgs e)
+        {
+            // Only the first child of the tapped layout is checked, and it animates only when its
+            // exact type is SvgSmallIcon, not a subclass.
+            View imagen = ((StackLayout)sender).Children.First();
 
-				var shareTap = new TapGestureRecognizer();
-				// The Tapped handler and the bound command are separate subscriptions, so both run
-				// on each tap.
-				shareTap.Tapped += root.Image_Tapped;
-				shareTap.SetBinding(TapGestureRecognizer.CommandProperty,
-					new Binding("BindingContext.ShareNominaTappedCommand", source: root));
-				// "." passes the whole payslip bound to this card as the command parameter.
-				shareTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
-				shareButton.GestureRecognizers.Add(shareTap);
-
-				var shareIcon = new SvgSmallIcon();
-				shareIcon.Source = (ImageSource)((IMarkupExtension)new ImageLoaderExtension { Source = "compartir" }).ProvideValue(null);
-				shareIcon.VerticalOptions = LayoutOptions.CenterAndExpand;
-				shareButton.Children.Add(shareIcon);
-				buttons.Children.Add(shareButton);
-
-				var viewButton = new StackLayout();
-				viewButton.HorizontalOptions = LayoutOptions.CenterAndExpand;
-				viewButton.Padding = new Thickness(15.0, 0.0);
-				viewButton.AutomationId = "PayrollViewButton";
-
-				var viewTap = new TapGestureRecognizer();
-				viewTap.Tapped += root.Image_Tapped;
-				viewTap.SetBinding(TapGestureRecognizer.CommandProperty,
-					new Binding("BindingContext.ViewNominaTappedCommand", source: root));
-				viewTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
-				viewButton.GestureRecognizers.Add(viewTap);
-
-				var viewIcon = new SvgSmallIcon();
-				// The icon binds the whole payslip through the converter instead of a fixed image,
-				// so it can vary per payslip; the share icon by contrast is resolved once when the
-				// template is built.
-				viewIcon.SetBinding(FFImageLoading.Forms.CachedImage.SourceProperty,
-					new Binding(".", converter: (IValueConverter)FindResource("nominaExistConverter")));
-				viewIcon.VerticalOptions = LayoutOptions.CenterAndExpand;
-				viewButton.Children.Add(viewIcon);
-				buttons.Children.Add(viewButton);
-
-				secondLine.Children.Add(buttons);
-				grid.Children.Add(secondLine);
-
-				frame.Content = grid;
-				card.Children.Add(frame);
-				return card;
-			}
-
-			/// <summary>
-			/// Looks the key up in the page's resources first, then the application's, so a page
-			/// entry shadows an app-wide one. Returns null when neither has it, and the casts at
-			/// the call sites then pass null on, leaving that style or converter unset.
-			/// </summary>
-			private object FindResource(string key) {
-				object value;
-				if (root.Resources != null && root.Resources.TryGetValue(key, out value))
-					return value;
-				if (Application.Current != null && Application.Current.Resources != null
-					&& Application.Current.Resources.TryGetValue(key, out value))
-					return value;
-				return null;
-			}
-		}
-	}
+            if (imagen.GetType() == typeof(SvgSmallIcon))
+            {
+                ImageAnimation(imagen);
+            }
+        }
+        #endregion
+    }
 }
