@@ -220,10 +220,9 @@ namespace IntranetAlvatec.Services
 
         }
         /// <summary>
-        /// Despite the name this is synchronous: it returns the local photo path, or the bundled
-        /// placeholder name when no photo has been downloaded.
+        /// The local photo path, or the bundled placeholder name when no photo has been downloaded.
         /// </summary>
-        public string GetProfilePhotoAsync()
+        public string GetProfilePhotoPath()
         {
             var savePath = FileSystem.AppDataDirectory + "/profilephoto.jpg";
             if (File.Exists(savePath))

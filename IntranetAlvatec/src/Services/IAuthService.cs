@@ -14,6 +14,6 @@ namespace IntranetAlvatec.Services
 
         Task DownloadProfilePhotoAsync(string savePath);
         Task<bool> UpdateProfilePhotoAsync(string filePath);
-        string GetProfilePhotoAsync();
+        string GetProfilePhotoPath();
     }
 }

@@ -235,11 +235,10 @@ namespace IntranetAlvatec.Templates
 
         public void RefreshPhoto()
         {
-            // GetProfilePhotoAsync is used as a file path here, without awaiting it.
             var authService = ViewModelLocator.Resolve<IAuthService>();
-            var fotoPerfilURL = authService.GetProfilePhotoAsync();
+            var fotoPerfilPath = authService.GetProfilePhotoPath();
 
-            imgProfile.Source = ImageSource.FromFile(fotoPerfilURL);
+            imgProfile.Source = ImageSource.FromFile(fotoPerfilPath);
             // CacheType is None in XAML, and ReloadImage forces the new file to show even when the
             // path is unchanged.
             imgProfile.ReloadImage();
@@ -293,9 +292,9 @@ namespace IntranetAlvatec.Templates
                         // If the upload fails, no message is shown and the old photo stays.
                         if (resultado == true){
                             var authService = ViewModelLocator.Resolve<IAuthService>();
-                            var fotoPerfilURL = authService.GetProfilePhotoAsync();
+                            var fotoPerfilPath = authService.GetProfilePhotoPath();
 
-                            foto.Source = ImageSource.FromFile(fotoPerfilURL);
+                            foto.Source = ImageSource.FromFile(fotoPerfilPath);
                             foto.ReloadImage();
 
                             // This notifies other headers and subscribers so every visible copy of
@@ -338,9 +337,9 @@ namespace IntranetAlvatec.Templates
                         if (resultado == true){
 
                             var authService = ViewModelLocator.Resolve<IAuthService>();
-                            var fotoPerfilURL = authService.GetProfilePhotoAsync();
+                            var fotoPerfilPath = authService.GetProfilePhotoPath();
 
-                            foto.Source = ImageSource.FromFile(fotoPerfilURL);
+                            foto.Source = ImageSource.FromFile(fotoPerfilPath);
                             foto.ReloadImage();
 
                             MessagingCenter.Send(this, "FOTOPERFILCAMBIADA");

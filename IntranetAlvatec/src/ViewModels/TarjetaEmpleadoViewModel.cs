@@ -263,7 +263,7 @@ namespace IntranetAlvatec.ViewModels
             // Name and position come from stored preferences, so the card shows empty text until a
             // profile has been saved.
             Usuario = Preferences.Get("Perfil.Usuario", string.Empty);
-            Foto = ViewModelLocator.Resolve<IAuthService>().GetProfilePhotoAsync();
+            Foto = ViewModelLocator.Resolve<IAuthService>().GetProfilePhotoPath();
             Puesto = Preferences.Get("Perfil.Puesto", string.Empty);
             // The time shown is when the page appeared, formatted in the resource culture, e.g.
             // "12 marzo 9:05".
