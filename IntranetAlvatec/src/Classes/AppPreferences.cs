@@ -24,7 +24,7 @@ namespace IntranetAlvatec.Classes
             public const string Puesto = nameof(Perfil) + "." + nameof(Puesto);
             public const string AreaCode = nameof(Perfil) + "." + nameof(AreaCode);
             public const string AreaDesc = nameof(Perfil) + "." + nameof(AreaDesc);
-            public const string BussinesCode = nameof(Perfil) + ".BusinessCode";
+            public const string BusinessCode = nameof(Perfil) + "." + nameof(BusinessCode);
             public const string Lang = nameof(Perfil) + "." + nameof(Lang);
         }
 

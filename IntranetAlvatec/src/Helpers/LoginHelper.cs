@@ -20,7 +20,7 @@ namespace IntranetAlvatec.Helpers
             Preferences.Set(AppPreferences.Perfil.Area, profile.Area);
             Preferences.Set(AppPreferences.Perfil.AreaCode, profile.AreaCode);
             Preferences.Set(AppPreferences.Perfil.AreaDesc, profile.AreaDesc);
-            Preferences.Set(AppPreferences.Perfil.BussinesCode, profile.BusinessCode);
+            Preferences.Set(AppPreferences.Perfil.BusinessCode, profile.BusinessCode);
             Preferences.Set(AppPreferences.Perfil.Rol, profile.Employerank);
             Preferences.Set(AppPreferences.Perfil.Lang, profile.Lang);
         }
