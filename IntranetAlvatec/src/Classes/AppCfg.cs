@@ -154,7 +154,7 @@ namespace IntranetAlvatec.Classes
             {
                 if (string.IsNullOrEmpty(_accessToken))
                 {
-                    var value = Preferences.Get("Login.AccessToken", null);
+                    var value = Preferences.Get(AppPreferences.Login.AccessToken, null);
                     if (!string.IsNullOrEmpty(value))
                     {
                         _accessToken = value;
@@ -167,7 +167,7 @@ namespace IntranetAlvatec.Classes
             {
                 _accessToken = value;
 
-                Preferences.Set("Login.AccessToken", value);
+                Preferences.Set(AppPreferences.Login.AccessToken, value);
             }
         }
 
@@ -180,7 +180,7 @@ namespace IntranetAlvatec.Classes
             {
                 if (string.IsNullOrEmpty(_refreshToken))
                 {
-                    var value = Preferences.Get("TokenInfo", null);
+                    var value = Preferences.Get(AppPreferences.TokenInfo, null);
                     if (!string.IsNullOrEmpty(value))
                     {
                         _refreshToken = JsonConvert.DeserializeObject<GetTokenResponseApiModel>(value).RefreshToken;
@@ -199,7 +199,7 @@ namespace IntranetAlvatec.Classes
             set
             {
                 _contactTracingEnabled = value;
-                Preferences.Set("Covid.ContactTracingEnabled", value);
+                Preferences.Set(AppPreferences.Covid.ContactTracingEnabled, value);
             }
         }
 
@@ -211,7 +211,7 @@ namespace IntranetAlvatec.Classes
             set
             {
                 _geolocationEnabled = value;
-                Preferences.Set("Covid.GeolocationEnabled", value);
+                Preferences.Set(AppPreferences.Covid.GeolocationEnabled, value);
             }
         }
 
@@ -223,7 +223,7 @@ namespace IntranetAlvatec.Classes
             set
             {
                 _socialDistancingEnabled = value;
-                Preferences.Set("Covid.SocialDistancingEnabled", value);
+                Preferences.Set(AppPreferences.Covid.SocialDistancingEnabled, value);
             }
         }
 
@@ -235,7 +235,7 @@ namespace IntranetAlvatec.Classes
             set
             {
                 _lastestPushNotificationOpened = value;
-                Preferences.Set("LASTESTPUSHNOTIFICATIONOPENED", value);
+                Preferences.Set(AppPreferences.PushNotifications.LastestPushNotificationOpened, value);
 
             }
         }
@@ -248,7 +248,7 @@ namespace IntranetAlvatec.Classes
             set
             {
                 _goToNotifications = value;
-                Preferences.Set("GOTONOTIFICATIONS", value);
+                Preferences.Set(AppPreferences.PushNotifications.GoToNotifications, value);
 
             }
         }
@@ -290,7 +290,7 @@ namespace IntranetAlvatec.Classes
 
         public void ResetUser()
         {
-            Preferences.Set("TokenInfo", null);
+            Preferences.Set(AppPreferences.TokenInfo, null);
             _accessToken = string.Empty;
             _refreshToken = string.Empty;
             Cookies = null;

@@ -87,9 +87,9 @@ namespace IntranetAlvatec.Models.Api
         {
             var apiModel = new GetNewsApiModel
             {
-                Rol = $"{Preferences.Get("Perfil.Rol", string.Empty)}|both",
-                FiltroArea = $"{Preferences.Get("Perfil.Area", string.Empty)}|ALL",
-                FiltroPais = $"{Preferences.Get("Perfil.Pais", string.Empty)}|ALL",
+                Rol = $"{Preferences.Get(AppPreferences.Perfil.Rol, string.Empty)}|both",
+                FiltroArea = $"{Preferences.Get(AppPreferences.Perfil.Area, string.Empty)}|ALL",
+                FiltroPais = $"{Preferences.Get(AppPreferences.Perfil.Pais, string.Empty)}|ALL",
                 Limit = 10,
                 OrderBy = "jcrDate desc"
             };
@@ -101,9 +101,9 @@ namespace IntranetAlvatec.Models.Api
         {
             var apiModel = new GetNewsApiModel
             {
-                Rol = $"{Preferences.Get("Perfil.Rol", string.Empty)}|both",
-                FiltroArea = $"{Preferences.Get("Perfil.Area", string.Empty)}|ALL",
-                FiltroPais = $"{Preferences.Get("Perfil.Pais", string.Empty)}|ALL",
+                Rol = $"{Preferences.Get(AppPreferences.Perfil.Rol, string.Empty)}|both",
+                FiltroArea = $"{Preferences.Get(AppPreferences.Perfil.Area, string.Empty)}|ALL",
+                FiltroPais = $"{Preferences.Get(AppPreferences.Perfil.Pais, string.Empty)}|ALL",
                 Offset = offset,
                 Limit = limit
             };
@@ -124,9 +124,9 @@ namespace IntranetAlvatec.Models.Api
         {
             var apiModel = new GetNewsApiModel
             {
-                Rol = $"{Preferences.Get("Perfil.Rol", string.Empty)}|both",
-                FiltroArea = $"{Preferences.Get("Perfil.Area", string.Empty)}|{Preferences.Get("Perfil.BusinessCode", string.Empty)}|ALL",
-                FiltroPais = $"{Preferences.Get("Perfil.Pais", string.Empty)}|ALL",
+                Rol = $"{Preferences.Get(AppPreferences.Perfil.Rol, string.Empty)}|both",
+                FiltroArea = $"{Preferences.Get(AppPreferences.Perfil.Area, string.Empty)}|{Preferences.Get(AppPreferences.Perfil.BusinessCode, string.Empty)}|ALL",
+                FiltroPais = $"{Preferences.Get(AppPreferences.Perfil.Pais, string.Empty)}|ALL",
                 Offset = 0,
                 Limit = 6,
                 Lang = CrossBase<AppCfg>.Current.Idioma,
@@ -156,9 +156,9 @@ namespace IntranetAlvatec.Models.Api
         {
             var apiModel = new GetNewsApiModel()
             {
-                Rol = $"{Preferences.Get("Perfil.Rol", string.Empty)}|both",
-                FiltroArea = $"{Preferences.Get("Perfil.Area", string.Empty)}|{Preferences.Get("Perfil.BusinessCode", string.Empty)}|ALL",
-                FiltroPais = $"{Preferences.Get("Perfil.Pais", string.Empty)}|ALL",
+                Rol = $"{Preferences.Get(AppPreferences.Perfil.Rol, string.Empty)}|both",
+                FiltroArea = $"{Preferences.Get(AppPreferences.Perfil.Area, string.Empty)}|{Preferences.Get(AppPreferences.Perfil.BusinessCode, string.Empty)}|ALL",
+                FiltroPais = $"{Preferences.Get(AppPreferences.Perfil.Pais, string.Empty)}|ALL",
                 Offset = offset,
                 Limit = limit,
                 OrderBy = "jcrDate desc"
@@ -176,7 +176,7 @@ namespace IntranetAlvatec.Models.Api
         {
             var apiModel = new GetNewsApiModel
             {
-                Lang = Preferences.Get("Perfil.Lang", string.Empty),
+                Lang = Preferences.Get(AppPreferences.Perfil.Lang, string.Empty),
                 Offset = 0,
                 Limit = 10,
                 OrderBy = "jcrDate desc"
@@ -190,7 +190,7 @@ namespace IntranetAlvatec.Models.Api
         {
             var apiModel = new GetNewsApiModel
             {
-                Lang = Preferences.Get("Perfil.Lang", string.Empty),
+                Lang = Preferences.Get(AppPreferences.Perfil.Lang, string.Empty),
                 Offset = offset,
                 Limit = limit,
                 OrderBy = "jcrDate desc"
@@ -204,10 +204,10 @@ namespace IntranetAlvatec.Models.Api
         {
             var apiModel = new GetNewsApiModel
             {
-                Rol = $"{Preferences.Get("Perfil.Rol", string.Empty)}|both",
-                Lang = Preferences.Get("Perfil.Lang", string.Empty),
-                FiltroArea = $"{Preferences.Get("Perfil.Area", string.Empty)}|{Preferences.Get("Perfil.BusinessCode", string.Empty)}|ALL",
-                FiltroPais = $"{Preferences.Get("Perfil.Pais", string.Empty)}|ALL",
+                Rol = $"{Preferences.Get(AppPreferences.Perfil.Rol, string.Empty)}|both",
+                Lang = Preferences.Get(AppPreferences.Perfil.Lang, string.Empty),
+                FiltroArea = $"{Preferences.Get(AppPreferences.Perfil.Area, string.Empty)}|{Preferences.Get(AppPreferences.Perfil.BusinessCode, string.Empty)}|ALL",
+                FiltroPais = $"{Preferences.Get(AppPreferences.Perfil.Pais, string.Empty)}|ALL",
                 Offset = offset,
                 Limit = limit,
                 OrderBy = "jcrDate desc"
@@ -224,9 +224,9 @@ namespace IntranetAlvatec.Models.Api
         {
             var apiModel = new GetNewsApiModel
             {
-                Lang = Preferences.Get("Perfil.Lang", string.Empty),
-                FiltroArea = $"{Preferences.Get("Perfil.Area", string.Empty)}|ALL",
-                FiltroPais = $"{Preferences.Get("Perfil.Pais", string.Empty)}|ALL",
+                Lang = Preferences.Get(AppPreferences.Perfil.Lang, string.Empty),
+                FiltroArea = $"{Preferences.Get(AppPreferences.Perfil.Area, string.Empty)}|ALL",
+                FiltroPais = $"{Preferences.Get(AppPreferences.Perfil.Pais, string.Empty)}|ALL",
                 Offset = offset,
                 Limit = limit,
                 OrderBy = "jcrDate desc",
