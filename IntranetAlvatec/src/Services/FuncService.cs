@@ -73,7 +73,7 @@ namespace IntranetAlvatec.Services
 			{
 				if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
 				{
-					return await SendRequestAsync<FuncItemApiModel>(new Uri(Funcionalidades.GetFuncs), System.Net.Http.HttpMethod.Get, null, model, "application/x-www-form-urlencoded");
+					return await SendRequestAsync<FuncItemApiModel>(new Uri(Funcionalidades.GetFuncs), System.Net.Http.HttpMethod.Get, null, model, HttpContentType.x_www_form_urlencoded);
 				}
 				else
 				{

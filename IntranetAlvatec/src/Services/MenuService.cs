@@ -33,7 +33,7 @@ namespace IntranetAlvatec.Services
 
 				if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
 				{
-					return await SendRequestAsync<MenuItemApiModel>(new Uri(Classes.Api.Menu.GetMenu), System.Net.Http.HttpMethod.Get, _headers, model, "application/x-www-form-urlencoded");
+					return await SendRequestAsync<MenuItemApiModel>(new Uri(Classes.Api.Menu.GetMenu), System.Net.Http.HttpMethod.Get, _headers, model, HttpContentType.x_www_form_urlencoded);
 				}
 				else
 				{

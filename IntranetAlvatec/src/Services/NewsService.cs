@@ -29,7 +29,7 @@ namespace IntranetAlvatec.Services
 			{
 				if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
 				{
-					return await SendRequestAsync<NewCommentsItemApiModel>(new Uri(News.GetNewComments), System.Net.Http.HttpMethod.Get, null, model, "application/x-www-form-urlencoded");
+					return await SendRequestAsync<NewCommentsItemApiModel>(new Uri(News.GetNewComments), System.Net.Http.HttpMethod.Get, null, model, HttpContentType.x_www_form_urlencoded);
 				}
 				else
 				{
@@ -53,7 +53,7 @@ namespace IntranetAlvatec.Services
 			{
 				if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
 				{
-					return await SendRequestAsync<NewLikesItemApiModel>(new Uri(News.GetNewLikes), System.Net.Http.HttpMethod.Get, null, model, "application/x-www-form-urlencoded");
+					return await SendRequestAsync<NewLikesItemApiModel>(new Uri(News.GetNewLikes), System.Net.Http.HttpMethod.Get, null, model, HttpContentType.x_www_form_urlencoded);
 				}
 				else
 				{
@@ -82,7 +82,7 @@ namespace IntranetAlvatec.Services
 			{
 				if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
 				{
-					var result = await SendRequestAsync<NewsItemApiModel>(new Uri(News.GetNews), System.Net.Http.HttpMethod.Get, null, model, "application/x-www-form-urlencoded");
+					var result = await SendRequestAsync<NewsItemApiModel>(new Uri(News.GetNews), System.Net.Http.HttpMethod.Get, null, model, HttpContentType.x_www_form_urlencoded);
 					foreach (var noticia in result.Results)
 					{
 						// A failure on one item is only logged. The item stays in the list with
@@ -139,7 +139,7 @@ namespace IntranetAlvatec.Services
 			{
 				if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
 				{
-					return await SendRequestAsync<NewItemApiModel>(new Uri(News.GetNewDetail(model.Path)), System.Net.Http.HttpMethod.Get, null, null, "application/x-www-form-urlencoded");
+					return await SendRequestAsync<NewItemApiModel>(new Uri(News.GetNewDetail(model.Path)), System.Net.Http.HttpMethod.Get, null, null, HttpContentType.x_www_form_urlencoded);
 				}
 				else
 				{
@@ -166,7 +166,7 @@ namespace IntranetAlvatec.Services
 			{
 				if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
 				{
-					return new[] { await SendRequestAsync<NewCommentsItemApiModel>(new Uri(News.GetNewComments), System.Net.Http.HttpMethod.Get, null, model, "application/x-www-form-urlencoded") };
+					return new[] { await SendRequestAsync<NewCommentsItemApiModel>(new Uri(News.GetNewComments), System.Net.Http.HttpMethod.Get, null, model, HttpContentType.x_www_form_urlencoded) };
 				}
 				else
 				{
@@ -189,7 +189,7 @@ namespace IntranetAlvatec.Services
 				if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
 				{
 					// The id is appended straight to the base path, with no separator added.
-					return await SendRequestAsync<int>(new Uri(News.GetNewCommentsNumber + model.Id), System.Net.Http.HttpMethod.Get, null, null, "application/x-www-form-urlencoded");
+					return await SendRequestAsync<int>(new Uri(News.GetNewCommentsNumber + model.Id), System.Net.Http.HttpMethod.Get, null, null, HttpContentType.x_www_form_urlencoded);
 				}
 				else
 				{
@@ -211,7 +211,7 @@ namespace IntranetAlvatec.Services
 				{
 					// The like uses the same endpoint and GET method as GetNewLikes. Only the
 					// request model differs.
-					return await SendRequestAsync<AddNewLikeApiModel>(new Uri(News.GetNewLikes), System.Net.Http.HttpMethod.Get, null, model, "application/x-www-form-urlencoded");
+					return await SendRequestAsync<AddNewLikeApiModel>(new Uri(News.GetNewLikes), System.Net.Http.HttpMethod.Get, null, model, HttpContentType.x_www_form_urlencoded);
 				}
 				else
 				{
@@ -235,7 +235,7 @@ namespace IntranetAlvatec.Services
 			{
 				if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
 				{
-					return await SendRequestAsync<string>(new Uri(News.AddNewComment(newPath)), System.Net.Http.HttpMethod.Post, null, model, "application/x-www-form-urlencoded");
+					return await SendRequestAsync<string>(new Uri(News.AddNewComment(newPath)), System.Net.Http.HttpMethod.Post, null, model, HttpContentType.x_www_form_urlencoded);
 				}
 				else
 				{

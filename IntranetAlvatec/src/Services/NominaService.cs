@@ -29,7 +29,7 @@ namespace IntranetAlvatec.Services
         {
             try
             {
-                return await SendRequestAsync<GetNominasApiModel>(new Uri(Nominas.Filtro), System.Net.Http.HttpMethod.Get, null, model, "application/x-www-form-urlencoded");
+                return await SendRequestAsync<GetNominasApiModel>(new Uri(Nominas.Filtro), System.Net.Http.HttpMethod.Get, null, model, HttpContentType.x_www_form_urlencoded);
             }
             catch (Exception error)
             {

@@ -84,7 +84,7 @@ namespace IntranetAlvatec.Services
                 // Verificar que tengamos conexión a internet
                 if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
                 {
-                    return await SendRequestAsync<SetAvisoLegalApiModel>(new Uri(Profile.SetAvisoLegal), HttpMethod.Post, null, model, "application/x-www-form-urlencoded");
+                    return await SendRequestAsync<SetAvisoLegalApiModel>(new Uri(Profile.SetAvisoLegal), HttpMethod.Post, null, model, HttpContentType.x_www_form_urlencoded);
                 }
                 else
                 {
@@ -106,7 +106,7 @@ namespace IntranetAlvatec.Services
                 // Verificar que tengamos conexión a internet
                 if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
                 {
-                    return await SendRequestAsync<AvisoLegalApiModel>(new Uri(Profile.GetAvisoLegal), HttpMethod.Get, null, model, "application/x-www-form-urlencoded");
+                    return await SendRequestAsync<AvisoLegalApiModel>(new Uri(Profile.GetAvisoLegal), HttpMethod.Get, null, model, HttpContentType.x_www_form_urlencoded);
                 }
                 else
                 {
@@ -128,7 +128,7 @@ namespace IntranetAlvatec.Services
                 // Verificar que tengamos conexión a internet
                 if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
                 {
-                    return await SendRequestAsync<RecoverKeyApiModel>(new Uri(Profile.RecoverKey), HttpMethod.Post, null, model, "application/x-www-form-urlencoded");
+                    return await SendRequestAsync<RecoverKeyApiModel>(new Uri(Profile.RecoverKey), HttpMethod.Post, null, model, HttpContentType.x_www_form_urlencoded);
                 }
                 else
                 {
