@@ -43,15 +43,15 @@ namespace IntranetAlvatec.Services
 				// searched by XPath.
 				doc.Load(new StringReader((string)response));
 
-				var vacio = doc.DocumentNode.SelectNodes("//input[@name='code']");
-				if (vacio != null)
-					return new Tuple<bool, string>(true, vacio.First().Attributes["value"].Value);
+				var nodes = doc.DocumentNode.SelectNodes("//input[@name='code']");
+				if (nodes != null)
+					return new Tuple<bool, string>(true, nodes.First().Attributes["value"].Value);
 				else
 				{
-					vacio = doc.DocumentNode.SelectNodes("//span[@id='errorText']");
-					if (vacio != null)
+					nodes = doc.DocumentNode.SelectNodes("//span[@id='errorText']");
+					if (nodes != null)
 					{
-						var result = vacio.FirstOrDefault();
+						var result = nodes.FirstOrDefault();
 						if (result != null && result.InnerHtml.ToLower().Contains("password"))
 							return new Tuple<bool, string>(false, AppResources.login_error);
 						else
