@@ -50,14 +50,14 @@ namespace IntranetAlvatec.Classes
                 if (DEBUG_MODE)
                 {
                     UPDATE_APP_BASE_URL = Reroot("https://extranet.example/dam");
-                    if (Xamarin.Forms.Device.RuntimePlatform == Device.iOS)
+                    if (Device.RuntimePlatform == Device.iOS)
                         return UPDATE_APP_BASE_URL + "/GLOBAL/public/Guia-App-Intranet/app-ios-debug/status_app.json";
                     else return UPDATE_APP_BASE_URL + "/GLOBAL/public/Guia-App-Intranet/app-android-debug/status_app.json";
                 }
                 else
                 {
                     UPDATE_APP_BASE_URL = Reroot("https://extranet.example/dam");
-                    if (Xamarin.Forms.Device.RuntimePlatform == Device.iOS)
+                    if (Device.RuntimePlatform == Device.iOS)
                         return UPDATE_APP_BASE_URL + "/GLOBAL/public/Guia-App-Intranet/app-ios/status_app.json";
                     else return UPDATE_APP_BASE_URL + "/GLOBAL/public/Guia-App-Intranet/app-android/status_app.json";
                 }

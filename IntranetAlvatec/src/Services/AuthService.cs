@@ -118,7 +118,7 @@ namespace IntranetAlvatec.Services
                 using (var httpClient = new HttpClient())
                 {
                     httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", CrossBase<AppCfg>.Current.AccessToken);
-                    using (var fileStream = new FileStream(filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                    using (var fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                     {
                         using (var content = new StreamContent(fileStream))
                         {
@@ -312,7 +312,7 @@ namespace IntranetAlvatec.Services
                 {
                     // A missing or locked photo file must not fail sign-out, so its delete errors
                     // are swallowed.
-                    System.IO.File.Delete(Xamarin.Essentials.FileSystem.AppDataDirectory + "/profilephoto.jpg");
+                    File.Delete(FileSystem.AppDataDirectory + "/profilephoto.jpg");
                 }
                 catch (Exception)
                 {

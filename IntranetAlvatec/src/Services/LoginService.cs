@@ -36,7 +36,7 @@ namespace IntranetAlvatec.Services
 				// The stored token is cleared before posting, so no earlier token survives this
 				// attempt, whether it succeeds or fails.
 				CrossBase<AppCfg>.Current.AccessToken = string.Empty;
-				var response = await SendRequestAsync<object>(new Uri(Login.Authorizate), System.Net.Http.HttpMethod.Post, _headers, model, HttpContentType.x_www_form_urlencoded);
+				var response = await SendRequestAsync<object>(new Uri(Login.Authorizate), HttpMethod.Post, _headers, model, HttpContentType.x_www_form_urlencoded);
 
 				var doc = new HtmlDocument();
 				// The response is an HTML page, not JSON, so it is parsed as a document and
@@ -76,7 +76,7 @@ namespace IntranetAlvatec.Services
 			{
 				try
 				{
-					return await SendRequestAsync<GetTokenResponseApiModel>(new Uri(Login.GetToken), System.Net.Http.HttpMethod.Post, _headers, model, HttpContentType.x_www_form_urlencoded);
+					return await SendRequestAsync<GetTokenResponseApiModel>(new Uri(Login.GetToken), HttpMethod.Post, _headers, model, HttpContentType.x_www_form_urlencoded);
 				}
 				catch (Exception error)
 				{
@@ -98,7 +98,7 @@ namespace IntranetAlvatec.Services
 		{
 			if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
 			{
-				return await SendRequestAsync<GetTokenResponseApiModel>(new Uri(Login.RefreshToken), System.Net.Http.HttpMethod.Post, _headers, model, HttpContentType.x_www_form_urlencoded);
+				return await SendRequestAsync<GetTokenResponseApiModel>(new Uri(Login.RefreshToken), HttpMethod.Post, _headers, model, HttpContentType.x_www_form_urlencoded);
 			}
 			else
 			{

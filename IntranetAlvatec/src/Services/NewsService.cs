@@ -33,14 +33,14 @@ namespace IntranetAlvatec.Services
 				}
 				else
 				{
-					await Application.Current.MainPage.DisplayAlert(Resx.AppResources.error, Resx.AppResources.connection_error, Resx.AppResources.ok);
+					await Application.Current.MainPage.DisplayAlert(AppResources.error, AppResources.connection_error, AppResources.ok);
 					return new NewCommentsItemApiModel();
 				}
 			}
 			catch (Exception error)
 			{
 				CrossBase<Logger>.Current.WriteException(error);
-				await Application.Current.MainPage.DisplayAlert(Resx.AppResources.error, Resx.AppResources.error_server, Resx.AppResources.ok);
+				await Application.Current.MainPage.DisplayAlert(AppResources.error, AppResources.error_server, AppResources.ok);
 				return null;
 			}
 		}
@@ -57,7 +57,7 @@ namespace IntranetAlvatec.Services
 				}
 				else
 				{
-					await Application.Current.MainPage.DisplayAlert(Resx.AppResources.error, Resx.AppResources.connection_error, Resx.AppResources.ok);
+					await Application.Current.MainPage.DisplayAlert(AppResources.error, AppResources.connection_error, AppResources.ok);
 					// Offline returns "0" counts so that callers parsing Count and Like read no
 					// likes.
 					return new NewLikesItemApiModel() { Count = "0",Like="0"};
@@ -123,7 +123,7 @@ namespace IntranetAlvatec.Services
 				}
 				else
 				{
-					await Application.Current.MainPage.DisplayAlert(Resx.AppResources.error , Resx.AppResources.connection_error, Resx.AppResources.ok);
+					await Application.Current.MainPage.DisplayAlert(AppResources.error , AppResources.connection_error, AppResources.ok);
 					return new List<NewItemApiModel>();
 				}
 			}

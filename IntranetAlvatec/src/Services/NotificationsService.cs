@@ -51,7 +51,7 @@ namespace IntranetAlvatec.Services
             }
             catch (Exception ex)
             {
-                CrossBase<Classes.Logger>.Current.WriteException(ex);
+                CrossBase<Logger>.Current.WriteException(ex);
                 return null;
             }
         }
@@ -150,7 +150,7 @@ namespace IntranetAlvatec.Services
             }
             catch (Exception ex)
             {
-                CrossBase<Classes.Logger>.Current.WriteException(ex);
+                CrossBase<Logger>.Current.WriteException(ex);
                 return null;
             }
         }
@@ -196,7 +196,7 @@ namespace IntranetAlvatec.Services
             }
             catch (Exception ex)
             {
-                CrossBase<Classes.Logger>.Current.WriteException(ex);
+                CrossBase<Logger>.Current.WriteException(ex);
                 return null;
             }
         }
@@ -232,7 +232,7 @@ namespace IntranetAlvatec.Services
             }
             catch (Exception ex)
             {
-                CrossBase<Classes.Logger>.Current.WriteException(ex);
+                CrossBase<Logger>.Current.WriteException(ex);
                 return string.Empty;
             }
         }

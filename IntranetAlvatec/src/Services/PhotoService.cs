@@ -48,7 +48,7 @@ namespace IntranetAlvatec.Services
             }
             catch (Exception ex)
             {
-                CrossBase<Classes.Logger>.Current.WriteException(ex);
+                CrossBase<Logger>.Current.WriteException(ex);
                 return false;
             }
         }

@@ -43,7 +43,7 @@ namespace IntranetAlvatec.Services
             }
             catch (Exception ex)
             {
-                CrossBase<Classes.Logger>.Current.WriteException(ex);
+                CrossBase<Logger>.Current.WriteException(ex);
                 return null;
             }
         }
@@ -72,7 +72,7 @@ namespace IntranetAlvatec.Services
             }
             catch (Exception ex)
             {
-                CrossBase<Classes.Logger>.Current.WriteException(ex);
+                CrossBase<Logger>.Current.WriteException(ex);
                 return false;
             }
         }
@@ -94,7 +94,7 @@ namespace IntranetAlvatec.Services
             }
             catch (Exception ex)
             {
-                CrossBase<Classes.Logger>.Current.WriteException(ex);
+                CrossBase<Logger>.Current.WriteException(ex);
                 return null;
             }
         }
@@ -116,7 +116,7 @@ namespace IntranetAlvatec.Services
             }
             catch (Exception ex)
             {
-                CrossBase<Classes.Logger>.Current.WriteException(ex);
+                CrossBase<Logger>.Current.WriteException(ex);
                 return null;
             }
         }
@@ -138,7 +138,7 @@ namespace IntranetAlvatec.Services
             }
             catch (Exception ex)
             {
-                CrossBase<Classes.Logger>.Current.WriteException(ex);
+                CrossBase<Logger>.Current.WriteException(ex);
                 return null;
             }
         }

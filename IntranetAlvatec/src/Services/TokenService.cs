@@ -39,7 +39,7 @@ namespace IntranetAlvatec.Services
             }
             catch (Exception ex)
             {
-                CrossBase<Classes.Logger>.Current.WriteException(ex);
+                CrossBase<Logger>.Current.WriteException(ex);
                 return null;
             }
         }
