@@ -129,10 +129,10 @@ namespace IntranetAlvatec.Services
                                  {
                                      // The third value is a fraction from 0 to 1, not a
                                      // percentage: 2048 of 8192 bytes prints 0.25.
-                                     Console.WriteLine(string.Format("{0} of {1} bytes uploaded: {2}%", uploaded, total, (((double)uploaded) / (double)total)));
+                                     Console.WriteLine(string.Format("{0} of {1} bytes uploaded: {2}%", uploaded, total, ((double)uploaded / total)));
                                      // ProgressBar.Progress takes the same 0 to 1 range, so the
                                      // fraction is used unscaled.
-                                     progressBar.Progress = (((double)uploaded) / (double)total);
+                                     progressBar.Progress = ((double)uploaded / total);
                                  }
                                 ))
                             {
@@ -158,18 +158,18 @@ namespace IntranetAlvatec.Services
                                 // send; Graph needs an image media type for the photo body.
                                 content.Headers.ContentType = new MediaTypeHeaderValue("image/jpeg");
 
-                                var request = AppCfg.Reroot($"https://graph.microsoft.com/v1.0/me/photo/$value");
+                                var url = AppCfg.Reroot($"https://graph.microsoft.com/v1.0/me/photo/$value");
                                 HttpResponseMessage response;
                                 // The progress-reporting wrapper is sent only on Android; other
                                 // platforms send the bare content, so the progress bar stays at
                                 // zero there while the popup is shown.
-                                if (Device.RuntimePlatform == "Android")
+                                if (Device.RuntimePlatform == Device.Android)
                                 {
-                                    response = await httpClient.PutAsync(request, progressableContent);
+                                    response = await httpClient.PutAsync(url, progressableContent);
                                 }
                                 else
                                 {
-                                    response = await httpClient.PutAsync(request, content);
+                                    response = await httpClient.PutAsync(url, content);
                                 }
 
                                 // The popup is closed before any alert is shown, so an error
