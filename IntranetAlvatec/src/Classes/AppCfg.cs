@@ -273,8 +273,7 @@ namespace IntranetAlvatec.Classes
         {
             get
             {
-                var idioma = Preferences.Get("Perfil.Lang", "es");
-                return idioma;
+                return Preferences.Get(AppPreferences.Perfil.Lang, "es");
             }
         }
 

@@ -17,13 +17,11 @@ namespace IntranetAlvatec.Services
         public async Task<GetNominasApiModel> MisNominas()
         {
             var fecMax = DateTime.Now;
-			var result = await Filtro(new NominaFilterApiModel()
+			return await Filtro(new NominaFilterApiModel()
 			{
 				FecIni = DateTime.Now.AddMonths(-12).ToAlvatecDateString(),
 				FecFin = new DateTime(fecMax.Year, fecMax.Month, DateTime.DaysInMonth(fecMax.Year, fecMax.Month)).ToAlvatecDateString()
 			});
-			
-            return result;
         }
         public async Task<GetNominasApiModel> Filtro(NominaFilterApiModel model)
         {

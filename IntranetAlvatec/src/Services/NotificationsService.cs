@@ -221,8 +221,7 @@ namespace IntranetAlvatec.Services
                     // A GET request that also passes a form-urlencoded model to SendRequestAsync.
                     // Returns the raw server string, or an empty string when offline or on an
                     // exception, so empty cannot be told apart from failure.
-                    var response = await SendRequestAsync<string>(new Uri(Notifications.MarkReadedNotification), HttpMethod.Get, null, model, HttpContentType.x_www_form_urlencoded);
-                    return response;
+                    return await SendRequestAsync<string>(new Uri(Notifications.MarkReadedNotification), HttpMethod.Get, null, model, HttpContentType.x_www_form_urlencoded);
                 }
                 else
                 {

@@ -30,8 +30,7 @@ namespace IntranetAlvatec.Services
                 // Verificar que tengamos conexión a internet
                 if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
                 {
-                    var response = await SendRequestAsync<EmployeeProfileApiModel>(new Uri(Profile.GetUserProfile), HttpMethod.Get, null);
-                    return response;
+                    return await SendRequestAsync<EmployeeProfileApiModel>(new Uri(Profile.GetUserProfile), HttpMethod.Get, null);
                 }
                 else
                 {

@@ -28,8 +28,7 @@ namespace IntranetAlvatec.Services
                 // Verificar que tengamos conexión a internet
                 if (Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
                 {
-                    var response = await SendRequestAsync<SSOTokenResponse>(new Uri(Token.SSOToken), HttpMethod.Get, null);
-                    return response;
+                    return await SendRequestAsync<SSOTokenResponse>(new Uri(Token.SSOToken), HttpMethod.Get, null);
                 }
                 else
                 {

@@ -85,7 +85,7 @@ namespace IntranetAlvatec.Models.Api
         /// </summary>
         public static GetNewsApiModel Default()
         {
-            var apiModel = new GetNewsApiModel
+            return new GetNewsApiModel
             {
                 Rol = $"{Preferences.Get(AppPreferences.Perfil.Rol, string.Empty)}|both",
                 FiltroArea = $"{Preferences.Get(AppPreferences.Perfil.Area, string.Empty)}|ALL",
@@ -93,8 +93,6 @@ namespace IntranetAlvatec.Models.Api
                 Limit = 10,
                 OrderBy = "jcrDate desc"
             };
-
-            return apiModel;
         }
 
         public static GetNewsApiModel LoadMoreDefaultNews(int offset, int limit, string desc)

@@ -133,9 +133,8 @@ namespace IntranetAlvatec.Models.Api
         /// </summary>
         public float GetDuracionTurno()
         {
-            Turno response = this;
-            TimeSpan duration = response.GetDateTime(response.EndDateTime) - response.GetDateTime(response.StartDateTime);
-            return ((duration.Hours * 60) + duration.Minutes) / (float)60.0;            
+            TimeSpan duration = this.GetDateTime(this.EndDateTime) - this.GetDateTime(this.StartDateTime);
+            return ((duration.Hours * 60) + duration.Minutes) / 60f;            
         }
 
         /// <summary>
