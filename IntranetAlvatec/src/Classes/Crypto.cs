@@ -14,7 +14,7 @@ namespace IntranetAlvatec.Classes
         private const string initVector = "pePAail9PRpgzl88";
         private const int keysize = 256;
 
-        public static string sEncryptString(string plainText, string passPhrase = null)
+        public static string EncryptString(string plainText, string passPhrase = null)
         {
             if (passPhrase == null)
             {
