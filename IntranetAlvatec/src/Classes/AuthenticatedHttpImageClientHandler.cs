@@ -6,17 +6,17 @@ namespace IntranetAlvatec.Classes
 {
     public class AuthenticatedHttpImageClientHandler : System.Net.Http.HttpClientHandler
     {
-        private readonly string _getToken;
+        private readonly string _token;
           
-        public AuthenticatedHttpImageClientHandler(string getToken)
+        public AuthenticatedHttpImageClientHandler(string token)
         {
-            if (getToken == null) throw new ArgumentNullException("getToken");
-            _getToken = getToken;
+            if (token == null) throw new ArgumentNullException(nameof(token));
+            _token = token;
         }
 
         protected override async Task<System.Net.Http.HttpResponseMessage> SendAsync(System.Net.Http.HttpRequestMessage request, CancellationToken cancellationToken)
         {
-            request.Headers.Add("Authorization", "Bearer " + _getToken);
+            request.Headers.Add("Authorization", "Bearer " + _token);
 
             return await base.SendAsync(request, cancellationToken).ConfigureAwait(false);
         }
