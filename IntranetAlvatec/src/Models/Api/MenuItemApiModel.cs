@@ -24,7 +24,7 @@ namespace IntranetAlvatec.Models.Api
     public class SecundarioMenu
     {
         [JsonProperty("item")]
-        public Item2 Item { get; set; }
+        public ItemSecundario Item { get; set; }
     }
 
     public class PrincipalMenu
@@ -46,7 +46,7 @@ namespace IntranetAlvatec.Models.Api
     /// <summary>
     /// Secondary menu group: sections nested under a reference id.
     /// </summary>
-    public class Item2
+    public class ItemSecundario
     {
         [JsonProperty("refid")]
         public string Refid { get; set; }
@@ -54,7 +54,7 @@ namespace IntranetAlvatec.Models.Api
         public List<Seccione> Secciones { get; set; }
     }
 
-    public class Item3
+    public class ItemSubitem
     {
         [JsonProperty("icon")]
         public string Icon { get; set; }
@@ -67,7 +67,7 @@ namespace IntranetAlvatec.Models.Api
     public class Subitem
     {
         [JsonProperty("item")]
-        public Item3 Item { get; set; }
+        public ItemSubitem Item { get; set; }
     }
 
     /// <summary>
