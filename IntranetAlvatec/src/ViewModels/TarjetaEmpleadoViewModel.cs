@@ -12,8 +12,7 @@ using System;
 using System.Windows.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using PagePopup = Rg.Plugins.Popup.Pages.PopupPage;
-using NavAppResources = IntranetAlvatec.Resx.AppResources;
+using IntranetAlvatec.Resx;
 
 namespace IntranetAlvatec.ViewModels
 {
@@ -121,7 +120,7 @@ namespace IntranetAlvatec.ViewModels
             // The informational alert is awaited first, so the action sheet opens only after the
             // user dismisses it.
             await Application.Current.MainPage.DisplayAlert(
-                NavAppResources.photo_update_alert_title, NavAppResources.photo_upload_alert_text, NavAppResources.ok);
+                AppResources.photo_update_alert_title, AppResources.photo_upload_alert_text, AppResources.ok);
             IsBusy = true;
             try
             {
@@ -129,12 +128,12 @@ namespace IntranetAlvatec.ViewModels
                 // Cancel or a tap outside returns the cancel text or null; neither matches a photo
                 // option, so nothing happens.
                 string action = await Application.Current.MainPage.DisplayActionSheet(
-                    NavAppResources.photo_action, NavAppResources.cancel, null, NavAppResources.take_photo, NavAppResources.select_photo);
-                if (action == NavAppResources.select_photo)
+                    AppResources.photo_action, AppResources.cancel, null, AppResources.take_photo, AppResources.select_photo);
+                if (action == AppResources.select_photo)
                 {
                     await SelectPhotoFromGallery(fotoPerfil);
                 }
-                else if (action == NavAppResources.take_photo)
+                else if (action == AppResources.take_photo)
                 {
                     await TakePhotoFromCamera(fotoPerfil);
                 }
@@ -142,7 +141,7 @@ namespace IntranetAlvatec.ViewModels
             catch (Exception ex)
             {
                 Logger.Current.WriteException(ex);
-                await DialogService.ShowDialog(null, NavAppResources.error_occurred, NavAppResources._continue);
+                await DialogService.ShowDialog(null, AppResources.error_occurred, AppResources._continue);
             }
             // Reset outside the try, so the busy indicator clears after both success and failure.
             IsBusy = false;
@@ -176,18 +175,18 @@ namespace IntranetAlvatec.ViewModels
                             // ReloadImage forces FFImageLoading to skip its cache, because the
                             // file path stays the same after the update.
                             foto.ReloadImage();
-                            await Application.Current.MainPage.DisplayAlert(NavAppResources.success, NavAppResources.photo_update_ok, NavAppResources.ok);
+                            await Application.Current.MainPage.DisplayAlert(AppResources.success, AppResources.photo_update_ok, AppResources.ok);
                         }
                     }
                 }
                 catch (Exception ex)
                 {
-                    await Application.Current.MainPage.DisplayAlert(NavAppResources.error, ex.Message, NavAppResources.ok);
+                    await Application.Current.MainPage.DisplayAlert(AppResources.error, ex.Message, AppResources.ok);
                 }
             }
             else
             {
-                await Application.Current.MainPage.DisplayAlert(NavAppResources.error, NavAppResources.gallery_access_error, NavAppResources.ok);
+                await Application.Current.MainPage.DisplayAlert(AppResources.error, AppResources.gallery_access_error, AppResources.ok);
             }
         }
         private async System.Threading.Tasks.Task TakePhotoFromCamera(FFImageLoading.Forms.CachedImage foto)
@@ -216,13 +215,13 @@ namespace IntranetAlvatec.ViewModels
                             var image = FileSystem.AppDataDirectory + "/profilephoto.jpg";
                             foto.Source = ImageSource.FromFile(image);
                             foto.ReloadImage();
-                            await Application.Current.MainPage.DisplayAlert(NavAppResources.success, NavAppResources.photo_update_ok, NavAppResources.ok);
+                            await Application.Current.MainPage.DisplayAlert(AppResources.success, AppResources.photo_update_ok, AppResources.ok);
                         }
                     }
                 }
                 catch (Exception ex)
                 {
-                    await Application.Current.MainPage.DisplayAlert(NavAppResources.error, ex.Message, NavAppResources.ok);
+                    await Application.Current.MainPage.DisplayAlert(AppResources.error, ex.Message, AppResources.ok);
                 }
             }
         }
@@ -267,7 +266,7 @@ namespace IntranetAlvatec.ViewModels
             Puesto = Preferences.Get("Perfil.Puesto", string.Empty);
             // The time shown is when the page appeared, formatted in the resource culture, e.g.
             // "12 marzo 9:05".
-            UltimaActualizacion = NavAppResources.last_update + ": " + DateTime.Now.ToString("dd MMMM H:mm", NavAppResources.Culture);
+            UltimaActualizacion = AppResources.last_update + ": " + DateTime.Now.ToString("dd MMMM H:mm", AppResources.Culture);
             SetQRCode();
             // The hologram view runs only while the page is visible; OnDisappearing turns it off
             // again.

@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using NavAppResources = IntranetAlvatec.Resx.AppResources;
 
 
 namespace IntranetAlvatec.ViewModels

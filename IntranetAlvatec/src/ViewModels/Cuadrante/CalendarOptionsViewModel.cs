@@ -3,7 +3,7 @@ using IntranetAlvatec.ViewModels.Base;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;
-using NavAppResources = IntranetAlvatec.Resx.AppResources;
+using IntranetAlvatec.Resx;
 using IntranetAlvatec.Classes;
 using Xamarin.Essentials;
 
@@ -77,7 +77,7 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
             // Equal start and end times are accepted; only an inverted range is refused.
             if (HoraInicio > HoraFin)
             {
-                await Application.Current.MainPage.DisplayAlert(NavAppResources.error, NavAppResources.startdate_greater_enddate, NavAppResources.ok);
+                await Application.Current.MainPage.DisplayAlert(AppResources.error, AppResources.startdate_greater_enddate, AppResources.ok);
             }
             else
             {

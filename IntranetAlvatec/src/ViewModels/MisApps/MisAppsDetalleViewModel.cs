@@ -9,7 +9,7 @@ using System.Web;
 using System.Windows.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using NavAppResources = IntranetAlvatec.Resx.AppResources;
+using IntranetAlvatec.Resx;
 
 namespace IntranetAlvatec.ViewModels.MisApps
 {
@@ -56,7 +56,7 @@ namespace IntranetAlvatec.ViewModels.MisApps
                 base.OnAppearing(navigationContext);
 
                 url = App.UrlIos;
-                ButtonLabel = NavAppResources.download;
+                ButtonLabel = AppResources.download;
 
                 // On Android the store URL carries the package in its "id" query value; elsewhere
                 // the last URL path segment is used as the identifier.
@@ -66,7 +66,7 @@ namespace IntranetAlvatec.ViewModels.MisApps
                     packageName = HttpUtility.ParseQueryString(new Uri(url).Query).Get("id");
                     if (CrossPlatformActions.Current.IsAppInstalled(packageName))
                     {
-                        ButtonLabel = NavAppResources.open;
+                        ButtonLabel = AppResources.open;
                     }
 
                 }

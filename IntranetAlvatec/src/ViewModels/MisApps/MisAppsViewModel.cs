@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using Xamarin.Forms;
-using NavResx = IntranetAlvatec.Resx.AppResources;
 
 namespace IntranetAlvatec.ViewModels.MisApps
 {

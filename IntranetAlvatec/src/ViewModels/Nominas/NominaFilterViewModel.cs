@@ -7,7 +7,7 @@ using Rg.Plugins.Popup.Services;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;
-using NavAppResources = IntranetAlvatec.Resx.AppResources;
+using IntranetAlvatec.Resx;
 
 namespace IntranetAlvatec.ViewModels.Nominas
 {
@@ -54,7 +54,7 @@ namespace IntranetAlvatec.ViewModels.Nominas
             // Equal dates are rejected too, so the range must span at least one tick.
             if (StartDate >= EndDate)
             {
-                await Application.Current.MainPage.DisplayAlert(NavAppResources.error, NavAppResources.startdate_gt_enddate, NavAppResources.ok);
+                await Application.Current.MainPage.DisplayAlert(AppResources.error, AppResources.startdate_gt_enddate, AppResources.ok);
                 return;
             }
             INominaService nominaSvc = ViewModelLocator.Resolve<INominaService>();
