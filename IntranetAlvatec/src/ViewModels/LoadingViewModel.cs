@@ -42,7 +42,7 @@ namespace IntranetAlvatec.ViewModels
         }
         private void RestoreAzureSession()
         {
-            if (Preferences.Get("Login.BiometricEnabled", false))
+            if (Preferences.Get(AppPreferences.Login.BiometricEnabled, false))
             {
                 CrossBase<Logger>.Current.Trace("login_error", "Biometrics enabled: true");
                 OpenLoginPage(false);
@@ -57,7 +57,7 @@ namespace IntranetAlvatec.ViewModels
         {
             try
             {
-                if (Preferences.Get("Login.BiometricEnabled", false))
+                if (Preferences.Get(AppPreferences.Login.BiometricEnabled, false))
                 {
                     CrossBase<Logger>.Current.Trace("login_error", "Biometrics enabled: true");
                     OpenLoginPage(false);
@@ -79,8 +79,8 @@ namespace IntranetAlvatec.ViewModels
                     {
                         var loginCode = await _loginService.GetAuthorization(new AuthorizationApiModel
                         {
-                            UserName = await FormatUsername(Preferences.Get("Login.Username", string.Empty)),
-                            Password = Preferences.Get("Login.Password", string.Empty)
+                            UserName = await FormatUsername(Preferences.Get(AppPreferences.Login.Username, string.Empty)),
+                            Password = Preferences.Get(AppPreferences.Login.Password, string.Empty)
                         });
                         CrossBase<Logger>.Current.Trace("login_error", "priemr intento de login: " + (loginCode.Item1 ? "OK" : loginCode.Item2));
                         GetTokenResponseApiModel tokenGR = null;
@@ -92,8 +92,8 @@ namespace IntranetAlvatec.ViewModels
                         {
                             loginCode = await _loginService.GetAuthorization(new AuthorizationApiModel
                             {
-                                UserName = await FormatUsername(Preferences.Get("Login.Username", string.Empty)),
-                                Password = Preferences.Get("Login.Password", string.Empty)
+                                UserName = await FormatUsername(Preferences.Get(AppPreferences.Login.Username, string.Empty)),
+                                Password = Preferences.Get(AppPreferences.Login.Password, string.Empty)
                             });
                             CrossBase<Logger>.Current.Trace("login_error", "segundo itento de login: " + (loginCode.Item1 ? "OK" : loginCode.Item2));
                             if (loginCode.Item1)
@@ -111,7 +111,7 @@ namespace IntranetAlvatec.ViewModels
                         {
                             if (!string.IsNullOrEmpty(tokenGR?.AccessToken))
                             {
-                                Preferences.Set("TokenInfo", JsonConvert.SerializeObject(tokenGR));
+                                Preferences.Set(AppPreferences.TokenInfo, JsonConvert.SerializeObject(tokenGR));
                                 await this.LoginOK();
                             }
                             else
@@ -314,7 +314,7 @@ namespace IntranetAlvatec.ViewModels
 
                 if (countryDomin != null)
                 {
-                    Preferences.Set("Login.Domain", countryDomin.Domain);
+                    Preferences.Set(AppPreferences.Login.Domain, countryDomin.Domain);
                     return countryDomin.Domain + "\\" + username;
                 }
                 else

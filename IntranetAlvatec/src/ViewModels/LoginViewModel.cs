@@ -211,7 +211,7 @@ namespace IntranetAlvatec.ViewModels
         private async void LoginTask()
         {
             IsBusy = true;
-            var username = !string.IsNullOrEmpty(Username) ? await FormatUsernameAsync(Username) : await FormatUsernameAsync(Preferences.Get("Login.Username", string.Empty));
+            var username = !string.IsNullOrEmpty(Username) ? await FormatUsernameAsync(Username) : await FormatUsernameAsync(Preferences.Get(AppPreferences.Login.Username, string.Empty));
 
             if (string.IsNullOrEmpty(username))
             {
@@ -238,7 +238,7 @@ namespace IntranetAlvatec.ViewModels
 
             if (token != null)
             {
-                Preferences.Set("TokenInfo", JsonConvert.SerializeObject(token));
+                Preferences.Set(AppPreferences.TokenInfo, JsonConvert.SerializeObject(token));
                 await this.LoginOK();
             }
             else
@@ -369,7 +369,7 @@ namespace IntranetAlvatec.ViewModels
 
                 if (countryDomin != null)
                 {
-                    Preferences.Set("Login.Domain", countryDomin.Domain);
+                    Preferences.Set(AppPreferences.Login.Domain, countryDomin.Domain);
                     return countryDomin.Domain + "\\" + username;
                 }
                 else
@@ -404,7 +404,7 @@ namespace IntranetAlvatec.ViewModels
         {
             if (RememberCredentialsChecked)
             {
-                Preferences.Set("Login.RememberCredentials", RememberCredentialsChecked);
+                Preferences.Set(AppPreferences.Login.RememberCredentials, RememberCredentialsChecked);
             }
         }
 

@@ -58,7 +58,7 @@ namespace IntranetAlvatec.ViewModels
                 if (exist)
                     return;
 
-                string NominasPath = ("/" + Crypto.MD5(CrossBase<AppCfg>.Current.IdEmpleado) + "/nominas");
+                string NominasPath = "/" + Crypto.MD5(CrossBase<AppCfg>.Current.IdEmpleado) + AppPreferences.Paths.Nominas;
                 var nomina = SelectedNomina;
                 // The result of this expression is thrown away. It only throws early if FecNomina
                 // is shorter than 10 characters.
@@ -97,7 +97,7 @@ namespace IntranetAlvatec.ViewModels
         {
             // Uses the same per-employee folder as the list screen, so both screens see the same
             // downloaded files.
-            string NominasPath = ("/" + Crypto.MD5(CrossBase<AppCfg>.Current.IdEmpleado) + "/nominas");
+            string NominasPath = "/" + Crypto.MD5(CrossBase<AppCfg>.Current.IdEmpleado) + AppPreferences.Paths.Nominas;
             bool exist = CrossBase<CrossPlatformActions>.Current.ExistFile(filename, NominasPath);
             if (exist)
             {
@@ -132,7 +132,7 @@ namespace IntranetAlvatec.ViewModels
             base.OnAppearing(navigationContext);
             try
             {
-                string NominasPath = ("/" + Crypto.MD5(CrossBase<AppCfg>.Current.IdEmpleado) + "/nominas");
+                string NominasPath = "/" + Crypto.MD5(CrossBase<AppCfg>.Current.IdEmpleado) + AppPreferences.Paths.Nominas;
                 // The download label is set first, then replaced with "view" if the file is
                 // already on the device. Any error is logged and leaves the download label in
                 // place.

@@ -153,7 +153,7 @@ namespace IntranetAlvatec.ViewModels
             // Files are kept per employee, in a folder named with the MD5 of IdEmpleado followed
             // by "/nominas". The delete and share paths build the same folder and must keep
             // matching it.
-            string carpeta = "/" + Crypto.MD5(CrossBase<AppCfg>.Current.IdEmpleado) + "/nominas";
+            string carpeta = "/" + Crypto.MD5(CrossBase<AppCfg>.Current.IdEmpleado) + AppPreferences.Paths.Nominas;
 
             bool exist = CrossBase<CrossPlatformActions>.Current.ExistFile(nombrePDF, carpeta);
             if (exist)
@@ -245,7 +245,7 @@ namespace IntranetAlvatec.ViewModels
             {
                 string fecInicio = nomina.FecNomina.Replace(" ", "").Substring(0, 10);
                 var nominaService = ViewModelLocator.Resolve<INominaService>();
-                string filepath = ("/" + Crypto.MD5(CrossBase<AppCfg>.Current.IdEmpleado) + "/nominas");
+                string filepath = "/" + Crypto.MD5(CrossBase<AppCfg>.Current.IdEmpleado) + AppPreferences.Paths.Nominas;
                 string filename = nominaService.CreatePdfFileName(CrossBase<AppCfg>.Current.IdEmpleado, fecInicio, nomina.OrEmpleado, nomina.OrPaga);
                 // Delete takes the folder and file name as one combined path, unlike ExistFile,
                 // which takes them separately.
@@ -289,7 +289,7 @@ namespace IntranetAlvatec.ViewModels
         {
             try
             {
-                string nominasPath = "/" + Crypto.MD5(CrossBase<AppCfg>.Current.IdEmpleado) + "/nominas";
+                string nominasPath = "/" + Crypto.MD5(CrossBase<AppCfg>.Current.IdEmpleado) + AppPreferences.Paths.Nominas;
                 var nominaService = ViewModelLocator.Resolve<INominaService>();
                 string fecha = nomina.FecNomina.Replace(" ", "").Substring(0, 10);
                 string filename = nominaService.CreatePdfFileName(CrossBase<AppCfg>.Current.IdEmpleado, fecha, nomina.OrEmpleado, nomina.OrPaga);

@@ -46,7 +46,7 @@ namespace IntranetAlvatec.ViewModels
             AvisoLegal = await _profileService.GetAvisoLegal(new GetAvisoLegalApiModel { Language = CrossBase<AppCfg>.Current.Idioma });
             _checks.Clear();
             StackContainer.Children.Clear();
-            var pais = Preferences.Get("Perfil.Pais", string.Empty);
+            var pais = Preferences.Get(AppPreferences.Perfil.Pais, string.Empty);
             foreach (var element in (AvisoLegal?.Elements ?? new List<Models.Api.Element>()).Where(x => string.IsNullOrEmpty(x.Country) || x.Country == "ALL" || x.Country == pais))
             {
                 var check = new CustomCheckBox { Name = element.Name, BindingContext = element };

@@ -166,7 +166,7 @@ namespace IntranetAlvatec.ViewModels
                         {
                             // Sent before the local image reloads, so subscribers learn of the
                             // change even if the reload fails.
-                            MessagingCenter.Send(this, "FOTOPERFILCAMBIADA");
+                            MessagingCenter.Send(this, AppPreferences.MessagingCenter.FotoPerfilCambiada);
                             // The image is read from a fixed file in app data, so the service is
                             // expected to have written the new photo to this path when it returns
                             // true.
@@ -211,7 +211,7 @@ namespace IntranetAlvatec.ViewModels
                         var updated = await _photoService.UpdateEmployeeProfilePhoto(file.Path);
                         if (updated)
                         {
-                            MessagingCenter.Send(this, "FOTOPERFILCAMBIADA");
+                            MessagingCenter.Send(this, AppPreferences.MessagingCenter.FotoPerfilCambiada);
                             var image = FileSystem.AppDataDirectory + "/profilephoto.jpg";
                             foto.Source = ImageSource.FromFile(image);
                             foto.ReloadImage();
@@ -261,9 +261,9 @@ namespace IntranetAlvatec.ViewModels
             base.OnAppearing(navigationContext);
             // Name and position come from stored preferences, so the card shows empty text until a
             // profile has been saved.
-            Usuario = Preferences.Get("Perfil.Usuario", string.Empty);
+            Usuario = Preferences.Get(AppPreferences.Perfil.Usuario, string.Empty);
             Foto = ViewModelLocator.Resolve<IAuthService>().GetProfilePhotoPath();
-            Puesto = Preferences.Get("Perfil.Puesto", string.Empty);
+            Puesto = Preferences.Get(AppPreferences.Perfil.Puesto, string.Empty);
             // The time shown is when the page appeared, formatted in the resource culture, e.g.
             // "12 marzo 9:05".
             UltimaActualizacion = AppResources.last_update + ": " + DateTime.Now.ToString("dd MMMM H:mm", AppResources.Culture);
@@ -283,7 +283,7 @@ namespace IntranetAlvatec.ViewModels
             var myEmployeeQrValue = new EmployeeQRCodeModel
             {
                 Id = AppCfg.Current.IdEmpleado ?? "",
-                Fullname = Preferences.Get("Perfil.Usuario", string.Empty),
+                Fullname = Preferences.Get(AppPreferences.Perfil.Usuario, string.Empty),
             };
             var qrStr = JsonConvert.SerializeObject(myEmployeeQrValue);
             QRValue = qrStr;
