@@ -323,8 +323,8 @@ namespace IntranetAlvatec.ViewModels
                 // Hides the view before the browser opens; nothing here makes it visible again.
                 Visible = false;
 
-                string paisString = (country.Countryk);
-                string idiomaString = (country.Language);
+                string paisString = country.Countryk;
+                string idiomaString = country.Language;
                 // The reset URL is BASE_URL, then the country's language, then the fixed path and
                 // URL_SUFFIX, then the country code in p.
                 await UrlHelper.OpenInBrowserWithAzure(CrossBase<AppCfg>.Current.BASE_URL + idiomaString + "/commonservices/access/sso/password?" + CrossBase<AppCfg>.Current.URL_SUFFIX + "&p=" + paisString + "&empleado=E");
@@ -347,7 +347,7 @@ namespace IntranetAlvatec.ViewModels
 
         private List<DocumentTypeItem> LoadTiposDocumento()
         {
-            var list = new List<DocumentTypeItem> {
+            return new List<DocumentTypeItem> {
                 new DocumentTypeItem
                 {
                     // NIF is listed first and marked selected, matching the first-entry selection
@@ -363,8 +363,6 @@ namespace IntranetAlvatec.ViewModels
                     Seleccionado = false
                 }
             };
-
-            return list;
         }
 		#endregion
 	}

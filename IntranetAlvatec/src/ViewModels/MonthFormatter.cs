@@ -7,7 +7,7 @@ namespace IntranetAlvatec.ViewModels
 {
     public class MonthFormatter : BarChartData, IDataSetValueFormatter
     {
-        public MonthFormatter(List<IBarDataSet> _DataSetItems) : base(_DataSetItems)
+        public MonthFormatter(List<IBarDataSet> dataSets) : base(dataSets)
         {
         }
 
@@ -15,18 +15,16 @@ namespace IntranetAlvatec.ViewModels
         /// Values above 12 are brought back into a month by subtracting 12 once. A value above 24
         /// stays above 12, and the DateTime constructor then throws. Values below 1 throw as well.
         /// </summary>
-        public string GetFormattedValue(float _Value)
+        public string GetFormattedValue(float value)
         {
-            if (_Value > 12)
+            if (value > 12)
             {
-                _Value = _Value - 12;
+                value = value - 12;
             }
 
             // The cast truncates, so 3.9 gives month 3. The fixed year only serves to build a date
             // for the month name.
-            var test  = new DateTime(2021, (int)_Value, 1).ToString("MMM");
-
-            return test;
+            return new DateTime(2021, (int)value, 1).ToString("MMM");
         }
 
         public string GetFormattedValue(float value, int dataSetIndex)
@@ -36,8 +34,7 @@ namespace IntranetAlvatec.ViewModels
                 value = value - 12;
             }
 
-            var test  = new DateTime(2021, (int)value, 1).ToString("MMM");
-
-            return test;        }
+            return new DateTime(2021, (int)value, 1).ToString("MMM");
+        }
     }
 }

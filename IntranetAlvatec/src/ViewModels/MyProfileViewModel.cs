@@ -73,7 +73,7 @@ namespace IntranetAlvatec.ViewModels
 
             // Only a MenuItem context supplies sections. Any other context, or null, leaves
             // Resultados null.
-            Resultados = navigationContext as Models.MenuItem != null ? (navigationContext as Models.MenuItem).Secciones : null;
+            Resultados = (navigationContext as Models.MenuItem)?.Secciones;
             #endregion
 
             IsBusy = false;
@@ -105,8 +105,7 @@ namespace IntranetAlvatec.ViewModels
             var inferior = await ObtenerFuncionalidades(model);
             model.Menu = GetFuncsApiModel.MenuType.Lateral.ToString();
 
-            var lateral = inferior;
-            lateral.AddRange(await ObtenerFuncionalidades(model));
+            inferior.AddRange(await ObtenerFuncionalidades(model));
 
             IsBusy = false;
         }

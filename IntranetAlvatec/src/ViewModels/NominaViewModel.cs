@@ -89,8 +89,7 @@ namespace IntranetAlvatec.ViewModels
             var nomina = SelectedNomina;
             string fecha = nomina.FecNomina.Replace(" ", "").Substring(0, 10);
             INominaService nominaService = ViewModelLocator.Resolve<INominaService>();
-            string filename = nominaService.CreatePdfFileName(CrossBase<AppCfg>.Current.IdEmpleado, fecha, nomina.OrEmpleado, nomina.OrPaga);
-            return filename;
+            return nominaService.CreatePdfFileName(CrossBase<AppCfg>.Current.IdEmpleado, fecha, nomina.OrEmpleado, nomina.OrPaga);
         }
 
         async Task<bool> VerNomina(string filename)

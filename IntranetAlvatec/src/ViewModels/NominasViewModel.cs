@@ -78,8 +78,8 @@ namespace IntranetAlvatec.ViewModels
                 {
                     LaunchMode = BrowserLaunchMode.External,
                     TitleMode = BrowserTitleMode.Show,
-                    PreferredToolbarColor = (System.Drawing.Color)(Application.Current.Resources.TryGetValue("app_title", out var app_title) ? (Color)app_title : Color.White),
-                    PreferredControlColor = (System.Drawing.Color)(Application.Current.Resources.TryGetValue("black", out var black) ? (Color)black : Color.Black)
+                    PreferredToolbarColor = Application.Current.Resources.TryGetValue("app_title", out var app_title) ? (Color)app_title : Color.White,
+                    PreferredControlColor = Application.Current.Resources.TryGetValue("black", out var black) ? (Color)black : Color.Black
                 });
             }
             catch (Exception ex)

@@ -181,10 +181,8 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
                     }
                 }
 
-                Location userLocation = null;
-
                 var locationSettings = new GeolocationRequest(GeolocationAccuracy.Low, TimeSpan.FromSeconds(5));
-                userLocation = await Geolocation.GetLocationAsync(locationSettings);
+                var userLocation = await Geolocation.GetLocationAsync(locationSettings);
                 if (userLocation == null) userLocation = await Geolocation.GetLastKnownLocationAsync();
 
                 if (userLocation == null)
@@ -337,8 +335,7 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
 
             ShowDisponibilidad = false;
             var service = ViewModelLocator.Resolve<ICuadranteOnDemandService>();
-            var turnoOnDemand = await service.GetOfferDetail(new OfferDetailRequest() { Event = CurrentItem.Event, OfferID = CurrentItem.IdOffer });
-            Turno = turnoOnDemand;
+            Turno = await service.GetOfferDetail(new OfferDetailRequest() { Event = CurrentItem.Event, OfferID = CurrentItem.IdOffer });
             if (Turno == null)
             {
                 await DialogService.ShowDialog(AppResources.error, AppResources.offer_not_found, AppResources.ok);
