@@ -29,7 +29,7 @@ namespace IntranetAlvatec.ViewModels
     {
         #region Properties
 
-        public List<IntranetAlvatec.Templates.OptionItem> OptionsMenus
+        public List<OptionItem> OptionsMenus
         {
             get => _optionsMenu;
             set => SetProperty(ref _optionsMenu, value);
@@ -37,7 +37,7 @@ namespace IntranetAlvatec.ViewModels
 
         public NominaApiModel SelectedNomina => AppData.Current.SelectedNomina;
 
-        private List<IntranetAlvatec.Templates.OptionItem> _optionsMenu;
+        private List<OptionItem> _optionsMenu;
         /// <summary>
         /// Filled by BarChart, which puts each month's label at the index of its bar's x value. A
         /// second call writes the same labels again at the same indexes.
@@ -64,7 +64,7 @@ namespace IntranetAlvatec.ViewModels
         /// </summary>
         private void CargarOptionsMenu()
         {
-            OptionsMenus = new List<IntranetAlvatec.Templates.OptionItem>()
+            OptionsMenus = new List<OptionItem>()
             {
                 new OptionItem(){ Nombre= AppResources.grafica, Tag="Chart"},
                 new OptionItem(){ Nombre= AppResources.evolucion, Tag="Evolution"}
@@ -122,9 +122,9 @@ namespace IntranetAlvatec.ViewModels
         /// </summary>
         public void BarChart(SupportBarChartExtended chart)
         {
-            var chartGreen = new List<EntryChart>();
-            var chartYellow = new List<EntryChart>();
-            var chartGray = new List<EntryChart>();
+            var extraEntries = new List<EntryChart>();
+            var normalEntries = new List<EntryChart>();
+            var otherEntries = new List<EntryChart>();
             var labels = new List<string>();
 
             var data = AppData.Current.MisNominas;
@@ -154,20 +154,20 @@ namespace IntranetAlvatec.ViewModels
                 {
                     // Only the first type "01" slip of the month is used. Any other "01" slips
                     // that month are ignored.
-                    chartYellow.Add(new EntryChart(interval, lstMesActual.First(x => x.TpNomina == "01").LiquidoFloat));
+                    normalEntries.Add(new EntryChart(interval, lstMesActual.First(x => x.TpNomina == "01").LiquidoFloat));
                 }
 
                 if (lstMesActual.Any(x => x.TpNomina == "02"))
                 {
                     // This sums every slip except type "03", so it also includes the "01" amount
                     // plotted above.
-                    chartGreen.Add(new EntryChart(interval, lstMesActual.Where(x => x.TpNomina != "03").Sum(x => x.LiquidoFloat)));
+                    extraEntries.Add(new EntryChart(interval, lstMesActual.Where(x => x.TpNomina != "03").Sum(x => x.LiquidoFloat)));
                 }
 
                 if (lstMesActual.Any(x => x.TpNomina == "03"))
                 {
                     // This sums every slip of the month, whatever its type.
-                    chartGray.Add(new EntryChart(interval, lstMesActual.Sum(x => x.LiquidoFloat)));
+                    otherEntries.Add(new EntryChart(interval, lstMesActual.Sum(x => x.LiquidoFloat)));
                 }
 
                 labels.Add(mes ?? "");
@@ -179,16 +179,14 @@ namespace IntranetAlvatec.ViewModels
             chart.WidthRequest = AnchoTotal < 400 ? 400 : AnchoTotal;
 
 
-            // Despite the variable name, this set holds the type "01" entries. The Green and
-            // Yellow names are crossed between the two sets.
-            var totalGreen = new BarDataSet(chartYellow, AppResources.payroll_normal)
+            var normalSet = new BarDataSet(normalEntries, AppResources.payroll_normal)
             {
                 Colors = new List<Color>() { (Application.Current.Resources.TryGetValue("nominaNormal", out var resource1) ? (Color)resource1 : Color.White) },
                 StackSize = 1,
                 DrawValues = false,
             };
 
-            var totalYellow = new BarDataSet(chartGreen, AppResources.payroll_extra)
+            var extraSet = new BarDataSet(extraEntries, AppResources.payroll_extra)
             {
                 Colors = new List<Color>() { (Application.Current.Resources.TryGetValue("nominaExtra", out var resource2) ? (Color)resource2 : Color.White) },
                 StackSize = 1,
@@ -196,7 +194,7 @@ namespace IntranetAlvatec.ViewModels
                 DrawValues = false,
             };
 
-            var totalGray = new BarDataSet(chartGray, AppResources.payroll_others)
+            var otherSet = new BarDataSet(otherEntries, AppResources.payroll_others)
             {
                 Colors = new List<Color>() { (Application.Current.Resources.TryGetValue("nominaOtras", out var resource3) ? (Color)resource3 : Color.White) },
                 StackSize = 1,
@@ -205,7 +203,7 @@ namespace IntranetAlvatec.ViewModels
             };
 
             // The data set order here decides stacking and legend order.
-            BarChartData barData = new BarChartData(new List<IBarDataSet>() { totalGray, totalYellow, totalGreen });
+            BarChartData barData = new BarChartData(new List<IBarDataSet>() { otherSet, extraSet, normalSet });
             chart.XAxis.XAXISPosition = XAXISPosition.Bottom;
             chart.XAxis.DrawGridLines = false;
             // The formatter looks up labels by x value. x is the month offset, and StackLabels holds
@@ -234,18 +232,18 @@ namespace IntranetAlvatec.ViewModels
                 }
 
                 var lst = AppData.Current.MisNominas;
-                int i2 = 0;
+                int index = 0;
 
                 // x is the slip's position in MisNominas, and so is its label. The line shows net
                 // pay and the bar shows gross pay for each slip.
                 foreach (var f in lst)
                 {
 
-                    lineEntries.Add(new EntryChart(i2, f.LiquidoFloat));
-                    barEntries.Add(new EntryChart(i2, float.Parse(f.Devengo, System.Globalization.CultureInfo.GetCultureInfo("es-ES"))));
+                    lineEntries.Add(new EntryChart(index, f.LiquidoFloat));
+                    barEntries.Add(new EntryChart(index, float.Parse(f.Devengo, System.Globalization.CultureInfo.GetCultureInfo("es-ES"))));
                     var fecha = StringDateHelper.AlvatecStringToDateTime(f.FecNomina);
                     labels.Add(string.Format("{0}{1}", fecha.ToString("MMM"), fecha.Year));
-                    i2++;
+                    index++;
                 }
 
                 //Candle Stick Data
@@ -260,36 +258,36 @@ namespace IntranetAlvatec.ViewModels
 
                 #region Bubble Chart
                 //Bubble Data
-                BubbleDataSet set1 = new BubbleDataSet(bubbleEntries1, "Bubble DataSet 1")
+                BubbleDataSet bubbleSet = new BubbleDataSet(bubbleEntries1, "Bubble DataSet 1")
                 {
                     Colors = new List<Color> { Color.Accent, Color.Azure, Color.Bisque, Color.Gray, Color.Green, Color.Chocolate, Color.Black }
                 };
 
-                BubbleChartData bubbleData = new BubbleChartData(new List<IBubbleDataSet>() { set1 });
+                BubbleChartData bubbleData = new BubbleChartData(new List<IBubbleDataSet>() { bubbleSet });
                 #endregion
 
                 #region CandleStick
-                CandleStickDataSet set3 = new CandleStickDataSet(yValsCandleStick1, "Candle Stick DataSet 1")
+                CandleStickDataSet candleStickSet = new CandleStickDataSet(yValsCandleStick1, "Candle Stick DataSet 1")
                 {
                     DecreasingColor = Color.Red,
                     IncreasingColor = Color.Green,
                 };
-                var candleData = new CandleStickChartData(new List<ICandleStickDataSet>() { set3 });
+                var candleData = new CandleStickChartData(new List<ICandleStickDataSet>() { candleStickSet });
                 #endregion
 
                 #region LINE
-                LineDataSetXF set4 = new
+                LineDataSetXF lineSet = new
                LineDataSetXF(lineEntries, "Line DataSet 1")
                 {
                     CircleRadius = 2,
                     CircleHoleRadius = 1f,
-                    CircleColors = new System.Collections.Generic.List<Color>() { Color.Accent },
+                    CircleColors = new List<Color>() { Color.Accent },
                     CircleHoleColor = Color.Green,
                     Mode = LineDataSetMode.Cubic_Bezier
                 };
 
                 LineChartData lineData = new
-               LineChartData(new System.Collections.Generic.List<ILineDataSetXF>() { set4 });
+               LineChartData(new List<ILineDataSetXF>() { lineSet });
                 #endregion
 
                 #region BAR
@@ -297,11 +295,11 @@ namespace IntranetAlvatec.ViewModels
                 BarDataSet barSet = new BarDataSet(barEntries, "Bar DataSet 1")
                 {
 
-                    Colors = new System.Collections.Generic.List<Color>() { Color.Black }
+                    Colors = new List<Color>() { Color.Black }
                 };
 
 
-                BarChartData barData = new BarChartData(new System.Collections.Generic.List<IBarDataSet>() { barSet });
+                BarChartData barData = new BarChartData(new List<IBarDataSet>() { barSet });
                 #endregion
 
                 CombinedChartData combinedData = new CombinedChartData(null)
