@@ -117,7 +117,7 @@ namespace IntranetAlvatec.ViewModels
         /// throws InvalidCastException.
         /// </summary>
         public ICommand NewTappedCommand => new Command((param) => NewTappedCommandExecuted((NewItemApiModel)param));
-        public ICommand FuncTappedCommand => new Command<Item>((Item item) => FuncTappedCommandExecuted(item));
+        public ICommand FuncTappedCommand => new Command<Item>(item => FuncTappedCommandExecuted(item));
         private void FuncTappedCommandExecuted(Item item)
         {
             // A "#" href points at a secondary menu inside FuncItem; anything else is opened as a
@@ -145,30 +145,26 @@ namespace IntranetAlvatec.ViewModels
                     Titulo = item.Label,
                     Secciones = secciones
                 };
-                this.navigationService.NavigateTo<OptionsViewModel>(menuItem, false);
+                navigationService.NavigateTo<OptionsViewModel>(menuItem);
             }
             else
             {
-                Item obj = item;
                 // The web view model is resolved and filled before navigating, so the page must
                 // take the same instance for the title, uri and icon to show.
-                WebViewNavigationViewModel resolve = ViewModelLocator.Resolve<WebViewNavigationViewModel>(Array.Empty<Autofac.Core.Parameter>());
-                resolve.Titulo = obj.Label;
-                resolve.Uri = obj.Href;
-                resolve.Icono = obj.Icon;
-                this.navigationService.NavigateToPage<WebViewNavigationPage>(Array.Empty<object>());
+                WebViewNavigationViewModel webViewModel = ViewModelLocator.Resolve<WebViewNavigationViewModel>();
+                webViewModel.Titulo = item.Label;
+                webViewModel.Uri = item.Href;
+                webViewModel.Icono = item.Icon;
+                navigationService.NavigateToPage<WebViewNavigationPage>();
             }
         }
         private void NewTappedCommandExecuted(NewItemApiModel param)
         {
             // Marks the detail view as opened from the search screen.
             param.Origin = "Buscador";
-            this.navigationService.NavigateTo<NewDetailViewModel>(param, false);
+            navigationService.NavigateTo<NewDetailViewModel>(param);
         }
-        public ICommand ItemTresholdReachedCommand => new Command(async delegate ()
-        {
-            await LoadMoreNews();
-        });
+        public ICommand ItemTresholdReachedCommand => new Command(async () => await LoadMoreNews());
         private async Task LoadMoreNews()
         {
             // Blocks overlapping page loads when the threshold event fires repeatedly while a
@@ -190,10 +186,10 @@ namespace IntranetAlvatec.ViewModels
                     ObservableCollection<NewItemApiModel> list = (await _newsService.GetNews(GetNewsApiModel.LoadMoreDefaultNews(NewOffset, ItemTreshold, TextoBuscar))).ToObservableCollection();
                     // Copies the current results into a typed list so Id lookups work. The cast
                     // throws if Resultados holds non-news items.
-                    object obj = ConvertList(Resultados.ToList(), typeof(ObservableCollection<NewItemApiModel>));
+                    object currentNews = ConvertList(Resultados.ToList(), typeof(ObservableCollection<NewItemApiModel>));
                     foreach (NewItemApiModel nuevaNoticia in list)
                     {
-                        if (((ObservableCollection<NewItemApiModel>)obj).FirstOrDefault((NewItemApiModel x) => x.Id.Equals(nuevaNoticia.Id)) == null)
+                        if (((ObservableCollection<NewItemApiModel>)currentNews).FirstOrDefault(x => x.Id.Equals(nuevaNoticia.Id)) == null)
                         {
                             Resultados.Add(nuevaNoticia);
                         }
