@@ -70,7 +70,7 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
             if (DiaCompleto)
             {
                 HoraInicio = new TimeSpan(00, 00, 00);
-                // A full day is stored as 00:00:00 to 23:59:59, one minute past the 23:59 default,
+                // A full day is stored as 00:00:00 to 23:59:59, 59 seconds past the 23:59 default,
                 // so whole seconds are included.
                 HoraFin = new TimeSpan(23, 59, 59);
             }
