@@ -54,8 +54,8 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
             }
         }
 
-        public ICommand TabClickCommand => new Command<TabCalendarItem>((TabCalendarItem Item) => TabClickCommandExecuted(Item));
-        public ICommand DayTappedCommand => new Command<Turno>((Turno item) => DayTappedCommandExecuted(item));
+        public ICommand TabClickCommand => new Command<TabCalendarItem>(item => TabClickCommandExecuted(item));
+        public ICommand DayTappedCommand => new Command<Turno>(item => DayTappedCommandExecuted(item));
 
         private void DayTappedCommandExecuted(Turno item)
         {

@@ -48,7 +48,7 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
                 var options = new MapLaunchOptions { NavigationMode = NavigationMode.Driving };
                 await Map.OpenAsync(location, options);
             }
-            catch (Exception ee) { CrossBase<Logger>.Current.WriteException(ee); }
+            catch (Exception ex) { CrossBase<Logger>.Current.WriteException(ex); }
         }
 
         /// <summary>
@@ -57,9 +57,9 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
         /// </summary>
         private async void DeleteCommandExecuted(Turno item)
         {
-            var r = await DialogService.ShowDialog(string.Empty, AppResources.availability_erase_confirmation, AppResources.accept, AppResources.cancel);
+            var answer = await DialogService.ShowDialog(string.Empty, AppResources.availability_erase_confirmation, AppResources.accept, AppResources.cancel);
 
-            if (r != DialogService.Response.Confirm)
+            if (answer != DialogService.Response.Confirm)
                 return;
 
             Disponibilidad.Remove(item);

@@ -89,14 +89,14 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
         {
             var today = DateTime.Now;
 
-            var _ENABLE_DISPONIBILIDAD = true;
+            var isCurrentOrLaterMonth = true;
 
             if (CurrentMonth.Year < today.Year || (CurrentMonth.Year == today.Year && CurrentMonth.Month < today.Month))
             {
-                _ENABLE_DISPONIBILIDAD = false;
+                isCurrentOrLaterMonth = false;
             }
 
-            var popup = new CuadrantePopup(_ENABLE_DISPONIBILIDAD && CrossBase<AppCfg>.Current.ENABLE_DISPONIBILIDAD);
+            var popup = new CuadrantePopup(isCurrentOrLaterMonth && CrossBase<AppCfg>.Current.ENABLE_DISPONIBILIDAD);
 
             popup.Disappearing += (s, a) =>
             {
@@ -106,14 +106,14 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
 
                 switch (popup.ViewModel.VistaSeleccionada)
                 {
-                    case Views.Cuadrante.CuadrantePopupViewModel.VistaCuadrante.Mes: 
+                    case CuadrantePopupViewModel.VistaCuadrante.Mes: 
                         break;
 
-                    case Views.Cuadrante.CuadrantePopupViewModel.VistaCuadrante.Agenda:
+                    case CuadrantePopupViewModel.VistaCuadrante.Agenda:
                         navigationService.NavigateTo<CuadranteAgendaViewModel>(null);
                         break;
 
-                    case Views.Cuadrante.CuadrantePopupViewModel.VistaCuadrante.Disponibilidad:
+                    case CuadrantePopupViewModel.VistaCuadrante.Disponibilidad:
                         LoadOptionsPage();
                         break;
                 }
@@ -179,16 +179,16 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
                     IsBusy = false;
                     return;
                 }
-                var financeCalendar = Calendar;
+                var monthCalendar = Calendar;
                 var cal = new CalendarDispoPage(CurrentMonth);
                 cal.IsBusy = true;
                 cal.ViewModel.IsBusy = true;
                 cal.ViewModel.Calendar.Options = page.ViewModel;
-                cal.ViewModel.CompanyCode = financeCalendar.ActiveCompanyCode;
+                cal.ViewModel.CompanyCode = monthCalendar.ActiveCompanyCode;
                 cal.ViewModel.Calendar.ClearSelectedDays();
                 // The availability calendar starts from the same schedule and company tab that are
                 // currently shown.
-                cal.ViewModel.Calendar.LoadCuadrante(financeCalendar.cuadrante);
+                cal.ViewModel.Calendar.LoadCuadrante(monthCalendar.cuadrante);
                 // When the availability calendar closes, the schedule is downloaded again and the
                 // month and company tab are restored. If that fails, an error is shown and the
                 // page navigates back.

@@ -30,8 +30,8 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
 
         public ICommand LocationTappedCommand { get => new Command<TurnoOnDemand>(item => LocationTappedCommandExecuted(item)); }
         public ICommand StartLocationCommand { get =>  new Command(() => StartLocationCommandExecuted()); }
-        public ICommand AcceptOnDemandCommand { get => new Command<TurnoOnDemand>((TurnoOnDemand item) => AcceptOnDemandCommandExecuted(item)); }
-        public ICommand ContinueOnDemandCommand { get => new Command<TurnoOnDemand>((TurnoOnDemand item) => ContinueOnDemandCommandExecuted(item)); }
+        public ICommand AcceptOnDemandCommand { get => new Command<TurnoOnDemand>(item => AcceptOnDemandCommandExecuted(item)); }
+        public ICommand ContinueOnDemandCommand { get => new Command<TurnoOnDemand>(item => ContinueOnDemandCommandExecuted(item)); }
 
         /// <summary>
         /// Permission-first accept flow: when-in-use location, then always location, then
@@ -45,10 +45,8 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
             IsBusy = true;
             try
             {
-                // Despite the variable name, this checks the when-in-use permission; the always
-                // permission is checked separately below.
-                var locationAlwaysStatus = await Permissions.CheckStatusAsync<Permissions.LocationWhenInUse>();
-                if (locationAlwaysStatus != PermissionStatus.Granted)
+                var locationWhenInUseStatus = await Permissions.CheckStatusAsync<Permissions.LocationWhenInUse>();
+                if (locationWhenInUseStatus != PermissionStatus.Granted)
                 {
                     if (await DialogService.ShowDialog(AppResources.on_demand_accept_offer, AppResources.on_demand_position_request_first, AppResources.accept, AppResources.cancel) == DialogService.Response.Cancel)
                     {
@@ -65,9 +63,9 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
                 }
                 // Background (always) location is asked for only after when-in-use is settled,
                 // since the request below depends on it.
-                var locationAlwaysStatusBackground = await Permissions.CheckStatusAsync<Permissions.LocationAlways>();
+                var locationAlwaysStatus = await Permissions.CheckStatusAsync<Permissions.LocationAlways>();
 
-                if (locationAlwaysStatusBackground != PermissionStatus.Granted)
+                if (locationAlwaysStatus != PermissionStatus.Granted)
                 {
                     if (await DialogService.ShowDialog(AppResources.on_demand_accept_offer, AppResources.on_demand_position_request_bucle, AppResources.accept, AppResources.cancel) == DialogService.Response.Cancel)
                     {
@@ -244,7 +242,7 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
         /// Requests the always-location permission directly, without checking it first or
         /// explaining it to the user.
         /// </summary>
-        private async Task<bool> PermisionGranted()
+        private async Task<bool> PermissionGranted()
         {
             if (await Permissions.RequestAsync<Permissions.LocationAlways>() == PermissionStatus.Granted) return true;
 
@@ -259,7 +257,7 @@ namespace IntranetAlvatec.ViewModels.Cuadrante
         {
             try
             {
-                if (await PermisionGranted())
+                if (await PermissionGranted())
                     CrossBase<CrossLocation>.Current.StartLocationUpdates(currentItem, turno);
             }
             catch (Exception ex)

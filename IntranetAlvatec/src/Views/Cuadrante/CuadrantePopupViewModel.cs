@@ -29,7 +29,7 @@ namespace IntranetAlvatec.Views.Cuadrante
         /// Expression-bodied, so every read builds a new Command instance; bindings keep whichever
         /// one they read.
         /// </summary>
-        public ICommand  ViewAgendaCommand => new Command(ViewAgendaCommnadExecuted);
+        public ICommand  ViewAgendaCommand => new Command(ViewAgendaCommandExecuted);
 
         public ICommand  ViewMonthCommand => new Command(ViewMonthCommandExecuted);
 
@@ -46,7 +46,7 @@ namespace IntranetAlvatec.Views.Cuadrante
         }
 
 
-        private void ViewAgendaCommnadExecuted()
+        private void ViewAgendaCommandExecuted()
         {
             VistaSeleccionada = VistaCuadrante.Agenda;
             Exit(true);
