@@ -155,7 +155,7 @@ namespace IntranetAlvatec.ViewModels
                 {
                     // The path is passed straight to the photo service; no resizing or compression
                     // is requested here.
-                    MediaFile file = await CrossMedia.Current.PickPhotoAsync(new Plugin.Media.Abstractions.PickMediaOptions
+                    MediaFile file = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions
                     {
                         RotateImage = false
                     });

@@ -60,7 +60,7 @@ namespace IntranetAlvatec.ViewModels.MisApps
 
                 // On Android the store URL carries the package in its "id" query value; elsewhere
                 // the last URL path segment is used as the identifier.
-                if (Device.RuntimePlatform == "Android")
+                if (Device.RuntimePlatform == Device.Android)
                 {
                     url = App.UrlAndroid;
                     packageName = HttpUtility.ParseQueryString(new Uri(url).Query).Get("id");
