@@ -283,8 +283,8 @@ namespace IntranetAlvatec.ViewModels
                     {
                         navigationService.NavigateToOrigin();
                         CrossBase<AppCfg>.Current.GoToNotifications = false;
-                        var navigationServicee = ViewModelLocator.Resolve<INavigationService>();
-                        await CrossBase<NavigationHelper>.Current.NavigateTo("notificaciones_bicolor", AppResources.notification_title, "notificaciones", navigationServicee);
+                        var resolvedNavigationService = ViewModelLocator.Resolve<INavigationService>();
+                        await CrossBase<NavigationHelper>.Current.NavigateTo("notificaciones_bicolor", AppResources.notification_title, "notificaciones", resolvedNavigationService);
                     }else{
                         navigationService.NavigateToOrigin();
                     }
@@ -310,12 +310,12 @@ namespace IntranetAlvatec.ViewModels
             List<Country> countries = await _countryService.GetCountries(new GetCountryItemApiModel { Language = countryCode });
             if (countries != null)
             {
-                Country countryDomin = countries.FirstOrDefault(c => c.Countryk.Equals(countryCode.ToUpper()));
+                Country matchingCountry = countries.FirstOrDefault(c => c.Countryk.Equals(countryCode.ToUpper()));
 
-                if (countryDomin != null)
+                if (matchingCountry != null)
                 {
-                    Preferences.Set(AppPreferences.Login.Domain, countryDomin.Domain);
-                    return countryDomin.Domain + "\\" + username;
+                    Preferences.Set(AppPreferences.Login.Domain, matchingCountry.Domain);
+                    return matchingCountry.Domain + "\\" + username;
                 }
                 else
                 {

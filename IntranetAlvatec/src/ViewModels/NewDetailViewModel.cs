@@ -167,8 +167,8 @@ namespace IntranetAlvatec.ViewModels
                 // Group 1 captures the href value, either quoted or up to the next whitespace.
                 string pattern = @"href\s*=\s*(?:""(?<1>[^""]*)""|(?<1>\S+))";
 
-                var test = System.Text.RegularExpressions.Regex.Matches(detalleNoticia.JcrDescription, pattern);
-                foreach (System.Text.RegularExpressions.Match item in test)
+                var matches = System.Text.RegularExpressions.Regex.Matches(detalleNoticia.JcrDescription, pattern);
+                foreach (System.Text.RegularExpressions.Match item in matches)
                 {
                     if (!(item.ToString().ToLower().Contains("http")) && item.Groups[1].Value.StartsWith("/"))
                     {

@@ -72,15 +72,15 @@ namespace IntranetAlvatec.ViewModels
         string LinkBuilder()
         {
             // A null text gives back an empty string.
-            string url = OriginalText ?? "";
+            string html = OriginalText ?? "";
             try
             {
                 string pattern = @"href\s*=\s*(?:""(?<1>[^""]*)""|'(?<1>[^']*)'|(?<1>\S+))";
 
                 // Regex.Matches throws on a null input. The exception is caught below and the
-                // empty url is returned.
-                var test = System.Text.RegularExpressions.Regex.Matches(OriginalText, pattern);
-                foreach (Match item in test)
+                // empty text is returned.
+                var matches = Regex.Matches(OriginalText, pattern);
+                foreach (Match item in matches)
                 {
                     if (!Regex.IsMatch(item.Groups[1].Value, @"^(#|\w+:)"))
                     {
@@ -88,18 +88,18 @@ namespace IntranetAlvatec.ViewModels
                         // are; the base URL is inserted in front of any other link, with a slash.
                         var inicio = item.Groups[1].Index - item.Index;
                         var nueva = item.ToString().Substring(0, inicio) + CrossBase<AppCfg>.Current.BASE_URL.TrimEnd('/') + (item.Groups[1].Value.StartsWith("/") ? "" : "/") + item.ToString().Substring(inicio);
-                        url = url.Replace(item.ToString(), nueva);
+                        html = html.Replace(item.ToString(), nueva);
                     }
                 }
 
-                url = url.Replace("src=\"/", "src=\"" + CrossBase<AppCfg>.Current.BASE_URL);
-                url = url.Replace("href=\"/", "href=\"" + CrossBase<AppCfg>.Current.BASE_URL);
+                html = html.Replace("src=\"/", "src=\"" + CrossBase<AppCfg>.Current.BASE_URL);
+                html = html.Replace("href=\"/", "href=\"" + CrossBase<AppCfg>.Current.BASE_URL);
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 CrossBase<Logger>.Current.WriteException(ex);
             }
-            return url;
+            return html;
 
 
         }

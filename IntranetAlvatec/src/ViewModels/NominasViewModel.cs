@@ -173,7 +173,7 @@ namespace IntranetAlvatec.ViewModels
                         await Launcher.OpenAsync(request);
                     else
                     {
-                        DateTime date2 = DateTime.Parse(date);
+                        DateTime payDate = DateTime.Parse(date);
                         string tpNomina = string.Empty;
                         switch (nomina.TpNomina)
                         {
@@ -191,7 +191,7 @@ namespace IntranetAlvatec.ViewModels
                         }
                         // The month name comes from DateTime.ToString("MMMM"), so it follows the
                         // current culture.
-                        string titulo = tpNomina + " " + date2.ToString("MMMM") + " " + date2.Year;
+                        string titulo = tpNomina + " " + payDate.ToString("MMMM") + " " + payDate.Year;
                         CrossBase<CrossPlatformActions>.Current.OpenPDF(request.File.FullPath, titulo);
                     }
                 }
@@ -372,15 +372,15 @@ namespace IntranetAlvatec.ViewModels
             try
             {
                 var nominaService = ViewModelLocator.Resolve<INominaService>();
-                var getNominas = await nominaService.MisNominas();
+                var nominasResult = await nominaService.MisNominas();
                 // The error message is stored for later visits. It is shown only on the first
                 // load. A cleared error is stored as empty.
-                if (!string.IsNullOrEmpty(getNominas.Error))
+                if (!string.IsNullOrEmpty(nominasResult.Error))
                 {
-                    CrossBase<AppData>.Current.MisNominasError = getNominas.Error;
+                    CrossBase<AppData>.Current.MisNominasError = nominasResult.Error;
                     if (_isFirstLoading)
                     {
-                        await ShowError(getNominas.Error);
+                        await ShowError(nominasResult.Error);
                     }
                 }
                 else
@@ -389,7 +389,7 @@ namespace IntranetAlvatec.ViewModels
                 }
                 // The list is built even when an error was returned. A null ListadoNominas throws
                 // here and ends up in the catch below.
-                MisNominas = new ObservableCollection<NominaApiModel>(getNominas?.ListadoNominas);
+                MisNominas = new ObservableCollection<NominaApiModel>(nominasResult?.ListadoNominas);
                 // An empty result is not cached, so the next appearance calls the backend again.
                 if (MisNominas?.Count > 0)
                     CrossBase<AppData>.Current.MisNominas = MisNominas.ToList();

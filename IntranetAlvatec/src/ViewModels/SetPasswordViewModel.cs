@@ -122,7 +122,7 @@ namespace IntranetAlvatec.ViewModels
             {
                 CodEmpleado = CrossBase<AppData>.Current.CodigoEmpleado,
                 Password = Password,
-                FechaNac = SetDate(CrossBase<AppData>.Current.BirthDate),
+                FechaNac = FormatDate(CrossBase<AppData>.Current.BirthDate),
                 Dni = CrossBase<AppData>.Current.DocNumber,
                 NumSS = CrossBase<AppData>.Current.NumSS,
                 Type = "mobile",
@@ -197,7 +197,7 @@ namespace IntranetAlvatec.ViewModels
         /// Day has no zero padding but month has. Example: 5 March 1990 becomes "5031990", and 15
         /// November 1990 becomes "15111990".
         /// </summary>
-        private string SetDate(DateTime date)
+        private string FormatDate(DateTime date)
         {
             string month = string.Empty;
             if (date.Month.ToString().Length == 1)

@@ -17,7 +17,7 @@ namespace IntranetAlvatec.ViewModels
         private string _uri;
         private string _icono;
         private string _twtToken;
-        private bool _shwowFavButton;
+        private bool _showFavButton;
         private bool _iconVisible;
         private string _html;
 
@@ -78,11 +78,11 @@ namespace IntranetAlvatec.ViewModels
         {
             get
             {
-                return _shwowFavButton;
+                return _showFavButton;
             }
             set
             {
-                SetProperty(ref _shwowFavButton, value);
+                SetProperty(ref _showFavButton, value);
             }
         }
 

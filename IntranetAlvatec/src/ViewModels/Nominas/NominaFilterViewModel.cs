@@ -62,9 +62,9 @@ namespace IntranetAlvatec.ViewModels.Nominas
             filter.SetFecIni(StartDate);
             filter.SetFecFin(EndDate);
             filter.TpNomina = TipoNomina;
-            var nomina = await nominaSvc.Filtro(filter);
+            var nominas = await nominaSvc.Filtro(filter);
             // A null response clears the stored list instead of keeping the old one.
-            AppData.Current.MisNominas = nomina?.ListadoNominas;
+            AppData.Current.MisNominas = nominas?.ListadoNominas;
 
             // Pops only if a popup is still open, because the user may already have closed it
             // while the request ran.
