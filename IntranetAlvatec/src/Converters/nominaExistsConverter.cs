@@ -28,7 +28,7 @@ namespace IntranetAlvatec.Converters
                 string idEmpleado = CrossBase<AppCfg>.Current.IdEmpleado;
                 string fecha = nomina.FecNomina.Replace(" ", "").Substring(0, 10);
                 string filename = ViewModelLocator.Resolve<INominaService>().CreatePdfFileName(idEmpleado, fecha, nomina.OrEmpleado, nomina.OrPaga);
-                return CrossBase<CrossPlatformActions>.Current.ExistFile(filename, "/" + Crypto.MD5(idEmpleado) + "/nominas");
+                return CrossBase<CrossPlatformActions>.Current.ExistFile(filename, "/" + Crypto.MD5(idEmpleado) + AppPreferences.Paths.Nominas);
             }
             catch (Exception)
             {

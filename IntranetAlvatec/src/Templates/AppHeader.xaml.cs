@@ -133,7 +133,7 @@ namespace IntranetAlvatec.Templates
             GoToState(_currentState);
 
             // If no name is stored, the greeting is the hello text followed by a space only.
-            usuario.Text = AppResources.hello + " " + Preferences.Get("Perfil.Nombre", string.Empty);
+            usuario.Text = AppResources.hello + " " + Preferences.Get(AppPreferences.Perfil.Nombre, string.Empty);
 
             var width = mainGrid.Bounds.Width;
             var minWidth = stackContainer.MinimumWidthRequest;
@@ -141,11 +141,11 @@ namespace IntranetAlvatec.Templates
             // Two subscriptions are needed because the message is sent both by
             // TarjetaEmpleadoViewModel and by headers themselves. A header that changed the photo
             // also receives its own message and refreshes again.
-            MessagingCenter.Subscribe<TarjetaEmpleadoViewModel>(this, "FOTOPERFILCAMBIADA", (sender) =>
+            MessagingCenter.Subscribe<TarjetaEmpleadoViewModel>(this, AppPreferences.MessagingCenter.FotoPerfilCambiada, (sender) =>
             {
                 RefreshPhoto();
             });
-            MessagingCenter.Subscribe<AppHeader>(this, "FOTOPERFILCAMBIADA", (sender) =>
+            MessagingCenter.Subscribe<AppHeader>(this, AppPreferences.MessagingCenter.FotoPerfilCambiada, (sender) =>
             {
                 RefreshPhoto();
             });
@@ -299,7 +299,7 @@ namespace IntranetAlvatec.Templates
 
                             // This notifies other headers and subscribers so every visible copy of
                             // the photo refreshes.
-                            MessagingCenter.Send(this, "FOTOPERFILCAMBIADA");
+                            MessagingCenter.Send(this, AppPreferences.MessagingCenter.FotoPerfilCambiada);
                             await Application.Current.MainPage.DisplayAlert(AppResources.success, AppResources.photo_update_ok, AppResources.ok);
                         }
 
@@ -342,7 +342,7 @@ namespace IntranetAlvatec.Templates
                             foto.Source = ImageSource.FromFile(fotoPerfilPath);
                             foto.ReloadImage();
 
-                            MessagingCenter.Send(this, "FOTOPERFILCAMBIADA");
+                            MessagingCenter.Send(this, AppPreferences.MessagingCenter.FotoPerfilCambiada);
                             await Application.Current.MainPage.DisplayAlert(AppResources.success, AppResources.photo_update_ok, AppResources.ok);
                         }
                     }

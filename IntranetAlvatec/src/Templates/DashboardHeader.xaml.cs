@@ -1,3 +1,4 @@
+using IntranetAlvatec.Classes;
 using IntranetAlvatec.CustomControls;
 using IntranetAlvatec.i18N;
 using IntranetAlvatec.Resx;
@@ -38,7 +39,7 @@ namespace IntranetAlvatec.Templates
 
             // The name is read once, when the header is built, so a later change to it is not
             // shown here. If no name is saved, only the greeting appears.
-            usuario.Text = $"{AppResources.hello} {Preferences.Get("Perfil.Nombre", string.Empty)}";
+            usuario.Text = $"{AppResources.hello} {Preferences.Get(AppPreferences.Perfil.Nombre, string.Empty)}";
         }
 
         private static void HandlePropertyChanged(BindableObject bindable, object oldValue, object newValue)

@@ -55,11 +55,11 @@ namespace IntranetAlvatec.Views.Dialogos
             CrossFirebasePushNotification.Current.UnsubscribeAll();
             // Built before ResetUser runs, so the folder name comes from the signed-in employee's
             // IdEmpleado.
-            string folderPath = "/" + Crypto.MD5(CrossBase<AppCfg>.Current.IdEmpleado) + "/nominas";
+            string folderPath = "/" + Crypto.MD5(CrossBase<AppCfg>.Current.IdEmpleado) + AppPreferences.Paths.Nominas;
             CrossBase<CrossPlatformActions>.Current.DeleteFolder(folderPath);
 
             Preferences.Clear();
-            Preferences.Set("Login.Domain", string.Empty);
+            Preferences.Set(AppPreferences.Login.Domain, string.Empty);
 
             // The locator is rebuilt before sign-out, so the auth service below is resolved from
             // the new locator.
