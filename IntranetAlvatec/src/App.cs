@@ -108,7 +108,7 @@ namespace IntranetAlvatec
 
                         // On iOS, when the dashboard is already showing, it navigates at once and
                         // clears the flag so the pending jump is not repeated later.
-                        if (Device.RuntimePlatform.Equals("iOS"))
+                        if (Device.RuntimePlatform.Equals(Device.iOS))
                         {
                             var navigationService = ViewModelLocator.Resolve<INavigationService>();
                             if (navigationService.IsCurrentPage(typeof(DashboardPage)))

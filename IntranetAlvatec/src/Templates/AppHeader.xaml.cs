@@ -73,7 +73,7 @@ namespace IntranetAlvatec.Templates
 
                 var v = (AppHeader)bindable;
 
-                if (Xamarin.Forms.Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     v.buscadoriOS.MiTexto = val;
                 }
@@ -223,7 +223,7 @@ namespace IntranetAlvatec.Templates
             // This restores the search saved in buscador_Completed, so the text survives when a
             // page builds a new header.
             SearchText = CrossBase<AppCfg>.Current.SearchText;
-            if (Xamarin.Forms.Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 buscadoriOS.MiTexto = SearchText;
             }

@@ -87,7 +87,7 @@ namespace IntranetAlvatec.Views
             {
                 // On Android a second tap is ignored until OnAppearing resets the flag, which
                 // keeps the profile page from opening twice.
-                if (Device.RuntimePlatform.Equals("Android"))
+                if (Device.RuntimePlatform.Equals(Device.Android))
                 {
                     _imgClicked = true;
                 }

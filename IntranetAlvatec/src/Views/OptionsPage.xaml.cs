@@ -59,7 +59,7 @@ namespace IntranetAlvatec.Views {
                 ViewModel.Version = $"v{Xamarin.Essentials.VersionTracking.CurrentVersion}.{Xamarin.Essentials.VersionTracking.CurrentBuild}";
                 // A pending back request is cleared before popping so a later appearance does not
                 // pop again.
-                if (Device.RuntimePlatform == Xamarin.Forms.Device.iOS && Classes.CrossBase<Classes.AppCfg>.Current.NavigateBackPending) {
+                if (Device.RuntimePlatform == Device.iOS && Classes.CrossBase<Classes.AppCfg>.Current.NavigateBackPending) {
                     Classes.CrossBase<Classes.AppCfg>.Current.NavigateBackPending = false;
                     await Navigation.PopModalAsync();
                 }
@@ -77,7 +77,7 @@ namespace IntranetAlvatec.Views {
 
         private void Header_LogoClicked(object sender, EventArgs e) {
             if(!_imgClicked) {
-                if(Xamarin.Forms.Device.RuntimePlatform == "Android") {
+                if(Device.RuntimePlatform == Device.Android) {
                     _imgClicked = true;
                 }
                 var item = ViewModels.Base.ViewModelLocator.Resolve<ViewModels.DashboardViewModel>().PerfilOption;
