@@ -384,9 +384,8 @@ namespace IntranetAlvatec.Views
 
         private static string Translate(string key)
         {
-            IMarkupExtension extension = new TranslateExtension { Text = key };
             // Passes a null service provider, so the extension must not depend on one.
-            return (string)extension.ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
         #endregion
     }

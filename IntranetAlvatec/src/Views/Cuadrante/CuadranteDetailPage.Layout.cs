@@ -292,7 +292,7 @@ namespace IntranetAlvatec.Views.Cuadrante {
 		}
 
 		private static string Translate(string key) {
-			return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+			return (string)new TranslateExtension { Text = key }.ProvideValue(null);
 		}
 
 		/// <summary>

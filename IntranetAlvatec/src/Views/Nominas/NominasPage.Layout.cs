@@ -95,7 +95,7 @@ namespace IntranetAlvatec.Views.Nominas
             var emptyLayout = new Xamarin.Forms.StackLayout { VerticalOptions = LayoutOptions.Start };
             emptyLayout.Children.Add(new Xamarin.Forms.Label
             {
-                Text = (string)((IMarkupExtension)new TranslateExtension { Text = "no_payroll_available" }).ProvideValue(null),
+                Text = (string)new TranslateExtension { Text = "no_payroll_available" }.ProvideValue(null),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 HorizontalTextAlignment = TextAlignment.Center,
                 Padding = new Thickness(10, 30)
@@ -105,7 +105,7 @@ namespace IntranetAlvatec.Views.Nominas
             var footerLayout = new Xamarin.Forms.StackLayout();
             var historyButton = new Xamarin.Forms.Button
             {
-                Text = (string)((IMarkupExtension)new TranslateExtension { Text = "payroll_history" }).ProvideValue(null),
+                Text = (string)new TranslateExtension { Text = "payroll_history" }.ProvideValue(null),
                 Style = (Style)FindStaticResource("gestionCovidButtons"),
                 TextColor = (Color)FindStaticResource("black"),
                 Margin = new Thickness(20, 3),

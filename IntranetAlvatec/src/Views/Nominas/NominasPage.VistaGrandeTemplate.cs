@@ -147,7 +147,7 @@ namespace IntranetAlvatec.Views.Nominas
             // Invokes the markup extension directly so code can reuse the same image lookup as
             // XAML; the null service provider means this only works while the extension does not
             // need one.
-            return (ImageSource)((IMarkupExtension)new ImageLoaderExtension { Source = source }).ProvideValue(null);
+            return new ImageLoaderExtension { Source = source }.ProvideValue(null);
         }
     }
 }

@@ -115,7 +115,7 @@ namespace IntranetAlvatec.Views.Nominas {
 				shareButton.GestureRecognizers.Add(shareTap);
 
 				var shareIcon = new SvgSmallIcon();
-				shareIcon.Source = (ImageSource)((IMarkupExtension)new ImageLoaderExtension { Source = "compartir" }).ProvideValue(null);
+				shareIcon.Source = new ImageLoaderExtension { Source = "compartir" }.ProvideValue(null);
 				shareIcon.VerticalOptions = LayoutOptions.CenterAndExpand;
 				shareButton.Children.Add(shareIcon);
 				buttons.Children.Add(shareButton);
