@@ -1,4 +1,3 @@
-#pragma warning disable CS0108 // Member hides inherited member; missing new keyword
 using System;
 using Xamarin.Forms;
 
@@ -98,4 +97,3 @@ namespace IntranetAlvatec.Views {
         }
     }
 }
-#pragma warning restore CS0108 // Member hides inherited member; missing new keyword

@@ -1,5 +1,3 @@
-#pragma warning disable 1591
-
 using IntranetAlvatec.Converters;
 using IntranetAlvatec.CustomControls;
 using IntranetAlvatec.i18N;

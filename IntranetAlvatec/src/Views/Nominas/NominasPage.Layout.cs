@@ -9,11 +9,9 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
-using Xamarin.Forms.Xaml;
 
 namespace IntranetAlvatec.Views.Nominas
 {
-    [XamlFilePath("Views\\Nominas\\NominasPage.xaml")]
     public partial class NominasPage : ContentPage
     {
         private NominasPage nominasPage;
