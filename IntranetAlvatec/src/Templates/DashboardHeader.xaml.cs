@@ -15,8 +15,8 @@ namespace IntranetAlvatec.Templates
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DashboardHeader : Grid
     {
-        public static readonly BindableProperty Header1VisibleProperty = BindableProperty.Create(nameof(Header1Visible), typeof(bool), typeof(Xamarin.Forms.Grid), true, BindingMode.TwoWay, null, HandlePropertyChanged);
-        public static readonly BindableProperty Header2VisibleProperty = BindableProperty.Create(nameof(Header2Visible), typeof(bool), typeof(Xamarin.Forms.Grid), false, BindingMode.TwoWay, null, (bindable, oldValue, newValue) => HandlePropertyChanged(bindable, !(bool)oldValue, !(bool)newValue));
+        public static readonly BindableProperty Header1VisibleProperty = BindableProperty.Create(nameof(Header1Visible), typeof(bool), typeof(Grid), true, BindingMode.TwoWay, null, HandlePropertyChanged);
+        public static readonly BindableProperty Header2VisibleProperty = BindableProperty.Create(nameof(Header2Visible), typeof(bool), typeof(Grid), false, BindingMode.TwoWay, null, (bindable, oldValue, newValue) => HandlePropertyChanged(bindable, !(bool)oldValue, !(bool)newValue));
 
         public bool Header1Visible
         {

@@ -106,7 +106,7 @@ namespace IntranetAlvatec.Views
             if(!string.IsNullOrEmpty(e))
             {
                 (BindingContext as DashboardViewModel).DashboardNavigation(e.Trim());
-                (sender as CustomControls.CustomBorderedEntry).Text = string.Empty;
+                (sender as CustomBorderedEntry).Text = string.Empty;
             }
         }
 

@@ -43,7 +43,7 @@ namespace IntranetAlvatec.Views
                 
                 // Low accuracy with a five-second timeout keeps the first fix quick; a timeout, no
                 // fix or location services switched off fall back to the last known position.
-                Xamarin.Essentials.Location location = null;
+                Location location = null;
                 try
                 {
                     location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Low, TimeSpan.FromSeconds(5)));

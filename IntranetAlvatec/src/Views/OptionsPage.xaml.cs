@@ -2,7 +2,7 @@ using System;
 using Xamarin.Forms;
 
 namespace IntranetAlvatec.Views {
-    public partial class OptionsPage : global::Xamarin.Forms.ContentPage {
+    public partial class OptionsPage : ContentPage {
         
         /// <summary>
         /// Set only on Android and never cleared in this page, so there the logo opens the profile
@@ -10,12 +10,12 @@ namespace IntranetAlvatec.Views {
         /// </summary>
         private bool _imgClicked;
 
-        public global::IntranetAlvatec.ViewModels.OptionsViewModel ViewModel { get; set; }
+        public ViewModels.OptionsViewModel ViewModel { get; set; }
 
         object Parameter { get; set; }
 
         public OptionsPage() {
-            this.ViewModel = IntranetAlvatec.ViewModels.Base.ViewModelLocator.Resolve<IntranetAlvatec.ViewModels.OptionsViewModel>();
+            this.ViewModel = ViewModels.Base.ViewModelLocator.Resolve<ViewModels.OptionsViewModel>();
             this.InitializeComponent();
             this.BindingContext = this.ViewModel;
         }
@@ -25,10 +25,10 @@ namespace IntranetAlvatec.Views {
         /// shows; a non-MenuItem parameter leaves the header at its XAML defaults.
         /// </summary>
         public OptionsPage(object parameter) {
-            this.ViewModel = IntranetAlvatec.ViewModels.Base.ViewModelLocator.Resolve<IntranetAlvatec.ViewModels.OptionsViewModel>();
+            this.ViewModel = ViewModels.Base.ViewModelLocator.Resolve<ViewModels.OptionsViewModel>();
             this.InitializeComponent();
             Parameter = parameter;
-            var menuItem = Parameter as IntranetAlvatec.Models.MenuItem;
+            var menuItem = Parameter as Models.MenuItem;
             if (menuItem != null) {
                 this.cabecera.MenuTitle = menuItem.Titulo;
                 this.cabecera.ImagenIcono = menuItem.Icono;
@@ -80,7 +80,7 @@ namespace IntranetAlvatec.Views {
                     _imgClicked = true;
                 }
                 var item = ViewModels.Base.ViewModelLocator.Resolve<ViewModels.DashboardViewModel>().PerfilOption;
-                (BindingContext as IntranetAlvatec.ViewModels.OptionsViewModel).navigationService.NavigateTo<ViewModels.OptionsViewModel>(item, false);
+                (BindingContext as ViewModels.OptionsViewModel).navigationService.NavigateTo<ViewModels.OptionsViewModel>(item, false);
             }
         }
 
@@ -91,8 +91,8 @@ namespace IntranetAlvatec.Views {
             }
             // Always true after the early return above.
             if (!string.IsNullOrEmpty(e)) {
-                IntranetAlvatec.ViewModels.Base.ViewModelLocator.Resolve<IntranetAlvatec.ViewModels.DashboardViewModel>().DashboardNavigation(e.Trim());
-                ((sender as IntranetAlvatec.CustomControls.CustomBorderedEntry).Text) = string.Empty;
+                ViewModels.Base.ViewModelLocator.Resolve<ViewModels.DashboardViewModel>().DashboardNavigation(e.Trim());
+                (sender as CustomControls.CustomBorderedEntry).Text = string.Empty;
             }
         }
     }

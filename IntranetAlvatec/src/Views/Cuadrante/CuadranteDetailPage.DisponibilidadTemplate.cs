@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using FFImageLoading.Forms;
+using IntranetAlvatec.CustomControls;
 using Xamarin.Forms;
 
 namespace IntranetAlvatec.Views.Cuadrante {
@@ -34,7 +35,7 @@ namespace IntranetAlvatec.Views.Cuadrante {
             timeLabel.SetBinding(Label.TextProperty, timeBinding);
             row.Children.Add(timeLabel);
 
-            var editIcon = new global::IntranetAlvatec.CustomControls.SvgSmallIcon {
+            var editIcon = new SvgSmallIcon {
                 HorizontalOptions = LayoutOptions.End,
                 HeightRequest = 24d,
                 WidthRequest = 24d,
@@ -50,7 +51,7 @@ namespace IntranetAlvatec.Views.Cuadrante {
             editIcon.GestureRecognizers.Add(editTap);
             row.Children.Add(editIcon);
 
-            var deleteIcon = new global::IntranetAlvatec.CustomControls.SvgSmallIcon {
+            var deleteIcon = new SvgSmallIcon {
                 HorizontalOptions = LayoutOptions.End,
                 HeightRequest = 24d,
                 WidthRequest = 24d,

@@ -118,7 +118,7 @@ namespace IntranetAlvatec.Views.Nominas
         {
             // Only the option named like the localized "evolucion" text shows the bars. Any other
             // option shows the pie, and a parameter that is not an OptionItem throws.
-            if (((Templates.OptionItem)e.Parameter).Nombre.Equals(Resx.AppResources.evolucion))
+            if (((OptionItem)e.Parameter).Nombre.Equals(Resx.AppResources.evolucion))
             {
                 ViewModel.BarChart(barChart);
                 // The XAML starts with the pie visible and the bars hidden.

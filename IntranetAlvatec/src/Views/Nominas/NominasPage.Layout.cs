@@ -15,9 +15,9 @@ namespace IntranetAlvatec.Views.Nominas
     public partial class NominasPage : ContentPage
     {
         private NominasPage nominasPage;
-        private Xamarin.Forms.DataTemplate VistaReducida;
-        private Xamarin.Forms.DataTemplate VistaGrande;
-        private Xamarin.Forms.CollectionView collectionNominas;
+        private DataTemplate VistaReducida;
+        private DataTemplate VistaGrande;
+        private CollectionView collectionNominas;
 
         private void InitializeComponent()
         {
@@ -36,21 +36,21 @@ namespace IntranetAlvatec.Views.Nominas
             object FindStaticResource(string key) =>
                 Resources.TryGetValue(key, out var value) ? value : Xamarin.Forms.Application.Current.Resources[key];
 
-            var gestionCovidButtons = new Style(typeof(Xamarin.Forms.Button));
-            gestionCovidButtons.Setters.Add(new Setter { Property = Xamarin.Forms.Button.CornerRadiusProperty, Value = 22 });
+            var gestionCovidButtons = new Style(typeof(Button));
+            gestionCovidButtons.Setters.Add(new Setter { Property = Button.CornerRadiusProperty, Value = 22 });
             gestionCovidButtons.Setters.Add(new Setter { Property = Xamarin.Forms.VisualElement.BackgroundColorProperty, Value = FindStaticResource("sunflower_yellow") });
             Resources.Add("gestionCovidButtons", gestionCovidButtons);
 
-            VistaReducida = new Xamarin.Forms.DataTemplate(new VistaReducidaTemplate { root = this }.LoadDataTemplate);
+            VistaReducida = new DataTemplate(new VistaReducidaTemplate { root = this }.LoadDataTemplate);
             Resources.Add("vistaReducida", VistaReducida);
-            VistaGrande = new Xamarin.Forms.DataTemplate(LoadDataTemplate);
+            VistaGrande = new DataTemplate(LoadDataTemplate);
             Resources.Add("vistaGrande", VistaGrande);
 
             On<iOS>().SetUseSafeArea(true);
             Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
             BackgroundColor = Color.White;
 
-            var grid = new Xamarin.Forms.Grid
+            var grid = new Grid
             {
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 RowSpacing = 0,
@@ -60,8 +60,8 @@ namespace IntranetAlvatec.Views.Nominas
             grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
             grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(65) });
 
-            var headerLayout = new Xamarin.Forms.StackLayout { Spacing = 0 };
-            Xamarin.Forms.Grid.SetRow(headerLayout, 0);
+            var headerLayout = new StackLayout { Spacing = 0 };
+            Grid.SetRow(headerLayout, 0);
             var header = new GoBackHeader();
             header.SetBinding(GoBackHeader.MenuTitleProperty, new Binding("BindingContext.PageTitle", source: this));
             header.SetValue(GoBackHeader.ShowMoreButtonProperty, true);
@@ -75,7 +75,7 @@ namespace IntranetAlvatec.Views.Nominas
             headerLayout.Children.Add(header);
             grid.Children.Add(headerLayout);
 
-            collectionNominas = new Xamarin.Forms.CollectionView
+            collectionNominas = new CollectionView
             {
                 StyleId = "collectionNominas",
                 Margin = new Thickness(0, 8),
@@ -83,15 +83,15 @@ namespace IntranetAlvatec.Views.Nominas
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 AutomationId = "PayrollList"
             };
-            Xamarin.Forms.Grid.SetRow(collectionNominas, 1);
+            Grid.SetRow(collectionNominas, 1);
             collectionNominas.SetBinding(ItemsView.ItemsSourceProperty, new Binding("MisNominas"));
             collectionNominas.SetBinding(SelectableItemsView.SelectionChangedCommandProperty, new Binding("SelectionChangedCommand"));
             collectionNominas.SetBinding(SelectableItemsView.SelectionChangedCommandParameterProperty, new Binding("SelectedItems", source: collectionNominas));
-            collectionNominas.ItemTemplate = (Xamarin.Forms.DataTemplate)FindStaticResource("vistaGrande");
+            collectionNominas.ItemTemplate = (DataTemplate)FindStaticResource("vistaGrande");
             collectionNominas.SetBinding(Xamarin.Forms.VisualElement.IsVisibleProperty, new Binding("IsBusy", converter: (IValueConverter)FindStaticResource("inverseBooleanConverter")));
 
-            var emptyLayout = new Xamarin.Forms.StackLayout { VerticalOptions = LayoutOptions.Start };
-            emptyLayout.Children.Add(new Xamarin.Forms.Label
+            var emptyLayout = new StackLayout { VerticalOptions = LayoutOptions.Start };
+            emptyLayout.Children.Add(new Label
             {
                 Text = (string)new TranslateExtension { Text = "no_payroll_available" }.ProvideValue(null),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -100,8 +100,8 @@ namespace IntranetAlvatec.Views.Nominas
             });
             collectionNominas.EmptyView = emptyLayout;
 
-            var footerLayout = new Xamarin.Forms.StackLayout();
-            var historyButton = new Xamarin.Forms.Button
+            var footerLayout = new StackLayout();
+            var historyButton = new Button
             {
                 Text = (string)new TranslateExtension { Text = "payroll_history" }.ProvideValue(null),
                 Style = (Style)FindStaticResource("gestionCovidButtons"),
@@ -109,25 +109,25 @@ namespace IntranetAlvatec.Views.Nominas
                 Margin = new Thickness(20, 3),
                 AutomationId = "PayrollHistoryButton"
             };
-            historyButton.SetBinding(Xamarin.Forms.Button.CommandProperty, new Binding("BindingContext.ShowHistoryCommand", source: this));
+            historyButton.SetBinding(Button.CommandProperty, new Binding("BindingContext.ShowHistoryCommand", source: this));
             footerLayout.Children.Add(historyButton);
             collectionNominas.Footer = footerLayout;
             grid.Children.Add(collectionNominas);
 
-            var busyIndicator = new Xamarin.Forms.ActivityIndicator
+            var busyIndicator = new ActivityIndicator
             {
                 HeightRequest = 50,
                 VerticalOptions = LayoutOptions.Start,
                 Margin = new Thickness(0, 20, 0, 0),
                 Color = Color.Black
             };
-            Xamarin.Forms.Grid.SetRow(busyIndicator, 1);
+            Grid.SetRow(busyIndicator, 1);
             busyIndicator.SetBinding(Xamarin.Forms.VisualElement.IsVisibleProperty, new Binding("IsBusy"));
-            busyIndicator.SetBinding(Xamarin.Forms.ActivityIndicator.IsRunningProperty, new Binding("IsBusy"));
+            busyIndicator.SetBinding(ActivityIndicator.IsRunningProperty, new Binding("IsBusy"));
             grid.Children.Add(busyIndicator);
 
             var menuInferior = new AppMenuInferior();
-            Xamarin.Forms.Grid.SetRow(menuInferior, 2);
+            Grid.SetRow(menuInferior, 2);
             grid.Children.Add(menuInferior);
 
             Content = grid;

@@ -4,7 +4,7 @@ namespace IntranetAlvatec.Views.Nominas {
 	using IntranetAlvatec.CustomControls;
 	using IntranetAlvatec.Extensions;
 
-	public partial class NominasPage : global::Xamarin.Forms.ContentPage {
+	public partial class NominasPage : ContentPage {
 
 		private sealed partial class VistaReducidaTemplate {
 

@@ -4,12 +4,12 @@ namespace IntranetAlvatec.Views.Noticias {
     using Xamarin.Forms.Xaml;
     
     
-    public partial class NewDetailPage : global::Xamarin.Forms.ContentPage {
+    public partial class NewDetailPage : ContentPage {
         /// <summary>
         /// View model resolved from the locator and also used as BindingContext, so bindings and
         /// lifecycle calls act on the same instance.
         /// </summary>
-        private IntranetAlvatec.ViewModels.NewDetailViewModel ViewModel;
+        private ViewModels.NewDetailViewModel ViewModel;
         
         private object Parameter { get; set; }
 
