@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using FFImageLoading.Forms;
+using IntranetAlvatec.Converters;
 using IntranetAlvatec.CustomControls;
 using Xamarin.Forms;
 
@@ -10,7 +11,7 @@ namespace IntranetAlvatec.Views.Cuadrante {
                 BackgroundColor = (Color)GetStaticResource("cuadranteDisponibilidad"),
                 Padding = new Thickness(20d, 6d),
                 Spacing = 0d,
-                HeightRequest = 35d
+                HeightRequest = AvailabilityHeightConverter.RowHeight
             };
 
             var row = new StackLayout {
