@@ -33,9 +33,7 @@ namespace IntranetAlvatec.CustomControls
 
         private void SetFormattedText()
         {
-            string texto = "";
-            FormattedString formattedString = new FormattedString();
-            if (!string.IsNullOrEmpty((LinksText)))
+            if (!string.IsNullOrEmpty(LinksText))
             {
                 var document = new HtmlDocument();
                 document.LoadHtml(LinksText);

@@ -227,17 +227,16 @@ namespace IntranetAlvatec.CustomControls
         /// </summary>
         private void ToggleSelected(bool? selected = null)
         {
-            StackLayout calendarSelectionLayer = selectionLayer;
             if (!selected.HasValue)
             {
-                if (calendarSelectionLayer.BackgroundColor != Color.LightGreen)
+                if (selectionLayer.BackgroundColor != Color.LightGreen)
                 {
-                    calendarSelectionLayer.BackgroundColor = Color.LightGreen;
+                    selectionLayer.BackgroundColor = Color.LightGreen;
                     isSelected = true;
                 }
                 else
                 {
-                    calendarSelectionLayer.BackgroundColor = Color.Default;
+                    selectionLayer.BackgroundColor = Color.Default;
                     isSelected = false;
                 }
             }
@@ -245,12 +244,12 @@ namespace IntranetAlvatec.CustomControls
             {
                 if (selected.Value)
                 {
-                    calendarSelectionLayer.BackgroundColor = Color.LightGreen;
+                    selectionLayer.BackgroundColor = Color.LightGreen;
                     isSelected = true;
                 }
                 else
                 {
-                    calendarSelectionLayer.BackgroundColor = Color.Default;
+                    selectionLayer.BackgroundColor = Color.Default;
                     isSelected = false;
                 }
             }

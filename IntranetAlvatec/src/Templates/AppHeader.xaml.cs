@@ -135,9 +135,6 @@ namespace IntranetAlvatec.Templates
             // If no name is stored, the greeting is the hello text followed by a space only.
             usuario.Text = AppResources.hello + " " + Preferences.Get(AppPreferences.Perfil.Nombre, string.Empty);
 
-            var width = mainGrid.Bounds.Width;
-            var minWidth = stackContainer.MinimumWidthRequest;
-
             // Two subscriptions are needed because the message is sent both by
             // TarjetaEmpleadoViewModel and by headers themselves. A header that changed the photo
             // also receives its own message and refreshes again.
@@ -251,17 +248,16 @@ namespace IntranetAlvatec.Templates
 
             try
             {
-                var fotoPerfil = imgProfile;
                 var result = await Application.Current.MainPage.DisplayActionSheet(AppResources.photo_action, AppResources.cancel, null, AppResources.take_photo, AppResources.select_photo);
 
                 // Cancel or dismissing the sheet matches neither option, so nothing happens.
                 if (result == AppResources.select_photo)
                 {
-                    await SelectPhotoFromGallery(fotoPerfil);
+                    await SelectPhotoFromGallery(imgProfile);
                 }
                 else if (result == AppResources.take_photo)
                 {
-                    await TakePhotoFromCamera(fotoPerfil);
+                    await TakePhotoFromCamera(imgProfile);
                 }
             }
             catch (Exception ex)

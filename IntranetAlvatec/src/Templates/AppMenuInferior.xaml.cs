@@ -56,9 +56,7 @@ namespace IntranetAlvatec.Templates
                 // later calls reuse it instead of asking the server again.
                 if (_menuInferior == null)
                 {
-                    var data = CrossBase<AppData>.Current;
-                    data.ItemsMenuInferior = await _menuService.GetMenu(GetMenuItemApiModel.Inferior());
-                    data = null;
+                    CrossBase<AppData>.Current.ItemsMenuInferior = await _menuService.GetMenu(GetMenuItemApiModel.Inferior());
                 }
 
                 // Pending notifications are fetched on every call, unlike the menu. A failed
@@ -81,8 +79,6 @@ namespace IntranetAlvatec.Templates
 
                     foreach (var itemMenu in _menuInferior.Menu.Principal)
                     {
-                        var label = itemMenu.Item.Label;
-
                         var stackLayout = new StackLayout();
 
                         var svgIcon = new SvgSmallIcon()

@@ -539,7 +539,6 @@ namespace IntranetAlvatec.Templates
         {
             try
             {
-                Color c = this.BgColor;
                 // With a null name this returns ImagenIcono as-is, which converts implicitly to an
                 // ImageSource.
                 if (imageSource == null)
