@@ -25,8 +25,8 @@ namespace IntranetAlvatec.Templates
 
 
         /// <summary>
-        /// This reads AppData on every access, so after line 78 assigns the fetched menu it returns
-        /// that value.
+        /// This reads AppData on every access, so once LoadMenuInferiorOptions stores the fetched
+        /// menu it returns that value.
         /// </summary>
         private MenuItemApiModel _menuInferior { get { return CrossBase<AppData>.Current.ItemsMenuInferior; } }
 
