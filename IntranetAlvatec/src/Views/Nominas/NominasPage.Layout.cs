@@ -43,7 +43,7 @@ namespace IntranetAlvatec.Views.Nominas
 
             VistaReducida = new DataTemplate(new VistaReducidaTemplate { root = this }.LoadDataTemplate);
             Resources.Add("vistaReducida", VistaReducida);
-            VistaGrande = new DataTemplate(LoadDataTemplate);
+            VistaGrande = new DataTemplate(LoadVistaGrandeTemplate);
             Resources.Add("vistaGrande", VistaGrande);
 
             On<iOS>().SetUseSafeArea(true);

@@ -13,13 +13,13 @@ namespace IntranetAlvatec.Views.Nominas
         /// net amount with currency and payslip type, and whose bottom row holds four icon buttons.
         /// Returns object so it can feed a DataTemplate factory.
         /// </summary>
-        private object LoadDataTemplate()
+        private object LoadVistaGrandeTemplate()
         {
-            StackLayout statusIndicator = new StackLayout { Margin = new Thickness(0, 1) };
+            StackLayout card = new StackLayout { Margin = new Thickness(0, 1) };
             // The group and state names must match what the list view applies on selection; only
             // "Selected" changes the background, so the 1-unit vertical margin lets the highlight
             // show around the white card.
-            VisualStateManager.GetVisualStateGroups(statusIndicator).Add(new VisualStateGroup
+            VisualStateManager.GetVisualStateGroups(card).Add(new VisualStateGroup
             {
                 Name = "CommonStates",
                 States =
@@ -32,105 +32,105 @@ namespace IntranetAlvatec.Views.Nominas
             Frame frame = new Frame { Margin = new Thickness(16, 8), Padding = 0, BackgroundColor = Color.White };
 
             // Two fixed 60-unit rows give each entry a 120-unit height regardless of text length.
-            Grid commentCell = new Grid { RowDefinitions = { new RowDefinition { Height = 60 }, new RowDefinition { Height = 60 } }, BackgroundColor = Color.White };
+            Grid cardGrid = new Grid { RowDefinitions = { new RowDefinition { Height = 60 }, new RowDefinition { Height = 60 } }, BackgroundColor = Color.White };
 
             StackLayout topRow = new StackLayout { Padding = 10, Spacing = 0 };
             Grid.SetRow(topRow, 0);
 
             StackLayout firstRow = new StackLayout { Orientation = StackOrientation.Horizontal };
 
-            Label dateFirstRow = new Label();
+            Label monthLabel = new Label();
             // "FecNomina" and the other paths resolve against the item the template is bound to,
             // not against the page.
-            dateFirstRow.SetBinding(Label.TextProperty, new Binding("FecNomina", converter: GetResource("monthconverter") as IValueConverter));
-            dateFirstRow.HorizontalOptions = LayoutOptions.FillAndExpand;
-            dateFirstRow.Style = (Style)GetResource("labelSectionTitle");
-            firstRow.Children.Add(dateFirstRow);
+            monthLabel.SetBinding(Label.TextProperty, new Binding("FecNomina", converter: GetResource("monthconverter") as IValueConverter));
+            monthLabel.HorizontalOptions = LayoutOptions.FillAndExpand;
+            monthLabel.Style = (Style)GetResource("labelSectionTitle");
+            firstRow.Children.Add(monthLabel);
 
-            Label categoryFirstRow = new Label { Style = (Style)GetResource("labelSectionTitle") };
+            Label amountLabel = new Label { Style = (Style)GetResource("labelSectionTitle") };
             // The converter receives the values in binding order, first "Liquido" then "Moneda",
             // so swapping them changes its input.
-            categoryFirstRow.SetBinding(Label.TextProperty, new MultiBinding { Converter = GetResource("currencyToSymbolConverter") as IMultiValueConverter, Bindings = { new Binding("Liquido"), new Binding("Moneda") } });
-            firstRow.Children.Add(categoryFirstRow);
+            amountLabel.SetBinding(Label.TextProperty, new MultiBinding { Converter = GetResource("currencyToSymbolConverter") as IMultiValueConverter, Bindings = { new Binding("Liquido"), new Binding("Moneda") } });
+            firstRow.Children.Add(amountLabel);
             topRow.Children.Add(firstRow);
 
             // The negative top padding pulls the type label 5 units up toward the row above, and
             // the bottom padding of 5 keeps the total height unchanged.
-            Label valueFirstRow = new Label { Padding = new Thickness(0, -5, 0, 5) };
-            valueFirstRow.SetBinding(Label.TextProperty, new Binding("TpNomina", converter: GetResource("tipoNominaConverter") as IValueConverter));
-            valueFirstRow.HorizontalOptions = LayoutOptions.FillAndExpand;
-            valueFirstRow.Style = (Style)GetResource("labelColorTitle");
-            topRow.Children.Add(valueFirstRow);
-            commentCell.Children.Add(topRow);
+            Label typeLabel = new Label { Padding = new Thickness(0, -5, 0, 5) };
+            typeLabel.SetBinding(Label.TextProperty, new Binding("TpNomina", converter: GetResource("tipoNominaConverter") as IValueConverter));
+            typeLabel.HorizontalOptions = LayoutOptions.FillAndExpand;
+            typeLabel.Style = (Style)GetResource("labelColorTitle");
+            topRow.Children.Add(typeLabel);
+            cardGrid.Children.Add(topRow);
 
             StackLayout bottomRow = new StackLayout { BackgroundColor = Color.Black, Padding = 0, Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, Spacing = 0 };
             Grid.SetRow(bottomRow, 1);
 
-            StackLayout columnLayout = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand, AutomationId = "PayrollDetailButton" };
-            SvgSmallIcon image = new SvgSmallIcon();
-            var tap = new TapGestureRecognizer();
+            StackLayout detailButton = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand, AutomationId = "PayrollDetailButton" };
+            SvgSmallIcon detailIcon = new SvgSmallIcon();
+            var detailTap = new TapGestureRecognizer();
             // Every button shares Image_Tapped as well as running its own command.
-            tap.Tapped += Image_Tapped;
+            detailTap.Tapped += Image_Tapped;
             // The command lives on the page's view model while the cell's context is the payslip,
             // so the binding is sourced from the page and goes through BindingContext.
-            tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.NominaTappedCommand", source: this));
+            detailTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.NominaTappedCommand", source: this));
             // "." passes the whole payslip item as the command parameter.
-            tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
-            columnLayout.GestureRecognizers.Add(tap);
-            image.Source = LoadImage("nomina_blanco");
-            image.HorizontalOptions = LayoutOptions.CenterAndExpand;
-            image.VerticalOptions = LayoutOptions.CenterAndExpand;
-            columnLayout.Children.Add(image);
-            bottomRow.Children.Add(columnLayout);
+            detailTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+            detailButton.GestureRecognizers.Add(detailTap);
+            detailIcon.Source = LoadImage("nomina_blanco");
+            detailIcon.HorizontalOptions = LayoutOptions.CenterAndExpand;
+            detailIcon.VerticalOptions = LayoutOptions.CenterAndExpand;
+            detailButton.Children.Add(detailIcon);
+            bottomRow.Children.Add(detailButton);
 
-            StackLayout columnLayout1 = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand, AutomationId = "PayrollChartButton" };
-            SvgSmallIcon image1 = new SvgSmallIcon();
-            var tap1 = new TapGestureRecognizer();
-            tap1.Tapped += Image_Tapped;
-            tap1.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.ChartTappedCommand", source: this));
-            tap1.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
-            columnLayout1.GestureRecognizers.Add(tap1);
-            image1.Source = LoadImage("grafico_blanco");
-            image1.HorizontalOptions = LayoutOptions.CenterAndExpand;
-            image1.VerticalOptions = LayoutOptions.CenterAndExpand;
-            columnLayout1.Children.Add(image1);
-            bottomRow.Children.Add(columnLayout1);
+            StackLayout chartButton = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand, AutomationId = "PayrollChartButton" };
+            SvgSmallIcon chartIcon = new SvgSmallIcon();
+            var chartTap = new TapGestureRecognizer();
+            chartTap.Tapped += Image_Tapped;
+            chartTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.ChartTappedCommand", source: this));
+            chartTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+            chartButton.GestureRecognizers.Add(chartTap);
+            chartIcon.Source = LoadImage("grafico_blanco");
+            chartIcon.HorizontalOptions = LayoutOptions.CenterAndExpand;
+            chartIcon.VerticalOptions = LayoutOptions.CenterAndExpand;
+            chartButton.Children.Add(chartIcon);
+            bottomRow.Children.Add(chartButton);
 
-            StackLayout columnLayout2 = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand, AutomationId = "PayrollShareButton" };
-            SvgSmallIcon image2 = new SvgSmallIcon();
-            var tap2 = new TapGestureRecognizer();
-            tap2.Tapped += Image_Tapped;
-            tap2.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.ShareNominaTappedCommand", source: this));
-            tap2.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
-            columnLayout2.GestureRecognizers.Add(tap2);
-            image2.Source = LoadImage("compartir_blanco");
-            image2.HorizontalOptions = LayoutOptions.CenterAndExpand;
-            image2.VerticalOptions = LayoutOptions.CenterAndExpand;
-            columnLayout2.Children.Add(image2);
-            bottomRow.Children.Add(columnLayout2);
+            StackLayout shareButton = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand, AutomationId = "PayrollShareButton" };
+            SvgSmallIcon shareIcon = new SvgSmallIcon();
+            var shareTap = new TapGestureRecognizer();
+            shareTap.Tapped += Image_Tapped;
+            shareTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.ShareNominaTappedCommand", source: this));
+            shareTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+            shareButton.GestureRecognizers.Add(shareTap);
+            shareIcon.Source = LoadImage("compartir_blanco");
+            shareIcon.HorizontalOptions = LayoutOptions.CenterAndExpand;
+            shareIcon.VerticalOptions = LayoutOptions.CenterAndExpand;
+            shareButton.Children.Add(shareIcon);
+            bottomRow.Children.Add(shareButton);
 
-            StackLayout columnLayout3 = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand, AutomationId = "PayrollViewButton" };
-            SvgSmallIcon image3 = new SvgSmallIcon();
-            var tap3 = new TapGestureRecognizer();
-            tap3.Tapped += Image_Tapped;
-            tap3.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.ViewNominaTappedCommand", source: this));
-            tap3.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+            StackLayout viewButton = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand, AutomationId = "PayrollViewButton" };
+            SvgSmallIcon viewIcon = new SvgSmallIcon();
+            var viewTap = new TapGestureRecognizer();
+            viewTap.Tapped += Image_Tapped;
+            viewTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.ViewNominaTappedCommand", source: this));
+            viewTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
             // This sets an AutomationId on the recognizer, separate from the "PayrollViewButton"
             // id on its container.
-            tap3.SetValue(Element.AutomationIdProperty, "ViewPayrollButton");
-            columnLayout3.GestureRecognizers.Add(tap3);
+            viewTap.SetValue(Element.AutomationIdProperty, "ViewPayrollButton");
+            viewButton.GestureRecognizers.Add(viewTap);
             // Unlike the other three icons, this source depends on the item: the converter picks
             // the image from the payslip, with "_blanco" as its parameter.
-            image3.SetBinding(CachedImage.SourceProperty, new Binding(".", converter: GetResource("nominaExistConverter") as IValueConverter, converterParameter: "_blanco"));
-            image3.HorizontalOptions = LayoutOptions.CenterAndExpand;
-            image3.VerticalOptions = LayoutOptions.CenterAndExpand;
-            columnLayout3.Children.Add(image3);
-            bottomRow.Children.Add(columnLayout3);
+            viewIcon.SetBinding(CachedImage.SourceProperty, new Binding(".", converter: GetResource("nominaExistConverter") as IValueConverter, converterParameter: "_blanco"));
+            viewIcon.HorizontalOptions = LayoutOptions.CenterAndExpand;
+            viewIcon.VerticalOptions = LayoutOptions.CenterAndExpand;
+            viewButton.Children.Add(viewIcon);
+            bottomRow.Children.Add(viewButton);
 
-            commentCell.Children.Add(bottomRow);
-            frame.Content = commentCell;
-            statusIndicator.Children.Add(frame);
-            return statusIndicator;
+            cardGrid.Children.Add(bottomRow);
+            frame.Content = cardGrid;
+            card.Children.Add(frame);
+            return card;
         }
 
         private object GetResource(string key)
