@@ -4,13 +4,13 @@ using IntranetAlvatec.i18N;
 
 namespace IntranetAlvatec.Views.Cuadrante {
     public partial class CuadranteOnDemandDetailPage : ContentPage {
-        private sealed partial class bo {
+        private sealed partial class ContactoTemplate {
             internal object LoadDataTemplate() {
-                StackLayout stackLayout3 = new StackLayout {
+                StackLayout contactLayout = new StackLayout {
                     Orientation = StackOrientation.Vertical
                 };
 
-                StackLayout stackLayout = new StackLayout();
+                StackLayout nameLayout = new StackLayout();
                 Label label = new Label();
                 label.SetDynamicResource(VisualElement.StyleProperty, "labelBoldTitle");
                 // ProvideValue is called with a null service provider, so the caption is resolved
@@ -18,40 +18,40 @@ namespace IntranetAlvatec.Views.Cuadrante {
                 label.Text = (string)new TranslateExtension {
                     Text = "contact_name"
                 }.ProvideValue(null);
-                stackLayout.Children.Add(label);
+                nameLayout.Children.Add(label);
 
                 label = new Label();
                 label.SetDynamicResource(VisualElement.StyleProperty, "labelBoldTitle");
                 // The binding path must match the property name on the bound contact item; a
                 // mismatch shows an empty label.
                 label.SetBinding(Label.TextProperty, "Name");
-                stackLayout.Children.Add(label);
-                stackLayout3.Children.Add(stackLayout);
+                nameLayout.Children.Add(label);
+                contactLayout.Children.Add(nameLayout);
 
-                StackLayout stackLayout2 = new StackLayout();
+                StackLayout phoneLayout = new StackLayout();
                 label = new Label();
                 label.SetDynamicResource(VisualElement.StyleProperty, "labelBoldTitle");
                 label.Text = (string)new TranslateExtension {
                     Text = "contact_phone"
                 }.ProvideValue(null);
-                stackLayout2.Children.Add(label);
+                phoneLayout.Children.Add(label);
 
                 PhoneLabel phoneLabel = new PhoneLabel();
                 phoneLabel.SetDynamicResource(VisualElement.StyleProperty, "labelBoldTitle");
                 phoneLabel.SetBinding(Label.TextProperty, "Phone");
-                stackLayout2.Children.Add(phoneLabel);
+                phoneLayout.Children.Add(phoneLabel);
 
-                BoxView boxView = new BoxView();
-                boxView.HeightRequest = 1.0;
+                BoxView divider = new BoxView();
+                divider.HeightRequest = 1.0;
                 // A dynamic resource lets the divider colour follow the app's resource dictionary
                 // at run time instead of being fixed here.
-                boxView.SetDynamicResource(VisualElement.BackgroundColorProperty, "sunflower_yellow");
-                boxView.Margin = new Thickness(0.0, 15.0, 0.0, 10.0);
-                stackLayout2.Children.Add(boxView);
-                stackLayout3.Children.Add(stackLayout2);
+                divider.SetDynamicResource(VisualElement.BackgroundColorProperty, "sunflower_yellow");
+                divider.Margin = new Thickness(0.0, 15.0, 0.0, 10.0);
+                phoneLayout.Children.Add(divider);
+                contactLayout.Children.Add(phoneLayout);
                 // The outer vertical stack is the single root view each list entry gets; every
                 // call builds a fresh tree, so entries never share controls.
-                return stackLayout3;
+                return contactLayout;
             }
         }
     }

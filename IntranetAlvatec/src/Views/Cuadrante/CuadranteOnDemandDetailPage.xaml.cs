@@ -36,7 +36,7 @@ namespace IntranetAlvatec.Views.Cuadrante
             // the view model sets up still reaches the page.
             ViewModel.BackPressed += (s, e) => { SendBackButtonPressed(); };
             InitializeComponent();
-            BindableLayout.SetItemTemplate(contactos, new DataTemplate(new bo().LoadDataTemplate));
+            BindableLayout.SetItemTemplate(contactos, new DataTemplate(new ContactoTemplate().LoadDataTemplate));
             // Initialize runs before the day and shift are assigned, so these values are not
             // overwritten by it.
             ViewModel.Initialize();
