@@ -104,7 +104,7 @@ namespace IntranetAlvatec.Templates
                 // Changes that arrive while an animation is running are dropped, not queued. The
                 // flag is static, so one running animation blocks state changes on every header
                 // instance. It is cleared only by the animation's finish callback or by
-                // SetIsRunnig.
+                // SetIsRunning.
                 if (isRunning)
                 {
                     return;
@@ -149,7 +149,7 @@ namespace IntranetAlvatec.Templates
             RefreshPhoto();
         }
 
-        public static void SetIsRunnig(bool state) => isRunning = state;
+        public static void SetIsRunning(bool state) => isRunning = state;
 
         public void GoToState(AppHeaderState state)
         {
@@ -185,7 +185,7 @@ namespace IntranetAlvatec.Templates
             textSearchContainer.Margin = margin;
             // The finish callback is what releases the isRunning guard. The animation is 500 ms
             // long with 16 ms steps, about 31 frames per transition.
-            a.Commit(this, "profile3", 16, 500, null, (d, b) => { SetIsRunnig(false); });
+            a.Commit(this, "profile3", 16, 500, null, (d, b) => { SetIsRunning(false); });
 
             // These strings must match the VisualState x:Name values ("Expanded", "Collapsed",
             // "MyProfile") in each element's group in AppHeader.xaml.

@@ -11,7 +11,7 @@ namespace IntranetAlvatec.Templates
         /// own BindingContext stays the article, which is passed as the command parameter.
         /// </summary>
         public static readonly BindableProperty ParentBindingContextProperty = BindableProperty.Create(nameof(ParentBindingContext),
-            typeof(object), typeof(DashboardNewViewCell), null, defaultBindingMode: BindingMode.TwoWay, propertyChanged: OnPropertyChanged);
+            typeof(object), typeof(DashboardNewViewCell), null, defaultBindingMode: BindingMode.TwoWay, propertyChanged: OnParentBindingContextPropertyChanged);
 
         public object ParentBindingContext
         {
@@ -19,7 +19,7 @@ namespace IntranetAlvatec.Templates
             set { SetValue(ParentBindingContextProperty, value); }
         }
 
-        private static void OnPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        private static void OnParentBindingContextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             if (newValue != oldValue && newValue != null)
                 (bindable as DashboardNewViewCell).ParentBindingContext = newValue;

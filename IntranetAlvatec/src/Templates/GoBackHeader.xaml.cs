@@ -558,7 +558,7 @@ namespace IntranetAlvatec.Templates
             }
         }
 
-        private void CustomIconGetureRecognizer_Tapped(object sender, EventArgs e)
+        private void CustomIconGestureRecognizer_Tapped(object sender, EventArgs e)
         {
             CustomIconClicked?.Invoke(sender, e);
         }

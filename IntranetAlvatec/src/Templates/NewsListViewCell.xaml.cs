@@ -17,7 +17,7 @@ namespace IntranetAlvatec.Templates
                 typeof(NewsListViewCell),
                 null,
                 BindingMode.TwoWay,
-                propertyChanged: OnPropertyChanged);
+                propertyChanged: OnParentBindingContextPropertyChanged);
 
         public object ParentBindingContext
         {
@@ -25,7 +25,7 @@ namespace IntranetAlvatec.Templates
             set { SetValue(ParentBindingContextProperty, value); }
         }
 
-        static void OnPropertyChanged(
+        static void OnParentBindingContextPropertyChanged(
             BindableObject bindable,
             object oldValue,
             object newValue)

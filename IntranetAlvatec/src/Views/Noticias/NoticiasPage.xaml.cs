@@ -37,7 +37,7 @@ namespace IntranetAlvatec.Views.Noticias
         }
 
 
-        private async void _MoreButtonClicked(object sender, EventArgs e)
+        private async void GoBackHeader_MoreButtonClicked(object sender, EventArgs e)
         {
             List<string> strings = new List<string>() {
                 AppResources.news_filter,
