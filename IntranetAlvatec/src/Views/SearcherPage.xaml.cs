@@ -97,7 +97,7 @@ namespace IntranetAlvatec.Views
             {
                 // Changed after the options call completes, so the new template is applied to the
                 // result set that call produced.
-                itemsCollectionView.ItemTemplate = NewsTemplate2;
+                itemsCollectionView.ItemTemplate = NewsTemplate;
                 itemsCollectionView.ItemsLayout = new GridItemsLayout(1, ItemsLayoutOrientation.Vertical);
             }
             else
