@@ -37,7 +37,7 @@ namespace IntranetAlvatec.CustomControls
             {
                 var document = new HtmlDocument();
                 document.LoadHtml(LinksText);
-                var aList = new List<string>();
+                var anchors = new List<string>();
                 // SelectNodes returns null, not an empty collection, when the text holds no anchor
                 // elements.
                 HtmlNodeCollection collection = document.DocumentNode.SelectNodes("//a");
@@ -45,28 +45,28 @@ namespace IntranetAlvatec.CustomControls
                 {
                     foreach (HtmlNode item in collection)
                     {
-                        aList.Add(item.OuterHtml);
+                        anchors.Add(item.OuterHtml);
                     }
                 }
-                if (aList != null && aList.Any())
+                if (anchors != null && anchors.Any())
                 {
                     // Each anchor's OuterHtml is matched literally in the raw text. Example: "See
                     // <a href='x'>docs</a> now" splits into "See " and " now".
-                    string[] texto1 = LinksText.Split(aList.ToArray(), StringSplitOptions.None);
-                    FormattedString formattedString1 = new FormattedString();
-                    for (int i = 0; i < texto1.Count(); i++)
+                    string[] pieces = LinksText.Split(anchors.ToArray(), StringSplitOptions.None);
+                    FormattedString formattedString = new FormattedString();
+                    for (int i = 0; i < pieces.Count(); i++)
                     {
-                        formattedString1.Spans.Add(new Span() { Text = texto1[i] ?? "" });
+                        formattedString.Spans.Add(new Span() { Text = pieces[i] ?? "" });
                         // Pieces and links pair by index, so piece i is followed by link i. The
                         // example yields "See ", "docs" and " now".
                         if (collection.Any() && i < collection.Count && collection[i] != null)
                         {
                             // Only the link's inner text is shown, in blue; the href is not kept
                             // in the span.
-                            formattedString1.Spans.Add(new Span() { Text = collection[i].InnerText ?? "", TextColor = Color.DeepSkyBlue });
+                            formattedString.Spans.Add(new Span() { Text = collection[i].InnerText ?? "", TextColor = Color.DeepSkyBlue });
                         }
                     }
-                    FormattedText = formattedString1;
+                    FormattedText = formattedString;
                 }
                 else
                 {

@@ -45,9 +45,9 @@ namespace IntranetAlvatec.CustomControls
         /// </summary>
         private static void OnMitextoPropertyChange(BindableObject bindable, object oldValue, object newValue)
         {
-            var auto = bindable as CustomTextfield;
-            (bindable as CustomTextfield).MiTexto = !string.IsNullOrEmpty((string)newValue)? (string)newValue : string.Empty;
-            auto.OnPropertyChanged("MiTexto");
+            var textfield = bindable as CustomTextfield;
+            textfield.MiTexto = !string.IsNullOrEmpty((string)newValue)? (string)newValue : string.Empty;
+            textfield.OnPropertyChanged("MiTexto");
         }
     }
 }

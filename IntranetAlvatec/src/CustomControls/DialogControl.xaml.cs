@@ -14,7 +14,7 @@ namespace IntranetAlvatec.CustomControls
         /// Made at the end of the first OnAppearing; the handlers read it when tapped, not when they
         /// are attached.
         /// </summary>
-        TaskCompletionSource<object> Proccess;
+        TaskCompletionSource<object> _resultSource;
         public string PopupTitle { get; set; }
         public string Message { get; set; }
         public string DialogActionText { get; set; }
@@ -71,12 +71,12 @@ namespace IntranetAlvatec.CustomControls
             // taps are ignored.
             btnAceptar.Clicked += (object sender, System.EventArgs args) =>
             {
-                Proccess.TrySetResult(DialogService.Response.Confirm);
+                _resultSource.TrySetResult(DialogService.Response.Confirm);
             };
 
             btnCancelar.Clicked += (object sender, System.EventArgs args) =>
             {
-                Proccess.TrySetResult(DialogService.Response.Cancel);
+                _resultSource.TrySetResult(DialogService.Response.Cancel);
             };
             // With CanClose false the close icon is hidden, leaving confirm and cancel as the only
             // outcomes.
@@ -85,7 +85,7 @@ namespace IntranetAlvatec.CustomControls
                 var tap = new TapGestureRecognizer();
                 tap.Tapped += (object sender, System.EventArgs args) =>
                 {
-                    Proccess.TrySetResult(DialogService.Response.Close);
+                    _resultSource.TrySetResult(DialogService.Response.Close);
                 };
                 closeIcon.GestureRecognizers.Add(tap);
             }
@@ -110,8 +110,8 @@ namespace IntranetAlvatec.CustomControls
             }
             // GetResult must only be called after this has run. A later appearance keeps the same
             // result, so a caller already waiting on it still gets the answer.
-            if (Proccess == null)
-                Proccess = new TaskCompletionSource<object>();
+            if (_resultSource == null)
+                _resultSource = new TaskCompletionSource<object>();
             }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace IntranetAlvatec.CustomControls
         /// </summary>
         public Task<object> GetResult()
         {
-            return Proccess.Task;
+            return _resultSource.Task;
         }
     }
 }

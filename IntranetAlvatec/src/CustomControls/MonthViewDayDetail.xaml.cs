@@ -260,7 +260,7 @@ namespace IntranetAlvatec.CustomControls
             if (lstItems.SelectedItem == null)
                 return;
 
-            var val = (CalendarItem)lstItems.SelectedItem;
+            var item = (CalendarItem)lstItems.SelectedItem;
             // Clears the selection so that tapping the same shift again raises SelectionChanged.
             // The clear re-enters this handler and exits at the null check.
             lstItems.SelectedItem = null;
@@ -268,7 +268,7 @@ namespace IntranetAlvatec.CustomControls
             // Passing the item Id opens that shift. A null Id, as in the day taps, picks only the
             // day. GetParentCalendarElement returns null when there is no CalendarPro ancestor,
             // which would throw here.
-            parentCalendar.OnDayPicked(_day, val.Id);
+            parentCalendar.OnDayPicked(_day, item.Id);
 
         }
 

@@ -146,9 +146,9 @@ namespace IntranetAlvatec.Templates
 
         private async Task NavigateTo(string icon, string label, string href)
         {
-            var _navigationService = ViewModelLocator.Resolve<INavigationService>();
+            var navigationService = ViewModelLocator.Resolve<INavigationService>();
 
-            await CrossBase<Helpers.NavigationHelper>.Current.NavigateTo(icon, label, href, _navigationService, null);
+            await CrossBase<Helpers.NavigationHelper>.Current.NavigateTo(icon, label, href, navigationService, null);
         }
 
         void FillMenuInferior(IList<View> children)

@@ -31,20 +31,20 @@ namespace IntranetAlvatec.Templates
 
     private static void HandlePropertyChanged(BindableObject bindable, object oldValue, object newValue)
     {
-      List<OptionItem> list = (List<OptionItem>) newValue;
-      List<OptionItem> list2 = (List<OptionItem>) oldValue;
+      List<OptionItem> newOptions = (List<OptionItem>) newValue;
+      List<OptionItem> oldOptions = (List<OptionItem>) oldValue;
 
       // Reassigning the same list instance does not rebind the collection.
-      if (list == list2)
+      if (newOptions == oldOptions)
         return;
 
       OptionsSubMenu control = (OptionsSubMenu) bindable;
-      control.Opciones = list;
+      control.Opciones = newOptions;
 
-      if (list != null)
+      if (newOptions != null)
         control.collection.SetBinding(ItemsView.ItemsSourceProperty, new Binding
         {
-          Source = list
+          Source = newOptions
         });
     }
 

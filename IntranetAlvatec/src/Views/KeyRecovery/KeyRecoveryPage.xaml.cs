@@ -84,13 +84,13 @@ namespace IntranetAlvatec.Views.KeyRecovery
         private void CollectionView_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Takes the first selected item; if CurrentSelection is empty this throws.
-            DocumentTypeItem DocTypeItem = e.CurrentSelection[0] as DocumentTypeItem;
+            DocumentTypeItem docTypeItem = e.CurrentSelection[0] as DocumentTypeItem;
 
             var viewModel = this.BindingContext as KeyRecoveryViewModel;
-            var CollectionView = sender as CollectionView;
+            var collectionView = sender as CollectionView;
 
-            CollectionView.SelectedItem = DocTypeItem;
-            viewModel.SelectedTipoDocumento = DocTypeItem;
+            collectionView.SelectedItem = docTypeItem;
+            viewModel.SelectedTipoDocumento = docTypeItem;
         }
     }
 }

@@ -53,8 +53,8 @@ namespace IntranetAlvatec.Views.Noticias.Popups
             // Only checked countries are kept; with none checked, SelectedPaises is still replaced
             // by an empty collection.
             var paises = ViewModel.Paises.Where(x => x.Checked).ToList();
-            var layoutViewModel = ViewModelLocator.Resolve<NewFilterViewModel>();
-            layoutViewModel.SelectedPaises = paises.ToObservableCollection();
+            var newFilterViewModel = ViewModelLocator.Resolve<NewFilterViewModel>();
+            newFilterViewModel.SelectedPaises = paises.ToObservableCollection();
             CloseAllPopup();
         }
 
