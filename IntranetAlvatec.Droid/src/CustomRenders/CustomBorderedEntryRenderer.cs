@@ -44,7 +44,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
             Control.SetElegantTextHeight(true);
             Control.SetPadding(22, 2, 3, 2);
 
-            if ((int)Build.VERSION.SdkInt >= 21) { Control.BackgroundTintList = Android.Content.Res.ColorStateList.ValueOf(Color.White.ToAndroid()); }
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop) { Control.BackgroundTintList = Android.Content.Res.ColorStateList.ValueOf(Color.White.ToAndroid()); }
             else { Control.Background.SetColorFilter(Color.White.ToAndroid(), PorterDuff.Mode.SrcAtop); }
         }
 

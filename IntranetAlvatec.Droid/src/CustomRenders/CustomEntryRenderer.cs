@@ -24,7 +24,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
             }
             else
             {
-                if ((int)Build.VERSION.SdkInt >= 21) { Control.BackgroundTintList = Android.Content.Res.ColorStateList.ValueOf(Color.FromHex("f7d000").ToAndroid()); }
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop) { Control.BackgroundTintList = Android.Content.Res.ColorStateList.ValueOf(Color.FromHex("f7d000").ToAndroid()); }
                 else { Control.Background.SetColorFilter(Color.FromHex("f7d000").ToAndroid(), PorterDuff.Mode.SrcAtop); }
             }
 

@@ -41,7 +41,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
 
             Control.SetPadding(30, Control.PaddingTop, 30, Control.PaddingBottom);
 
-            if ((int)Build.VERSION.SdkInt >= 21) { Control.BackgroundTintList = Android.Content.Res.ColorStateList.ValueOf(Xamarin.Forms.Color.FromHex("f7d000").ToAndroid()); }
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop) { Control.BackgroundTintList = Android.Content.Res.ColorStateList.ValueOf(Xamarin.Forms.Color.FromHex("f7d000").ToAndroid()); }
             else { Control.Background.SetColorFilter(Xamarin.Forms.Color.FromHex("f7d000").ToAndroid(), PorterDuff.Mode.SrcAtop); }
         }
     }

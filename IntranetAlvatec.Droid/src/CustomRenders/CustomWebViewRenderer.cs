@@ -56,7 +56,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
                 this.Control.Settings.AllowFileAccess = true;
                 this.Control.Settings.SetSupportMultipleWindows(true);
                 this.Control.Settings.BlockNetworkImage = false;
-                if ((int)Build.VERSION.SdkInt >= 21) { base.Control.Settings.MixedContentMode = MixedContentHandling.NeverAllow; }
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop) { base.Control.Settings.MixedContentMode = MixedContentHandling.NeverAllow; }
                 this.Control.SetWebViewClient(customWebViewClient);
                 this.Control.SetWebChromeClient(new CustomWebChromeClient());
 

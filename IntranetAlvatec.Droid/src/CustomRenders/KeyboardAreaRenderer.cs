@@ -104,7 +104,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
         {
             try
             {
-                if ((int)Build.VERSION.SdkInt >= 21) //Sdk Check
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop) //Sdk Check
                 {
                     DisplayMetrics metrics = new DisplayMetrics();
                     windowManager.DefaultDisplay.GetMetrics(metrics);
