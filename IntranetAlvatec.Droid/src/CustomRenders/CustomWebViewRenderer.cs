@@ -26,7 +26,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
 {
     //Class that represents a custom web view
     [Activity(ScreenOrientation = ScreenOrientation.Sensor, ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
-    public class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.WebViewRenderer
+    public class CustomWebViewRenderer : WebViewRenderer
     {
         public CustomWebViewClient customWebViewClient;
         public Android.Webkit.WebView control;
@@ -43,22 +43,22 @@ namespace IntranetAlvatec.Droid.CustomRenders
 
             if (Control != null)
             {
-                control = base.Control;
+                control = Control;
                 customWebViewClient = new CustomWebViewClient(this);
 
-                this.Control.Settings.JavaScriptEnabled = true;
-                this.Control.Settings.JavaScriptCanOpenWindowsAutomatically = true;
-                this.Control.Settings.DomStorageEnabled = true;
-                this.Control.Settings.SetAppCacheEnabled(true);
-                this.Control.Settings.BuiltInZoomControls = false;
-                this.Control.Settings.CacheMode = CacheModes.NoCache;
-                this.Control.Settings.UserAgentString = "Mozilla/5.0 (Macintosh; Intel Mac OS X 10_12_1) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/55.0.2883.95 Safari/537.36";
-                this.Control.Settings.AllowFileAccess = true;
-                this.Control.Settings.SetSupportMultipleWindows(true);
-                this.Control.Settings.BlockNetworkImage = false;
-                if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop) { base.Control.Settings.MixedContentMode = MixedContentHandling.NeverAllow; }
-                this.Control.SetWebViewClient(customWebViewClient);
-                this.Control.SetWebChromeClient(new CustomWebChromeClient());
+                Control.Settings.JavaScriptEnabled = true;
+                Control.Settings.JavaScriptCanOpenWindowsAutomatically = true;
+                Control.Settings.DomStorageEnabled = true;
+                Control.Settings.SetAppCacheEnabled(true);
+                Control.Settings.BuiltInZoomControls = false;
+                Control.Settings.CacheMode = CacheModes.NoCache;
+                Control.Settings.UserAgentString = "Mozilla/5.0 (Macintosh; Intel Mac OS X 10_12_1) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/55.0.2883.95 Safari/537.36";
+                Control.Settings.AllowFileAccess = true;
+                Control.Settings.SetSupportMultipleWindows(true);
+                Control.Settings.BlockNetworkImage = false;
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop) { Control.Settings.MixedContentMode = MixedContentHandling.NeverAllow; }
+                Control.SetWebViewClient(customWebViewClient);
+                Control.SetWebChromeClient(new CustomWebChromeClient());
 
 
             }
@@ -232,13 +232,10 @@ namespace IntranetAlvatec.Droid.CustomRenders
                     redirect = false;
                 }
 
-                var urlWebViewSource = new UrlWebViewSource();
-                urlWebViewSource.Url = url;
+                var args = new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url, WebNavigationResult.Success);
 
-                var args = new WebNavigatedEventArgs(WebNavigationEvent.NewPage, urlWebViewSource, url, WebNavigationResult.Success);
-
-                if (((VisualElementRenderer<Xamarin.Forms.WebView>)_renderer).Element != null)
-                    ((VisualElementRenderer<Xamarin.Forms.WebView>)_renderer).Element.SendNavigated(args);
+                if (_renderer.Element != null)
+                    _renderer.Element.SendNavigated(args);
 
             }
 
@@ -250,12 +247,9 @@ namespace IntranetAlvatec.Droid.CustomRenders
 
                     loadingfinished = false;
 
-                    var urlWebViewSource = new UrlWebViewSource();
-                    urlWebViewSource.Url = url;
+                    var args = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url);
 
-                    var args = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, urlWebViewSource, url);
-
-                    ((VisualElementRenderer<Xamarin.Forms.WebView>)_renderer).Element.SendNavigating(args);
+                    _renderer.Element.SendNavigating(args);
                 }
                 catch (Exception ex)
                 {
