@@ -32,7 +32,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
         {
         }
 
-        protected override void OnElementChanged(Xamarin.Forms.Platform.Android.ElementChangedEventArgs<Xamarin.Forms.WebView> e)
+        protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.WebView> e)
         {
             base.OnElementChanged(e);
             InjectCookies(CookieManager.Instance, CookieHelper.GetAllCookies(CrossBase<AppCfg>.Current.GetCookies()));
@@ -106,20 +106,18 @@ namespace IntranetAlvatec.Droid.CustomRenders
 
             public override bool OnShowFileChooser(Android.Webkit.WebView webView, IValueCallback filePathCallback, FileChooserParams fileChooserParams)
             {
-                MainActivity activity = Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity as MainActivity;
+                MainActivity activity = CrossCurrentActivity.Current.Activity as MainActivity;
 
 
                 mUploadMessage = filePathCallback;
                 Intent intent = fileChooserParams.CreateIntent();
                 activity.StartActivity(intent, FILECHOOSER_RESULTCODE, OnActivityResult);
 
-                bool ret = true;
-
                 GC.KeepAlive(webView);
                 GC.KeepAlive(filePathCallback);
                 GC.KeepAlive(fileChooserParams);
 
-                return ret;
+                return true;
             }
         }
 
