@@ -11,7 +11,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Color = Xamarin.Forms.Color;
 
-[assembly: ExportRenderer(typeof(IntranetAlvatec.CustomControls.CustomBorderedEntry), typeof(CustomBorderedEntryRenderer))]
+[assembly: ExportRenderer(typeof(CustomBorderedEntry), typeof(CustomBorderedEntryRenderer))]
 
 namespace IntranetAlvatec.Droid.CustomRenders
 {

@@ -18,11 +18,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
         {
             base.OnElementChanged(e);
 
-            if (Control == null || e.NewElement == null)
-            {
-                ;
-            }
-            else
+            if (Control != null && e.NewElement != null)
             {
                 if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop) { Control.BackgroundTintList = Android.Content.Res.ColorStateList.ValueOf(Color.FromHex("f7d000").ToAndroid()); }
                 else { Control.Background.SetColorFilter(Color.FromHex("f7d000").ToAndroid(), PorterDuff.Mode.SrcAtop); }

@@ -23,7 +23,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            if (e.PropertyName == "IsPassword")
+            if (e.PropertyName == Entry.IsPasswordProperty.PropertyName)
                 ConfigureControl(true);
         }
 
@@ -33,7 +33,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
                 Control.SetCompoundDrawablesRelativeWithIntrinsicBounds(0, 0, Resource.Drawable.eyeIcon, 0);
 
             GradientDrawable gradientDrawable = new GradientDrawable();
-            gradientDrawable.SetColor((int)Color.White);
+            gradientDrawable.SetColor(Color.White);
             gradientDrawable.SetCornerRadius(90f);
             Control.Background = gradientDrawable;
 
