@@ -9,7 +9,6 @@ using Java.Security.Cert;
 using Xamarin.Android.Net;
 using Java.Interop;
 using System.Security.Cryptography.X509Certificates;
-using V2 = Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using IntranetAlvatec.Interfaces;
 
 [assembly: Xamarin.Forms.Dependency(typeof(HTTPClientHandlerAndroid))]
@@ -25,7 +24,7 @@ namespace IntranetAlvatec.Droid
 
     class IgnoreSSLClientHandler : AndroidClientHandler
     {
-        protected override SSLSocketFactory ConfigureCustomSSLSocketFactory(Javax.Net.Ssl.HttpsURLConnection connection)
+        protected override SSLSocketFactory ConfigureCustomSSLSocketFactory(HttpsURLConnection connection)
         {
             return base.ConfigureCustomSSLSocketFactory(connection);
         }

@@ -10,7 +10,7 @@ namespace IntranetAlvatec.Droid.Services
     {
         public void StartForegroundServiceCompat()
         {
-            Intent service = new Intent(MainActivity.Instance, typeof(IntranetAlvatec.Droid.Services.LocationService));
+            Intent service = new Intent(MainActivity.Instance, typeof(LocationService));
             MainActivity.Instance.StartService(service);
         }
     }
