@@ -97,7 +97,7 @@ namespace IntranetAlvatec.Droid.CustomRenders
                     canvas.DrawBitmap(shineBitmap, shineBitmapRect, shineBitmapDstRect, holoShinePaint);
 
                     // for diamonds, we don't change the alpha linearly, but rather change it quickly in the centre 
-                    // of the transition and slowly at the rest of the transit1ion time (0.1 weight of phase)
+                    // of the transition and slowly at the rest of the transition time (0.1 weight of phase)
                     if (shineProgress > 0.5f) shineProgress = 1 - shineProgress;
                     shineProgress /= 0.5f;
                     diamondsPaint.Alpha = (int)(255 * shineProgress);
