@@ -3,6 +3,10 @@
 namespace IntranetAlvatec.Droid {
 	
 	
+	/// <summary>
+	///  Application-defined resource identifiers
+	///  Wrapper class for Xamarin.Android.Resource.designer.cs
+	/// </summary>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
     public partial class Resource {
         static Resource() {
